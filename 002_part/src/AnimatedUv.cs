@@ -1,0 +1,43 @@
+/*
+ * Scrolls the main texture offset along u, v or both each frame at scrollSpeed, wrapping into the
+ * 0 to 1 range.
+ */
+using System;
+using UnityEngine;
+
+
+[Serializable]
+public class AnimatedUv : MonoBehaviour
+{
+    public float scrollSpeed;
+
+    public bool u;
+
+    public bool v;
+
+    public AnimatedUv() => this.scrollSpeed = 0.5f;
+
+    public virtual void Update()
+    {
+        bool flag = true;
+        // Example: speed 0.5 at 3.2 s gives 1.6 % 1 = 0.6; with neither flag set the offset is
+        // never changed.
+        float t = Time.timeSinceLevelLoad * this.scrollSpeed % 1;
+        if (this.u == flag && this.v == flag)
+        {
+            ((Component) this).renderer.material.SetTextureOffset("_MainTex", new Vector2(t, t));
+        }
+        else if (this.u == flag)
+        {
+            ((Component) this).renderer.material.SetTextureOffset("_MainTex", new Vector2(t, (float) 0));
+        }
+        else if (this.v == flag)
+        {
+            ((Component) this).renderer.material.SetTextureOffset("_MainTex", new Vector2((float) 0, t));
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}

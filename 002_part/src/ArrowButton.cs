@@ -1,0 +1,69 @@
+/*
+ * On a finger-up message, can switch trafficDirector on for the object named "GarageArrowClose"
+ * and off for any other, and then broadcasts configured messages with float arguments. In tag
+ * mode, the object that FindWithTag returns for each tag receives functionName[i] with
+ * functionValue[i]; otherwise each listed GameObject does. Broadcasts reach the object and its
+ * children, and a missing receiver is not an error.
+ */
+using System;
+using UnityEngine;
+using UnityScript.Lang;
+
+
+[Serializable]
+public class ArrowButton : MonoBehaviour
+{
+    public GameObject[] gameObjectToCallFunction;
+
+    public bool useTag;
+
+    public string[] tagNames;
+
+    public string[] functionName;
+
+    public float[] functionValue;
+
+    public GameObject trafficDirector;
+
+    public virtual void OnFingerUp()
+    {
+        if (this.trafficDirector)
+        {
+            if (((UnityEngine.Object) ((Component) this).gameObject).name == "GarageArrowClose")
+            {
+                this.trafficDirector.SetActive(true);
+            }
+            else
+            {
+                this.trafficDirector.SetActive(false);
+            }
+        }
+        if (this.useTag)
+        {
+            // Tag mode runs only if tagNames is non-empty, functionName matches its length, and
+            // functionValue matches the length of gameObjectToCallFunction; if any check fails,
+            // nothing is sent.
+            if (Extensions.get_length((System.Array) this.tagNames) > 0 && Extensions.get_length((System.Array) this.functionName) == Extensions.get_length((System.Array) this.tagNames) && Extensions.get_length((System.Array) this.functionValue) == Extensions.get_length((System.Array) this.gameObjectToCallFunction))
+            {
+                for (int i = 0; i < Extensions.get_length((System.Array) this.tagNames); i++)
+                {
+                    GameObject gameObject = GameObject.FindWithTag(this.tagNames[i]);
+                    gameObject.BroadcastMessage(this.functionName[i], (object) this.functionValue[i], SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
+        else if (Extensions.get_length((System.Array) this.gameObjectToCallFunction) > 0 && Extensions.get_length((System.Array) this.functionName) == Extensions.get_length((System.Array) this.gameObjectToCallFunction) && Extensions.get_length((System.Array) this.functionValue) == Extensions.get_length((System.Array) this.gameObjectToCallFunction))
+        {
+            // List mode needs gameObjectToCallFunction, functionName and functionValue to have the
+            // same non-zero length, because index j reads all three.
+            for (int j = 0; j < Extensions.get_length((System.Array) this.gameObjectToCallFunction); j++)
+            {
+                this.gameObjectToCallFunction[j].BroadcastMessage(this.functionName[j], (object) this.functionValue[j], SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+
+    public virtual void Main()
+    {
+    }
+}

@@ -1,0 +1,67 @@
+/*
+ * Holds the spawn settings for one vehicle type together with its pool of prebuilt instances,
+ * which GetFreeCar hands out by picking an inactive one.
+ */
+using System;
+using UnityEngine;
+
+using Boo.Lang.Runtime;
+
+using UnityScript;
+using UnityScript.Lang;
+
+[System.Serializable()]
+public class CarType {
+    public GameObject carPrefab;
+
+    public int chance;
+
+    public float spawnOffset;
+
+    public int chanceSum;
+
+    public int[] laneChances;
+
+    public int laneSum;
+
+    public float carLength;
+
+    public PickupType pickupType;
+
+    public bool canSpawnDuringFrenzy;
+
+    public float minimumTimeBetweenSpawns;
+
+    public int poolSize = 12;
+
+    public bool onlyOneActive;
+
+    internal GameObject[] pool;
+
+    internal float lastSpawnTime;
+
+    internal int numSpawned;
+
+    /// <summary>
+    /// Scans in order and returns the first instance that is not active in the hierarchy; when all
+    /// are in use it warns and returns null, so callers must check.
+    /// </summary>
+    public virtual GameObject GetFreeCar() {
+        if((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(pool, null))) {
+            Debug.LogWarning(Boo.Lang.Runtime.RuntimeServices.op_Addition("Null pool: ", carPrefab.name));
+        }
+        for(int i = 0; i < pool.Length; i++) {
+            if(!(pool[i].activeInHierarchy)) {
+                return pool[i];
+            }
+        }
+        Debug.LogWarning(Boo.Lang.Runtime.RuntimeServices.op_Addition("Ran out of free cars in pool for ", carPrefab.name));
+        return null;
+    }
+
+    public virtual bool IsCarActive() {
+        // Looks only at the first pool slot, so an empty pool or a missing first instance gives
+        // false.
+        return ((pool as System.Array).Length > 0 && pool[0] != null && pool[0].activeInHierarchy);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Available play modes.
+/// </summary>
+public enum GameMode {
+	Story,
+	Survival
+};

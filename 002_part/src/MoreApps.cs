@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MoreApps : MonoBehaviour 
+{
+	public virtual void OnFingerUp()
+	{
+		TapjoyLaneSplitter.ShowOfferWall();
+	}
+}

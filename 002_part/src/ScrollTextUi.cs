@@ -1,0 +1,79 @@
+using UnityEngine;
+using System.Collections;
+
+[System.Serializable]
+public class ScrollTextUi : MonoBehaviour	
+{
+	
+	public virtual IEnumerator Scroll(float start, float end, float duration, bool smooth) 
+	{
+		float startTime = Time.timeSinceLevelLoad;
+		while (true)
+		{
+			float time = MathS.Clamp((Time.timeSinceLevelLoad - startTime) / duration, 0.0f, 1.0f);
+			
+			Vector3 position = transform.localPosition;
+			if (smooth)
+				position.x = MathS.SmoothStep(start, end, time);
+			else
+				position.x = MathS.Lerp(start, end, time);
+			transform.localPosition = position;
+			
+			if (time >= 1.0f)
+				break;
+			
+			yield return null;
+		}
+	}
+	
+	public virtual IEnumerator ScrollY(float start, float end, float duration, bool smooth) 
+	{
+		float startTime = Time.timeSinceLevelLoad;
+		while (true)
+		{
+			float time = MathS.Clamp((Time.timeSinceLevelLoad - startTime) / duration, 0.0f, 1.0f);
+			
+			Vector3 position = transform.localPosition;
+			if (smooth)
+				position.y = MathS.SmoothStep(start, end, time);
+			else
+				position.y = MathS.Lerp(start, end, time);
+			transform.localPosition = position;
+			
+			if (time >= 1.0f)
+				break;
+			
+			yield return null;
+		}
+	}
+
+	public virtual void ScrollCenterRight() 
+	{
+		StartCoroutine(Scroll(0.5f, 0, 0.15f, true));
+	}
+
+	public virtual void ScrollCenterLeft() 
+	{
+		StartCoroutine(Scroll(-0.5f, 0, 0.15f, true));
+	}
+
+	public virtual void ScrollRight() 
+	{
+		StartCoroutine(Scroll(0, 0.5f, 0.15f, true));
+	}
+
+	public virtual void ScrollLeft() 
+	{
+		StartCoroutine(Scroll(0, -0.5f, 0.15f, true));
+	}
+
+	public virtual void ScrollUp() 
+	{
+		StartCoroutine(ScrollY(transform.localPosition.y, 0.7f, 0.15f, true));
+	}
+	
+	public virtual void ScrollDown() 
+	{
+		StartCoroutine(ScrollY(transform.localPosition.y, 0.05319344f, 0.15f, true));
+	}
+}

@@ -1,0 +1,24 @@
+using System;
+using Boo.Lang.Runtime;
+using UnityEngine;
+using Object = UnityEngine.Object;
+[Serializable]
+public class ScrollToCategoryOnFingerUp : MonoBehaviour
+{
+	public StoreItemHandler storeItemHandler;
+	
+	public string categoryName;
+	
+	public string categoryNameAndroid;
+	
+	public virtual void  OnFingerUp()
+	{
+		if ((!RuntimeServices.EqualityOperator(categoryNameAndroid, string.Empty)))
+		{
+			categoryName = categoryNameAndroid;
+		}
+		storeItemHandler.ScrollToCategory(categoryName);
+	}
+	public ScrollToCategoryOnFingerUp() {
+	}
+}

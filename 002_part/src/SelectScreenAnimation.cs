@@ -1,0 +1,27 @@
+using UnityEngine;
+using System.Collections;
+
+[System.Serializable]
+public class SelectScreenAnimation : MonoBehaviour
+{
+	public virtual IEnumerator DoIntroAnimation()
+	{
+		float y = 1.0f;
+		
+		while(y > 0)
+		{
+			y = Mathf.MoveTowards (y, 0.0f, Time.deltaTime * 3);
+			var newYPos = y;
+			var pos = transform.localPosition;
+			pos.y = newYPos;
+			transform.localPosition = pos;
+			
+			yield return null;
+		}
+	}
+	
+	public virtual void Start()
+	{
+		StartCoroutine(DoIntroAnimation());
+	}
+}

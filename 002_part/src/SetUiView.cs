@@ -1,0 +1,12 @@
+using UnityEngine;
+
+[System.Serializable]
+public class SetUiView : MonoBehaviour	
+{
+	public float scaleX;
+	public float scaleY;
+	
+	public virtual void Start () 
+	{
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+[System.Serializable]
+public class ShowAchievementsButton : MonoBehaviour	
+{
+
+	public virtual void OnFingerUp()
+	{
+		GameCenter.ShowAchievements();
+	}
+}

@@ -1,0 +1,36 @@
+using System;
+
+using UnityEngine;
+
+[Serializable]
+public class UnlockTapjoyItemButton : MonoBehaviour
+{
+    public CharIconSelector charSelector;
+
+    public string itemToPurchase;
+
+    public UnlockTapjoyItemButton()
+    {
+        itemToPurchase = string.Empty;
+    }
+
+    public override void OnFingerUp()
+    {
+        if (LaneSplitterPurchases.IsBikePurchased(itemToPurchase))
+        {
+            return;
+        }
+
+        AppStore.SpendTapPoints(itemToPurchase);
+    }
+
+    public override void OnUnlocked()
+    {
+        StartCoroutine(GarletecUtils.Wiggle(transform));
+        charSelector.PlayCharSound(itemToPurchase);
+    }
+
+    public override void Main()
+    {
+    }
+}

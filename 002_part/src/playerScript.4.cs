@@ -1,0 +1,675 @@
+using Boo.Lang.Runtime;
+using System;
+using System.Collections;
+using UnityEngine;
+using UnityScript.Lang;
+
+public partial class playerScript : MonoBehaviour
+{
+    public virtual void AddScoreEx(int baseScore, Vector3 pos, Vector3 vel, BonusType curBonusType, string bonusText)
+    {
+        if (!isAlive) return;
+        if (!giveBonuses) return;
+        int num1 = 0;
+        FloatingText3D floatingText3D = this.GetFloatingText(pos + new Vector3(0, -1, 0));
+        Transform transform1 = floatingText3D._transform;
+        FloatingText3D floatingText = this.GetFloatingText(pos);
+        Transform transform2 = floatingText._transform;
+        transform1.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
+        transform2.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
+        BonusType bonusType = curBonusType;
+        if (bonusType == BonusType.Bonus)
+        {
+            this.IncrementScoreVar((float)baseScore);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(baseScore * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+        }
+        else if (bonusType == BonusType.Wheelie)
+        {
+            if (this.wheelie && this.giveWheelieBonus)
+            {
+                ++this.curWheelieCombo;
+                int num2 = MathS.Min(this.curWheelieCombo, this.wheelieBonusMaxCombo);
+                num1 = num2 * this.wheelieBonusIncrement;
+                baseScore *= this.carPassMultiplier;
+                this.IncrementScoreVar((float)(baseScore + num1));
+                this.pitch = (float)(1.0 + ((double)num2 - 1.0) * 0.0500000007450581);
+                floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+                this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+                floatingText.SetText(string.Format("{0}", (object)(baseScore * this.curBonusMult)), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
+            }
+        }
+        else if (bonusType == BonusType.Jump)
+        {
+            ++this.curJumpCombo;
+            if (this.jumpingCharacterType == JumpingCharacterType.DrMocha)
+            {
+                float num2 = 0.5f + (float)this.curJumpCombo * 0.5f;
+                double clamp = (double)MathS.Clamp(num2, 1f, 2f);
+                num1 = (int)((double)baseScore * clamp);
+            }
+            else
+                num1 = this.curJumpCombo * baseScore;
+            this.curJumpScore += num1;
+            this.IncrementScoreVar((float)num1);
+            float z = floatingText3D._transform.localPosition.z - (float)((double)(this.curJumpCombo - 1) * 0.25);
+            Vector3 localPosition = floatingText3D._transform.localPosition;
+            localPosition.z = z;
+            floatingText3D._transform.localPosition = localPosition;
+            this.pitch = (float)(1.0 + ((double)MathS.Min(this.curJumpCombo, 10) - 1.0) * 0.0500000007450581);
+            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            if (this.jumpingCharacterType == JumpingCharacterType.Megan)
+            {
+                ++this.meganJumpTotal;
+                if (this.meganJumpTotal == 100)
+                    this.achievementUI.ShowAchievement("MeganJump100");
+            }
+        }
+        else if (bonusType == BonusType.JumpTrick)
+        {
+            ++this.curJumpCombo;
+            int num2 = this.curJumpCombo * baseScore;
+            this.curJumpScore += num2;
+            this.IncrementScoreVar((float)num2);
+            float z = floatingText3D._transform.localPosition.z - (float)((this.curJumpCombo - 1) * 0.25);
+            Vector3 localPosition = floatingText3D._transform.localPosition;
+            localPosition.z = z;
+            floatingText3D._transform.localPosition = localPosition;
+            this.pitch = (float)(1.0 + ((double)MathS.Min(this.curJumpCombo, 10) - 1.0) * 0.0500000007450581);
+            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num2 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num2 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+        }
+        else if (bonusType == BonusType.LandedJump)
+        {
+            this.IncrementScoreVar((float)baseScore);
+            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(baseScore * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, (AudioClip)null, 1f, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(baseScore * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+        }
+        else if (bonusType == BonusType.EnemyMotoNeutralized)
+        {
+            num1 = baseScore;
+            this.IncrementScoreVar((float)num1);
+            this.pitch = 1f;
+            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            if (this.enemiesNeutralized <= 5)
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy ", (object)this.enemiesNeutralized), " / 5\n + "), (object)(num1 * this.curBonusMult)), this.lanesplitSound, false, 0.0f);
+            else
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy #", (object)this.enemiesNeutralized), "\n + "), (object)(num1 * this.curBonusMult)), this.lanesplitSound, false, 0.0f);
+            if (this.enemiesNeutralized == 5)
+            {
+                int num2 = 250;
+                this.coinTotal += num2;
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Nice Job!\n+", (object)num2), " coins"), this.megaCoinPickupSound, false, 0.0f);
+            }
+        }
+        else if (bonusType == BonusType.RocketPickup)
+        {
+            this.IncrementScoreVar((float)baseScore);
+            float y = floatingText3D._transform.localPosition.y + 0.5f;
+            Vector3 localPosition = floatingText3D._transform.localPosition;
+            localPosition.y = y;
+            floatingText3D._transform.localPosition = localPosition;
+            floatingText3D.SetText(string.Format("{0}", (object)bonusText), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(1f, 0.5f, 0.1f), true, 0.2f, (AudioClip)null, 1f, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(baseScore * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+        }
+        else if (bonusType == BonusType.Slalom)
+        {
+            ++this.curSlalomCombo;
+            num1 = !this.wheelie || (double)GlobalState.time - (double)this.wheelieStartTime <= 1.0 ? this.curSlalomCombo * baseScore : this.curSlalomCombo * (baseScore * 2);
+            this.IncrementScoreVar((float)num1);
+            this.pitch = (float)(1.0 + ((double)MathS.Min(this.curSlalomCombo, 10) - 1.0) * 0.0500000007450581);
+            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+        }
+        else if (bonusType == BonusType.BonusCone)
+        {
+            ++this.curConeCombo;
+            num1 = MathS.Min(this.curConeCombo, 10) * baseScore;
+            this.IncrementScoreVar((float)num1);
+            this.pitch = (float)(1.0 + ((double)MathS.Min(this.curConeCombo, 10) - 1.0) * 0.0500000007450581);
+            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+        }
+        else if (bonusType == BonusType.HazardCone)
+        {
+            this.IncrementScoreVar((float)baseScore);
+            floatingText3D.SetText(baseScore.ToString(), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, Color.white, true, 0.2f, this.hazardConeSound, 1f, 0.1f);
+        }
+        else if (bonusType == BonusType.Car)
+        {
+            baseScore *= this.carPassMultiplier;
+            this.IncrementScoreVar((float)baseScore);
+            floatingText.SetText(string.Format("{0}", (object)(baseScore * this.curBonusMult)), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
+        }
+        else if (bonusType == BonusType.Gift)
+        {
+            ++this.curGiftCombo;
+            if (this.curGiftCombo == 8)
+                this.achievementUI.ShowAchievement("MaxGiftBonus");
+            num1 = MathS.Min(this.curGiftCombo, 8) * baseScore;
+            this.IncrementScoreVar((float)num1);
+            this.pitch = (float)(1.0 + ((double)MathS.Min(this.curGiftCombo, 8) - 1.0) * 0.0500000007450581);
+            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            this.StartCoroutine_Auto(this.bikeState.PlayVoiceDialog(VocalSampleType.GiftPickup));
+            ++this.totalGiftsThisCycle;
+        }
+        else if (bonusType == BonusType.Coin)
+        {
+            if ((double)GlobalState.time >= (double)this.coinSoundSupressionStamp || baseScore > this.lastCoinValue)
+            {
+                int num2 = baseScore;
+                if (num2 == 1)
+                    this.audioSource.PlayOneShot(this.coinPickupSmallSound);
+                else if (num2 == 2)
+                    this.audioSource.PlayOneShot(this.coinPickupMediumSound);
+                else
+                    this.audioSource.PlayOneShot(this.coinPickupLargeSound);
+                this.coinSoundSupressionStamp = GlobalState.time + 0.125f;
+                this.lastCoinValue = baseScore;
+            }
+            this.coinTotal = (int)((double)this.coinTotal + (double)baseScore * (!this.globalState.trafficDir.isMagnetized ? 1.0 : (double)this.magnetMultiplier));
+            if (this.scoreForCoinAmount > 0)
+                this.IncrementScoreVar((float)(baseScore * this.scoreForCoinAmount));
+        }
+        else if (bonusType == BonusType.MegaCoin)
+        {
+            this.coinTotal += baseScore;
+            this.audioSource.PlayOneShot(this.megaCoinPickupSound);
+        }
+        else if (bonusType == BonusType.DailyBonusCoin)
+        {
+            this.coinTotal += baseScore;
+            this.audioSource.PlayOneShot(this.megaCoinPickupSound);
+            this.bonusText.StartBonus(string.Format("Daily Bonus!\n+{0} coins", (object)baseScore), this.lanesplitSound, false, 0.0f);
+        }
+        else if (bonusType == BonusType.DailyBonusFirstAid)
+        {
+            AppStore.StoreLocalItem("FirstAid01", baseScore);
+            this.audioSource.PlayOneShot(this.megaCoinPickupSound);
+            this.bonusText.StartBonus(string.Format("Daily Bonus!\n+{0} first aid kit", (object)baseScore), this.lanesplitSound, false, 0.0f);
+        }
+        if (this.score < 0)
+            this.score = 0;
+        this.curBonusType = BonusType.None;
+    }
+
+    public virtual void AddScore(int baseScore, Vector3 pos, Vector3 vel, BonusType curBonusType)
+    {
+        this.AddScoreEx(baseScore, pos, vel, curBonusType, string.Empty);
+    }
+
+    public virtual void ResetGiftBonus()
+    {
+        this.curGiftCombo = 0;
+    }
+
+    public virtual void ResetConeBonus()
+    {
+        this.curConeCombo = 0;
+    }
+
+    public virtual void ResetSlalomBonus()
+    {
+        this.curSlalomCombo = 0;
+        this.lastCarPassSide = CarPassSide.None;
+    }
+
+    public virtual void AddHornHonkScore(int honkScore, Vector3 pos, Vector3 vel)
+    {
+        if (!this.isAlive) return;
+        if (!this.giveBonuses) return;
+        this.IncrementScoreVar((float)honkScore);
+        this.scoreAddText.StartBonus(string.Format("+{0}", (object)(honkScore * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+        this.audioSource.PlayOneShot(this.bigPointSound);
+        FloatingText3D floatingText3D = this.GetFloatingText(pos + new Vector3(0, -1, 0));
+        Transform transform = floatingText3D._transform;
+        transform.parent = this.cameraTransform;
+        transform.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
+        floatingText3D.SetText(string.Format("+{0}", (object)honkScore), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, (AudioClip)null, 1f, 0.1f);
+    }
+
+    public virtual void CheckSlalomObject(CarPassSide side, Vector3 pos, float points)
+    {
+        if (side == this.lastCarPassSide)
+            this.ResetSlalomBonus();
+        else
+            this.AddScore((int)points, new Vector3(pos.x + 2f, pos.y, pos.z), new Vector3(0, 0.5f, 0), BonusType.Slalom);
+        this.lastCarPassSide = side;
+    }
+
+    public virtual void PassedCar(carBehavior car, CarPassSide side, bool passedOnShoulder)
+    {
+        ++this.carsPassed;
+        ++this.totalCarsPassed;
+    }
+
+    public virtual void SyncAnim()
+    {
+        float num = this.playerSpeed / 60f * 2f;
+        if (!this.doSlam)
+            this.kryptonRun.speed = MathS.Max(0.4f, num);
+    }
+
+    public virtual void PlayerSpeedLogic()
+    {
+        float num1 = this.speed;
+        float num2 = this.accel;
+        if (this.busted)
+        {
+            num1 = !((double)this._transform.position.x <= -3.0) && !this.witchFlying ? 15f : 0.0f;
+        }
+        else if (this.inFrenzy)
+        {
+            num1 = 60f;
+        }
+        else
+        {
+            if (this.boostState == BoostState.Boosting)
+            {
+                num1 = 120f;
+                if ((double)GlobalState.time >= (double)this.boostSlowStartTime)
+                    this.boostState = BoostState.SlowingDown;
+            }
+            else if (this.boostState == BoostState.SlowingDown)
+            {
+                double num3 = ((double)GlobalState.time - (double)this.boostSlowStartTime) / (double)this.boostSlowDuration;
+                this.playerSpeed = MathS.Lerp(120f, num1, (float)num3);
+                if (num3 >= 1.0)
+                    this.SetBoostAmount(false, 0.0f);
+                else
+                    this.SetBoostAmount(true, (float)(1.0 - num3));
+                if (this.syncAnimationToPlayerSpeed)
+                    this.SyncAnim();
+                return;
+            }
+        }
+        if (this.syncAnimationToPlayerSpeed)
+        {
+            this.SyncAnim();
+            num2 = this.startOfGameAccel * 2f;
+        }
+        else if ((double)this.playerSpeed < 28.0)
+        {
+            num2 = this.startOfGameAccel;
+            if ((double)num1 > 50.0)
+                num2 = this.startOfGameAccel * 3f;
+            else if ((double)num1 > 45.0)
+                num2 = this.startOfGameAccel * 2.5f;
+            else if ((double)num1 > 40.0)
+                num2 = this.startOfGameAccel * 2f;
+            else if ((double)num1 > 35.0)
+                num2 = this.startOfGameAccel * 1.5f;
+        }
+        if (this.isFlying)
+        {
+            num2 = 40f;
+        }
+        else
+        {
+            if (this.boostState == BoostState.Boosting)
+            {
+                num2 = 40f;
+            }
+            else if (this.inJump)
+            {
+                num2 = 0.0f;
+            }
+            else if (this.wheelie)
+            {
+                if ((double)this.wheelieSpeed > (double)num1)
+                {
+                    num1 = this.wheelieSpeed;
+                    num2 = !this.usesBurst ? this.wheelieAccel : (this.wheelieSpeed - this.speed) / this.burstDuration;
+                }
+                else if (this.hasBrakes && (double)this.wheelieSpeed < (double)num1)
+                {
+                    float num3 = this.playerSpeed * 0.75f;
+                    num1 = (double)num3 > 26.0 ? num3 : 26f;
+                    num2 = this.wheelieAccel;
+                }
+            }
+            else if ((double)this.playerSpeed > (double)num1)
+                num2 = this.usesBurst && (double)GlobalState.time < (double)this.nextWheelieTime ? (this.wheelieSpeed - num1) / this.wheelieCooldownDuration : this.decel;
+        }
+        if ((double)this.playerSpeed < (double)num1)
+            this.playerSpeed = MathS.Min(this.playerSpeed + num2 * GlobalState.deltaTime, num1);
+        else if ((double)this.playerSpeed > (double)num1)
+            this.playerSpeed = MathS.Max(this.playerSpeed - num2 * GlobalState.deltaTime, num1);
+        if (this.useWheelieSpeedGage && (this.wheelie || (double)this.playerSpeed > (double)num1))
+            this.gage.SetPercent((this.playerSpeed - 28f) / (this.wheelieSpeed - 28f), false);
+        if (busted) return;
+        if ((double)this.playerSpeed != (double)num1 && !this.wheelie && !this.finishingWheelie)
+            this.setTimeStamp = false;
+        else
+        {
+            if ((double)this.playerSpeed != (double)num1) return;
+            if (this.finishingWheelie)
+                this.finishingWheelie = false;
+            if (this.setTimeStamp) return;
+            this.setTimeStamp = true;
+        }
+    }
+
+    public virtual void SetSpeed(float _speed)
+    {
+        this.speed = _speed;
+    }
+
+    public virtual void OnCollisionEnter(Collision other)
+    {
+        if (this.isAlive) return;
+        ++this.applyFriction;
+    }
+
+    public virtual void OnCollisionExit(Collision other)
+    {
+        if (this.isAlive) return;
+        --this.applyFriction;
+    }
+
+    public virtual void TurnAllTriggersSolid()
+    {
+        GameObject[] gameObjectArray = (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
+        int index = 0;
+        for (int length = ((Array)gameObjectArray).Length; index < length; ++index)
+        {
+            if ((bool)((UnityEngine.Object)gameObjectArray[index].collider))
+                gameObjectArray[index].collider.isTrigger = false;
+        }
+    }
+
+    public virtual void SubmitScoreAndAchievements()
+    {
+        this.iscore = UnityBuiltins.parseInt(this.score);
+        if (this.curGameMode == 1)
+        {
+            int @int = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", (object)this.curGameLevel), (object)this.bikeSettingsName), 0);
+            if ((double)this.score > (double)@int)
+            {
+                this.storyHighScore = (int)this.score;
+                PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", (object)this.curGameLevel), (object)this.bikeSettingsName), (int)this.score);
+            }
+            else
+                this.storyHighScore = @int;
+        }
+        else
+        {
+            if (this.iscore > this.hiScore)
+                this.hiScore = this.iscore;
+            this.StartCoroutine_Auto(this.globalScoreHandler.SubmitScore(this.iscore, (int)this.playTime, UnityBuiltins.parseInt(this.longestWheelieDur), this.hiScore, BikeSettings.GetBikeSettingsName().ToLower().GetHashCode(), UnityBuiltins.parseInt(this.longestWheelie), false));
+            if (this.canJump && this.jumpingCharacterType == JumpingCharacterType.Megan)
+            {
+                PlayerPrefs.SetInt("MeganSemisJumped", this.meganSemisJumped);
+                PlayerPrefs.SetInt("MeganJumpTotal", this.meganJumpTotal);
+            }
+            this.achievementUI.ReportCompletedAchievements();
+        }
+    }
+
+    public virtual void EndStoryLevel()
+    {
+        this.DisableNailWarnings();
+        this.endingLevel = true;
+        this.levelPassedUI.SetActive(true);
+        this.FinishWheelie();
+        this.bikeState.StopAllSound();
+        this.lastSpeed = this.playerSpeed;
+        this.StartCoroutine_Auto(this.FinalizeGame());
+        this.CalculateBonusAmount();
+        this.passedFinishlineSpeed = this.playerSpeed;
+        this.passedFinishline = true;
+        this.playerSpeed = 0;
+        this.isAlive = false;
+        this.setSpeed = false;
+        if (this.curGameLevel + 1 != this.curMaxLevel || this.curGameLevel + 1 >= this.storyModeSettings.storyLevelSettings.Length)
+            return;
+        int num = this.curMaxLevel + 1;
+        this.curMaxLevel = num;
+        this.bonusText.StartBonus("New Level Unlocked!", this.levelUnlockedSound, true, 5.2f);
+        PlayerPrefs.SetInt(RuntimeServices.op_Addition("CurrentMaxLevel", (object)this.bikeSettingsName), this.curMaxLevel);
+    }
+
+    public virtual void CalculateBonusAmount()
+    {
+        if (!this.calculateBonusAmount)
+        {
+            Debug.LogError((object)RuntimeServices.op_Addition(RuntimeServices.op_Addition("Could not calculate bonus amount due to variable 'qualify amounts' on ", (object)this.bikeSettingsName), (object)" not properly set or formatted"));
+        }
+        else
+        {
+            if ((double)this.score >= (double)this.curAwardQualifyAmount2)
+            {
+                if (this.curAwardAmount < 3)
+                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", (object)this.bikeSettingsName), (object)this.curGameLevel), 3);
+                this.curAwardAmount = 3;
+            }
+            else if ((double)this.score >= (double)this.curAwardQualifyAmount1)
+            {
+                if (this.curAwardAmount < 2)
+                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", (object)this.bikeSettingsName), (object)this.curGameLevel), 2);
+                this.curAwardAmount = 2;
+            }
+            else
+            {
+                if (this.curAwardAmount < 1)
+                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", (object)this.bikeSettingsName), (object)this.curGameLevel), 1);
+                this.curAwardAmount = 1;
+            }
+            this.levelEndAward.SetCurrentAward(this.curAwardAmount);
+        }
+    }
+
+    public virtual void PlayNextLevel()
+    {
+        if (this.curGameLevel + 1 < this.storyModeSettings.storyLevelSettings.Length)
+            PlayerPrefs.SetInt("CurrentLevel", this.curGameLevel + 1);
+        this.RestartGame();
+    }
+
+    public virtual void PullOver()
+    {
+        this.pullOver = true;
+        this.pullOverStartTime = GlobalState.time;
+        this.pullOverStartPos = this._transform.position.x;
+        this.cameraFollowStrength = 0.3f;
+        this.bikeState.OnBusted();
+    }
+
+    public virtual void ShowFirstAidKitUI()
+    {
+        this.FirstAidKitUI.SetKitCount(AppStore.GetLocalItem("FirstAid01"), this.firstAidKitsNeeded);
+        this.FirstAidKitUI.Show();
+    }
+
+    public virtual IEnumerator OnUseFirstAidKit()
+    {
+        bool consumedKits = AppStore.ConsumeLocalItem("FirstAid01", this.firstAidKitsNeeded);
+        if (!consumedKits && this.firstAidKitsNeeded <= 100)
+        {
+            GlobalState.GetInstance().PausePurchase(true);
+            yield return (object)null;
+            if (this.firstAidKitsNeeded <= 10)
+                AppStore.RequestPurchase("firstaid.10");
+            else if (this.firstAidKitsNeeded <= 25)
+                AppStore.RequestPurchase("firstaid.25");
+            else
+                AppStore.RequestPurchase("firstaid.100");
+            while (AppStore.purchasePending)
+                yield return (object)null;
+            GlobalState.GetInstance().PausePurchase(false);
+            GlobalState.GetInstance().ShowPausePurchaseUI(false);
+            yield return (object)null;
+            consumedKits = AppStore.ConsumeLocalItem("FirstAid01", this.firstAidKitsNeeded);
+        }
+        if (consumedKits)
+        {
+            this.firstAidKitsNeeded *= 2;
+            if (this.firstAidKitsNeeded > 64)
+                this.firstAidKitsNeeded = 64;
+            this.FirstAidKitUI.Hide();
+            this.StartCoroutine_Auto(this.ContinueGame(false, true));
+        }
+        else
+            this.audioSource.PlayOneShot(this.overheatedFailedWheelieSound);
+    }
+
+    public virtual void OnDeclineFirstAidKit()
+    {
+        Debug.Log((object)"Finalize Game");
+        this.FirstAidKitUI.Hide();
+        this.StartCoroutine_Auto(this.FinalizeGame());
+    }
+
+    public virtual void ConsumeBoostItem(string itemId, float boostTime)
+    {
+        if (this.boostState != BoostState.None)
+            return;
+        bool flag = AppStore.ConsumeLocalItem(itemId, 1);
+        if (!flag)
+            return;
+        this.StartBoost(boostTime);
+    }
+
+    public virtual void StartBoost(float boostTime)
+    {
+        if (this.jumpingCharacterType != JumpingCharacterType.DrMocha)
+            this.FinishWheelie();
+        this.boostState = BoostState.Boosting;
+        this.boostSlowDuration = 4f;
+        this.boostSlowStartTime = GlobalState.time + boostTime;
+        this.SetBoostAmount(true, 1f);
+    }
+
+    public virtual void SetBoostAmount(bool on, float alpha)
+    {
+        if (!on)
+        {
+            this.boostState = BoostState.None;
+            this.boostShieldFx.SetState(this.boostState, 0.0f);
+            this.StopConstantShake();
+        }
+        else
+        {
+            float num1 = Mathf.SmoothStep(0.0f, 1f, alpha);
+            this.boostShieldFx.SetState(this.boostState, num1);
+            float num2 = num1 * 0.1f;
+            this.SetConstantShake(new Vector3(num2, num2, num2), Vector3.zero);
+        }
+    }
+
+    public virtual void RestartGame()
+    {
+        this.StartCoroutine(this.RestartGameCo());
+    }
+
+    public virtual IEnumerator RestartGameCo()
+    {
+        Music.GetInstance().StopMusic();
+        this.achievementUI.ReportCompletedAchievements();
+        this.CommitLocalStatsToPlayerPrefs();
+        Time.timeScale = 1E-05f;
+        yield return (object)null;
+        if (this.witchIsActive)
+        {
+            BikeSettings.Cleanup();
+            this.witchIsActive = false;
+        }
+        this.didSurviveThisGame = false;
+        this.countDownObject.StartCountdown(true);
+        GlobalState.GetInstance().timeOfDay.RandomizeCycleOffset();
+        this.kryptonStatus = KryptonStatus.Krypton;
+        this.SpawnPlayer();
+        BikeSettings bikeSettings = BikeSettings.GetBikeSettings();
+        if (bikeSettings.character == CurrentCharacter.ScaryHarry)
+            this.bikeState.ResetBonus();
+        this.Restart();
+        this.globalState.roadDir.Restart();
+        this.diffProg.Restart();
+        if ((UnityEngine.Object)this.coneHandler != (UnityEngine.Object)null)
+            this.coneHandler.Restart();
+        this.globalState.Restart();
+        if ((UnityEngine.Object)this.copLights != (UnityEngine.Object)null)
+            this.copLights.Restart();
+        if ((UnityEngine.Object)this.warningIcon != (UnityEngine.Object)null)
+            this.warningIcon.Restart();
+        this.nailWarningLeft.fltTireAudio.Restart();
+        if ((bool)((UnityEngine.Object)this.shockIcon) && ((Component)this.shockIcon).gameObject.activeInHierarchy)
+            this.shockIcon.Restart();
+        System.GC.Collect();
+        yield return (object)null;
+        Time.timeScale = 1f;
+    }
+
+    public virtual IEnumerator ContinueGame(bool helmetWasEquipped, bool wasFirstAid)
+    {
+        this.continuing = true;
+        ((Component)this.copLights).gameObject.SetActive(false);
+        this.globalState.trafficDir.PartTraffic();
+        if (!wasFirstAid)
+            yield return (object)new WaitForSeconds(1.4f);
+        if (helmetWasEquipped)
+            this.savedByHelmetUI.SetActive(true);
+        else if (wasFirstAid)
+            this.savedByFirstAidUI.SetActive(true);
+        else
+            this.survivedUI.SetActive(true);
+        yield return (object)new WaitForSeconds(1.4f);
+        this.globalState.trafficDir.HideAllCars();
+        this.SpawnPlayer();
+        this.globalState.trafficDir.ContinueScenarios();
+        this.copLights.RestartCop();
+        yield return (object)new WaitForSeconds(1f);
+        yield return (object)new WaitForSeconds(0.15f);
+        yield return (object)new WaitForSeconds(4f);
+        this.continuing = false;
+        this.continueDistance = false;
+    }
+
+    public virtual void CommitLocalScore(int score)
+    {
+        LocalScore[] localScoreArray1 = new LocalScore[10];
+        LocalScore[] localScoreArray2 = new LocalScore[10];
+        int index1 = 0;
+        int index2 = 0;
+        for (index1 = 0; index1 < 10; ++index1)
+        {
+            string key1 = RuntimeServices.op_Addition("PlayerName", (object)UnityBuiltins.parseInt(index1 + 1));
+            string key2 = RuntimeServices.op_Addition("Score", (object)UnityBuiltins.parseInt(index1 + 1));
+            localScoreArray1[index1] = new LocalScore();
+            localScoreArray1[index1].playerName = PlayerPrefs.GetString(key1, NameField.GetDefaultNameChange());
+            localScoreArray1[index1].score = PlayerPrefs.GetInt(key2, -1);
+            localScoreArray2[index1] = new LocalScore();
+        }
+        for (index1 = 0; index1 < 10; ++index1)
+        {
+            if (score > localScoreArray1[index1].score)
+            {
+                localScoreArray2[index1].score = score;
+                localScoreArray2[index1].playerName = PlayerPrefs.GetString("Player Name", NameField.GetDefaultNameChange());
+                this.lastLocalIndex = index1;
+                break;
+            }
+            localScoreArray2[index1] = localScoreArray1[index1];
+        }
+        for (index2 = index1 + 1; index2 < 10; ++index2)
+            localScoreArray2[index2] = localScoreArray1[index2 - 1];
+        for (index1 = 0; index1 < 10; ++index1)
+        {
+            PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", (object)UnityBuiltins.parseInt(index1 + 1)), localScoreArray2[index1].playerName);
+            PlayerPrefs.SetInt(RuntimeServices.op_Addition("Score", (object)UnityBuiltins.parseInt(index1 + 1)), localScoreArray2[index1].score);
+        }
+    }
+
+    public virtual void NameChanged()
+    {
+        if (this.isAlive)
+            return;
+        if ((bool)((UnityEngine.Object)this.globalScoreHandler))
+            this.StartCoroutine_Auto(this.globalScoreHandler.ResubmitScore());
+        if (this.lastLocalIndex == -1 || !this.didUpdateStats)
+            return;
+        PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", (object)UnityBuiltins.parseInt(this.lastLocalIndex + 1)), PlayerPrefs.GetString("Player Name", NameField.GetDefaultNameChange()));
+    }
+}
