@@ -15,7 +15,7 @@ public class AdHider : MonoBehaviour {
 		if (Time.time > destroyTime) {
 
 			if (Mathf.Abs((Time.frameCount - Admob.lastCycleUpdateFrame)) > 11) {
-				Admob.HideAd();
+				Admob.HideBannerAd();
 			}
 
 			Destroy(this.gameObject);

@@ -157,7 +157,7 @@ public class BikeInventoryController : MonoBehaviour {
 		audFade.StartCoroutine(audFade.VolDown(0));
 		yield return new WaitForSeconds(0.5f);
 		yield return new WaitForSeconds(1f);
-		IOSUtils.ShowActivityIndicator(true);
+		DeviceUtils.ShowActivityIndicator(true);
         yield return null;
         Application.LoadLevel(2);
 	}

@@ -59,7 +59,7 @@ public class CharSelectBackButton : MonoBehaviour
 		AppStore.BackupLocalItemsToServer(false);
         Destroy(charSelectScreen.gameObject); 
 		
-		if (isStoreExit) PlayerSession.MonetizeEvent(MonetizeEventType.StoreExit);
+		if (isStoreExit) PlayerSession.MonetizeEvent(MonetizeEventType.ExitStore);
 	}
 
 	public virtual void  Awake ()
@@ -69,6 +69,6 @@ public class CharSelectBackButton : MonoBehaviour
         if (mainCamera)
             menuWaypoints = mainCamera.GetComponent(typeof(Waypoints)) as Waypoints; 
 			
-		PlayerSession.CacheMonetizeEvent(MonetizeEventType.StoreExit);
+		PlayerSession.CacheMonetizeEvent(MonetizeEventType.ExitStore);
 	}
 }

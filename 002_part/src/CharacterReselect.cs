@@ -35,7 +35,7 @@ public class CharacterReselect : MonoBehaviour
 		case EndGameButtonType.CharSelect:
 			BikeSettings.Cleanup();
 			charSelectScreen = charSelectScreenPrefab.Open(false, gameObject);
-            PlayerSession.MonetizeEvent(MonetizeEventType.CharSelectOpened);
+            PlayerSession.MonetizeEvent(MonetizeEventType.CharReselect);
 			break;
 		case EndGameButtonType.Store:
 			charSelectScreen = charSelectScreenPrefab.Open(true, gameObject);
@@ -53,7 +53,7 @@ public class CharacterReselect : MonoBehaviour
         if (buttonType == EndGameButtonType.CharSelect)
         {
             this.renderer.material = charSelectScreenPrefab.iconSelector.GetCurrentIconMaterial();
-            PlayerSession.CacheMonetizeEvent(MonetizeEventType.CharSelectOpened);
+            PlayerSession.CacheMonetizeEvent(MonetizeEventType.CharReselect);
         }
     }
     

@@ -69,7 +69,7 @@ public class ItemOpen : MonoBehaviour
         // the like is confirmed.
         if(itemIsOpen && stItemHandler.IsFacebookItem(itemNumber) && stItemHandler.IsItemLocked(itemNumber))
         {
-            if(!Facebook.IsConnected())
+            if(!FacebookLaneSplitter.IsConnected())
             {
                 buyButton.SetActiveRecursively(false);
                 fbConnectButton.SetActiveRecursively(true);
@@ -77,7 +77,7 @@ public class ItemOpen : MonoBehaviour
             }
             else
             {
-                if(Facebook.LikeResult("YOUR_FACEBOOK_PAGE_ID"))
+                if(FacebookLaneSplitter.LikeResult("YOUR_FACEBOOK_PAGE_ID"))
                 {
                     buyButton.SetActiveRecursively(true);
                     fbConnectButton.SetActiveRecursively(false);
@@ -87,9 +87,9 @@ public class ItemOpen : MonoBehaviour
                 {
                     // A new like request is sent at most once every 5 seconds and never while one
                     // is still pending.
-                    if(!Facebook.IsRequestingLike("YOUR_FACEBOOK_PAGE_ID") && !(Time.timeSinceLevelLoad <= nextLikeRequest))
+                    if(!FacebookLaneSplitter.IsRequestingLike("YOUR_FACEBOOK_PAGE_ID") && !(Time.timeSinceLevelLoad <= nextLikeRequest))
                     {
-                        Facebook.RequestLike("YOUR_FACEBOOK_PAGE_ID");
+                        FacebookLaneSplitter.RequestLike("YOUR_FACEBOOK_PAGE_ID");
                         nextLikeRequest = Time.timeSinceLevelLoad + 5f;
                     }
                     buyButton.SetActiveRecursively(false);

@@ -5,12 +5,12 @@ using UnityEngine;
 [Serializable]
 public class KontagentObjectiveOneCompletedOnFingerUp : MonoBehaviour
 {
-    public override void OnFingerUp()
+    public void OnFingerUp()
     {
         Kontagent.ObjectiveOneCompleted();
     }
 
-    public override void Main()
+    public void Main()
     {
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 [Serializable]
 public class LaneSplitterInit : MonoBehaviour
 {
-    public override void PrintVersion()
+    public void PrintVersion()
     {
         Debug.Log(RuntimeServices.op_Addition("Lane Splitter Version: ", GetVersion()));
         Debug.Log(RuntimeServices.op_Addition("Lane Splitter UserId: ", SystemInfo.deviceUniqueIdentifier));
@@ -17,12 +17,17 @@ public class LaneSplitterInit : MonoBehaviour
     {
         var hardCodedVersion = string.Empty;
 
-        hardCodedVersion = "Google";
+        hardCodedVersion = GetVersionPrefix();
 
-        return RuntimeServices.op_Addition(hardCodedVersion, IOSUtils.GetBundleVersion());
+        return RuntimeServices.op_Addition(hardCodedVersion, DeviceUtils.GetBundleVersion());
     }
 
-    public override void Awake()
+    public static string GetVersionPrefix()
+    {
+        return "Google";
+    }
+
+    public void Awake()
     {
         Application.targetFrameRate = 60;
         Time.fixedDeltaTime = 50 / 1000.0f;
@@ -30,7 +35,7 @@ public class LaneSplitterInit : MonoBehaviour
         PrintVersion();
     }
 
-    public override void Update()
+    public void Update()
     {
         if (Input.GetKey(KeyCode.Escape))
         {
@@ -38,7 +43,7 @@ public class LaneSplitterInit : MonoBehaviour
         }
     }
 
-    public override void Main()
+    public void Main()
     {
     }
 }

@@ -57,12 +57,12 @@ public partial class LaneSplitterPurchases : ProductHandler
 		return productName.ToLower().GetHashCode();
 	}
 	
-	public override void NotifyServerOfChosenHero(int hero)
+	public void NotifyServerOfChosenHero(int hero)
 	{
 		StartCoroutine(NotifyServerOfChosenHeroCo(hero));
 	}
 	
-	public override IEnumerator NotifyServerOfChosenHeroCo(int hero)
+	public IEnumerator NotifyServerOfChosenHeroCo(int hero)
 	{
 		WWWForm form = new WWWForm();
 		form.AddField("Hero", hero);
@@ -143,11 +143,11 @@ public partial class LaneSplitterPurchases : ProductHandler
 	}
 	
 	[ContextMenu("Print Item Hashes")]
-	public override void PrintHashes()
+	public void PrintHashes()
 	{
 	}
 		
-	public override void GiveCoinsForRealMoney(string productId, int amount)
+	public void GiveCoinsForRealMoney(string productId, int amount)
 	{
 		doItemBackup = true;
 		AppStore.StoreLocalItem("TotalCoins", amount);
@@ -159,7 +159,7 @@ public partial class LaneSplitterPurchases : ProductHandler
 			CharSelectScreen.GetInstance().storeItemHandler.RefreshUnlockables();
 	}
 	
-	public override void GiveFirstAidKitsForRealMoney(string productId, int amount)
+	public void GiveFirstAidKitsForRealMoney(string productId, int amount)
 	{
 		doItemBackup = true;
 		AppStore.StoreLocalItem("FirstAid01", amount);
@@ -171,7 +171,7 @@ public partial class LaneSplitterPurchases : ProductHandler
 			CharSelectScreen.GetInstance().storeItemHandler.RefreshUnlockables();
 	}
 	
-	public override void PurchaseSucceeded(string productId)
+	public void PurchaseSucceeded(string productId)
 	{	
 		if(productId.ToLower().StartsWith("coins."))
 		{
@@ -209,11 +209,11 @@ public partial class LaneSplitterPurchases : ProductHandler
 		}
 	}
 	
-	public override void PurchaseCancelled(string errorMsg)
+	public void PurchaseCancelled(string errorMsg)
 	{
 	}
 	
-	public override void PurchasesRestored()
+	public void PurchasesRestored()
 	{
 		DeviceUtils.ShowOKAlertDialog("Purchases Restored", "Your Lane Splitter purchase(s) have been restored to the device");
 		
@@ -250,12 +250,12 @@ public partial class LaneSplitterPurchases : ProductHandler
 		return timeSinceSubmitting.TotalMinutes >= 5 || numTransactionsSinceSubmitting >= 5;
 	}
 		
-	public override void StartingTapjoyItemRegistration()
+	public void StartingTapjoyItemRegistration()
 	{
 		tapjoyItems = new HashSet<int>();
 	}
 		
-	public override void RegisterTapjoyItem(string productHash)
+	public void RegisterTapjoyItem(string productHash)
 	{
 		int itemHash = int.Parse(productHash);
 		if(DoesBikeRequirePurchase(itemHash))
@@ -264,7 +264,7 @@ public partial class LaneSplitterPurchases : ProductHandler
 		}
 	}
 		
-	public override void FinishedTapjoyItemRegistration()
+	public void FinishedTapjoyItemRegistration()
 	{
 	}
 

@@ -16,11 +16,11 @@ public class NonMultitouchWheelieButtons : MonoBehaviour {
 	}
 	
 	public void OnFingerUp() {
-		plyr.EndPose( );
+		plyr.EndPoseWheelie( );
 		bikeState.EndPose( );
 	}
 	public void OnFingerOut() {
-		plyr.EndPose( );
+		plyr.EndPoseWheelie( );
 		bikeState.EndPose( );
 	}
 	

@@ -5,12 +5,12 @@ using UnityEngine;
 [Serializable]
 public class RestorePurchases : MonoBehaviour
 {
-    public override void OnFingerUp()
+    public void OnFingerUp()
     {
         AppStore.RestorePurchases();
     }
 
-    public override void Main()
+    public void Main()
     {
     }
 }

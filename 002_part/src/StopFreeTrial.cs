@@ -9,12 +9,12 @@ public class StopFreeTrial : MonoBehaviour
 
     private float nextRefreshTime;
 
-    public override void Awake()
+    public void Awake()
     {
         textMesh = (TextMesh)GetComponent(typeof(TextMesh));
     }
 
-    public override void Refresh()
+    public void Refresh()
     {
         if (!LaneSplitterPurchases.HasChosenFreeHero())
         {
@@ -35,28 +35,28 @@ public class StopFreeTrial : MonoBehaviour
         }
     }
 
-    public override void OnBecameVisible()
+    public void OnBecameVisible()
     {
         Refresh();
     }
 
-    public override System.Collections.IEnumerator OnFingerUp()
+    public System.Collections.IEnumerator OnFingerUp()
     {
         if (FAADNetwork.optedIn)
         {
-            IOSUtils.ShowYesNoAlertDialog("Opt Out", "Do you want to opt out of the free hero promotion?  You can opt back in at any time.");
+            DeviceUtils.ShowYesNoAlertDialog("Opt Out", "Do you want to opt out of the free hero promotion?  You can opt back in at any time.");
         }
         else
         {
-            IOSUtils.ShowYesNoAlertDialog("Opt In", "Do you want to opt back in to the free hero promotion?");
+            DeviceUtils.ShowYesNoAlertDialog("Opt In", "Do you want to opt back in to the free hero promotion?");
         }
 
-        while (IOSUtils.IsAlertDialogShowing())
+        while (DeviceUtils.IsAlertDialogShowing())
         {
             yield return null;
         }
 
-        if (!IOSUtils.GetAlertDialogResult())
+        if (!DeviceUtils.GetAlertDialogResult())
         {
             yield break;
         }
@@ -65,12 +65,12 @@ public class StopFreeTrial : MonoBehaviour
         Refresh();
     }
 
-    public override void OnEnable()
+    public void OnEnable()
     {
         Refresh();
     }
 
-    public override void Main()
+    public void Main()
     {
     }
 }

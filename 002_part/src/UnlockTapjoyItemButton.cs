@@ -14,7 +14,7 @@ public class UnlockTapjoyItemButton : MonoBehaviour
         itemToPurchase = string.Empty;
     }
 
-    public override void OnFingerUp()
+    public void OnFingerUp()
     {
         if (LaneSplitterPurchases.IsBikePurchased(itemToPurchase))
         {
@@ -24,13 +24,13 @@ public class UnlockTapjoyItemButton : MonoBehaviour
         AppStore.SpendTapPoints(itemToPurchase);
     }
 
-    public override void OnUnlocked()
+    public void OnUnlocked()
     {
         StartCoroutine(GarletecUtils.Wiggle(transform));
         charSelector.PlayCharSound(itemToPurchase);
     }
 
-    public override void Main()
+    public void Main()
     {
     }
 }

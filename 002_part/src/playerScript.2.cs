@@ -291,6 +291,12 @@
                 riderAnimations.CrossFade("ThrottleIntro", 0.2f);
         }
 
+        public virtual void StartPoseNoWheelie()
+        {
+            if (hasThrottleAnimation)
+                riderAnimations.CrossFade("ThrottleIntro", 0.2f);
+        }
+
         public virtual void EndPoseWheelie()
         {
             // A target pitch of zero levels the bike.

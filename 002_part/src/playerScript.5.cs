@@ -160,7 +160,7 @@ public partial class playerScript : MonoBehaviour
 		if(longestWheelieDur > longestWheelie)
 			longestWheelie = longestWheelieDur;
 		
-		if(curGameMode == GameMode.Story && endingLevel){
+		if(curGameMode == (int)GameMode.Story && endingLevel){
 			audioSource.clip = levelPassedSound;
 			audioSource.loop = true;
 			audioSource.volume = 1.0f;
@@ -218,7 +218,7 @@ public partial class playerScript : MonoBehaviour
 			StartCoroutine(PossiblyShowStorePopup());
 						
 			SubmitScoreAndAchievements();
-			PlayerSession.MonetizeEvent(MonetizeEventType.GameCompleted);
+			PlayerSession.MonetizeEvent(MonetizeEventType.GameOver);
 			
 			if(witchIsActive)
 			{

@@ -776,7 +776,7 @@ public partial class playerScript : MonoBehaviour
         wheelieStart = GlobalState.time;
         wheelieEndTime = GlobalState.time;
         overheatPercent = 0f;
-        applyFriction = 0f;
+        applyFriction = 0;
         lastCarPassSide = CarPassSide.None;
 
         kryptonTransformStartTime = -5f;

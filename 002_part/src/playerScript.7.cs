@@ -442,6 +442,21 @@ public partial class playerScript : MonoBehaviour
 		slamEffectCachedPos = slamEffect.transform.localPosition;
 	}
 
+	public IEnumerator PlayerDeath(GameObject other, bool bustedDeath)
+	{
+		return new PlayerDeathGenerator(other, bustedDeath, this).GetEnumerator();
+	}
+
+	public IEnumerator GotBusted()
+	{
+		return new PlayerRoutineGenerator(this).GetEnumerator();
+	}
+
+	public IEnumerator PickedUpPumpkin()
+	{
+		return new StartWitchGenerator(this).GetEnumerator();
+	}
+
 	[Serializable]
 	internal sealed class DelayedKudosGenerator : GenericGenerator<WaitForSeconds>
 	{

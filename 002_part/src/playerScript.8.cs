@@ -6,9 +6,9 @@ using Random = UnityEngine.Random;
 
 public partial class playerScript : MonoBehaviour
 {
-    internal sealed partial class gu : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
+    internal sealed partial class PlayerRoutineGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
     {
-        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.gu.BustedEnumerator(acl);
+        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.PlayerRoutineGenerator.BustedEnumerator(player);
         [Serializable]
         internal sealed class BustedEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
         {
@@ -210,11 +210,11 @@ public partial class playerScript : MonoBehaviour
 
                     this.player.crashTime = GlobalState.time;
                     this.player.wheelie = false;
-                    this.player.curWheelieCombo = 0f;
-                    this.player.curJumpCombo = 0f;
-                    this.player.curSlalomCombo = 0f;
-                    this.player.curConeCombo = 0f;
-                    this.player.curGiftCombo = 0f;
+                    this.player.curWheelieCombo = 0;
+                    this.player.curJumpCombo = 0;
+                    this.player.curSlalomCombo = 0;
+                    this.player.curConeCombo = 0;
+                    this.player.curGiftCombo = 0;
                     this.player.inGameScoreObj.SetActive(false);
                     this.player.pauseButton.SetActive(false);
                     this.player.bonusText.gameObject.SetActive(false);
@@ -720,7 +720,7 @@ public partial class playerScript : MonoBehaviour
                 {
                     this.player.StartCoroutine_Auto(this.player.PossiblyShowStorePopup());
                     this.player.SubmitScoreAndAchievements();
-                    PlayerSession.MonetizeEvent(MonetizeEventType.GameEnd);
+                    PlayerSession.MonetizeEvent(MonetizeEventType.GameOver);
                     if (!this.player.witchIsActive)
                     {
                         YieldDefault(1);

@@ -17,103 +17,103 @@ public partial class playerScript : MonoBehaviour
                     case 1:
                         return false;
                     case 2:
-                        afa.audioSource.PlayOneShot(afa.flySound);
-                        afa.StartCoroutine_Auto(afa.KryptonFlashFX(afa.kryptonHeroTransformFX));
-                        afa.achievementUI.ShowAchievement("Superhero");
-                        afa.curGlowEffect.renderer.material = afa.kryptonGlowMaterialGreen;
-                        afa.curGlowEffect.SetActive(true);
-                        afa.inFrenzy = true;
-                        afa.setKryptonFadeTime = false;
-                        afa.globalState.trafficDir.SetNextScenario(true);
-                        afa.kryptonStatus = KryptonStatus.Hero;
-                        afa.FinishWheelie();
-                        afa.riderAnimations.CrossFade("FlyingIntro");
-                        afa.riderAnimations.PlayQueued("FlyingLoop");
-                        afa.inJump = true;
-                        afa.isFlying = true;
-                        afa.carsSlammed = 0;
-                        afa.kryptonTransformStartTime = GlobalState.time;
-                        Music.GetInstance().StartMusic(afa.heroMusic, false, false, 1f);
+                        player.audioSource.PlayOneShot(player.flySound);
+                        player.StartCoroutine_Auto(player.KryptonFlashFX(player.kryptonHeroTransformFX));
+                        player.achievementUI.ShowAchievement("Superhero");
+                        player.curGlowEffect.renderer.material = player.kryptonGlowMaterialGreen;
+                        player.curGlowEffect.SetActive(true);
+                        player.inFrenzy = true;
+                        player.setKryptonFadeTime = false;
+                        player.globalState.trafficDir.SetNextScenario(true);
+                        player.kryptonStatus = KryptonStatus.Hero;
+                        player.FinishWheelie();
+                        player.riderAnimations.CrossFade("FlyingIntro");
+                        player.riderAnimations.PlayQueued("FlyingLoop");
+                        player.inJump = true;
+                        player.isFlying = true;
+                        player.carsSlammed = 0;
+                        player.kryptonTransformStartTime = GlobalState.time;
+                        Music.GetInstance().StartMusic(player.heroMusic, false, false, 1f);
                         break;
                     case 3:
-                        afa.StartCoroutine_Auto(afa.KryptonFlashFX(afa.kryptonVillainTransformFX));
-                        afa.achievementUI.ShowAchievement("SuperVillain");
-                        afa.curGlowEffect.renderer.material = afa.kryptonGlowMaterialBlack;
-                        afa.charRenderer.material = afa.kryptonVillainMaterial;
-                        afa.ragdollRenderer.material = afa.kryptonVillainMaterial;
-                        afa.curGlowEffect.SetActive(true);
-                        afa.riderAnimations.CrossFade("Driving");
-                        afa.kryptonTransformStartTime = GlobalState.time;
-                        afa.helicopterChase = true;
-                        if (afa.helmetEquipped)
+                        player.StartCoroutine_Auto(player.KryptonFlashFX(player.kryptonVillainTransformFX));
+                        player.achievementUI.ShowAchievement("SuperVillain");
+                        player.curGlowEffect.renderer.material = player.kryptonGlowMaterialBlack;
+                        player.charRenderer.material = player.kryptonVillainMaterial;
+                        player.ragdollRenderer.material = player.kryptonVillainMaterial;
+                        player.curGlowEffect.SetActive(true);
+                        player.riderAnimations.CrossFade("Driving");
+                        player.kryptonTransformStartTime = GlobalState.time;
+                        player.helicopterChase = true;
+                        if (player.helmetEquipped)
                         {
-                            afa.helmet.ChangeColor(new Color(0.31f, 0.31f, 0.31f, 1f));
+                            player.helmet.ChangeColor(new Color(0.31f, 0.31f, 0.31f, 1f));
                         }
 
-                        afa.kryptonStatus = KryptonStatus.Villain;
-                        afa.StartCoroutine_Auto(afa.helicopter.StartHelicopter());
-                        afa.carsSlammed = 0;
+                        player.kryptonStatus = KryptonStatus.Villain;
+                        player.StartCoroutine_Auto(player.helicopter.StartHelicopter());
+                        player.carsSlammed = 0;
                         break;
                     default:
-                        if (afa.jumpingCharacterType != JumpingCharacterType.Krypton)
+                        if (player.jumpingCharacterType != JumpingCharacterType.Krypton)
                         {
                             return false;
                         }
 
-                        aex = aez;
-                        if (aex == KryptonStatus.Hero)
+                        targetStatus = curState;
+                        if (targetStatus == KryptonStatus.Hero)
                         {
-                            afa.riderAnimations.Stop();
-                            afa.globalState.FreezeGame(1f);
+                            player.riderAnimations.Stop();
+                            player.globalState.FreezeGame(1f);
                             return Yield(2, new WaitForSeconds(1f));
                         }
 
-                        if (aex == KryptonStatus.Villain)
+                        if (targetStatus == KryptonStatus.Villain)
                         {
-                            afa.riderAnimations.Stop();
-                            afa.globalState.FreezeGame(1f);
+                            player.riderAnimations.Stop();
+                            player.globalState.FreezeGame(1f);
                             return Yield(3, new WaitForSeconds(1f));
                         }
 
-                        if (aex == KryptonStatus.Krypton)
+                        if (targetStatus == KryptonStatus.Krypton)
                         {
-                            if (afa.kryptonStatus == KryptonStatus.Hero || afa.kryptonStatus == KryptonStatus.Villain)
+                            if (player.kryptonStatus == KryptonStatus.Hero || player.kryptonStatus == KryptonStatus.Villain)
                             {
-                                afa.StartCoroutine_Auto(afa.KryptonFlashFX(afa.kryptonHeroTransformFX));
-                                aey = 0;
-                                if (afa.kryptonStatus == KryptonStatus.Hero)
+                                player.StartCoroutine_Auto(player.KryptonFlashFX(player.kryptonHeroTransformFX));
+                                counter = 0;
+                                if (player.kryptonStatus == KryptonStatus.Hero)
                                 {
-                                    aey = 1000;
-                                    afa.riderAnimations.CrossFade("FlyingLand");
-                                    afa.AddScoreEx(aey, Vector3.zero, Vector3.zero, BonusType.Bonus, string.Empty);
-                                    afa.bonusText.StartBonus($"Hero Bonus!\n+{aey}", afa.lanesplitSound, false, 0f);
-                                    afa.globalState.trafficDir.HideAllCars();
+                                    counter = 1000;
+                                    player.riderAnimations.CrossFade("FlyingLand");
+                                    player.AddScoreEx(counter, Vector3.zero, Vector3.zero, BonusType.Bonus, string.Empty);
+                                    player.bonusText.StartBonus($"Hero Bonus!\n+{counter}", player.lanesplitSound, false, 0f);
+                                    player.globalState.trafficDir.HideAllCars();
                                 }
                                 else
                                 {
-                                    aey = 1000 * afa.helicopter.nextDifficulty;
-                                    afa.AddScoreEx(aey, Vector3.zero, Vector3.zero, BonusType.Bonus, string.Empty);
-                                    afa.bonusText.StartBonus($"Helicopter Bonus!\n+{aey}", afa.lanesplitSound, false, 0f);
+                                    counter = 1000 * player.helicopter.nextDifficulty;
+                                    player.AddScoreEx(counter, Vector3.zero, Vector3.zero, BonusType.Bonus, string.Empty);
+                                    player.bonusText.StartBonus($"Helicopter Bonus!\n+{counter}", player.lanesplitSound, false, 0f);
                                 }
 
-                                afa.riderAnimations.CrossFadeQueued("Driving");
-                                afa.kryptonTransformEndTime = GlobalState.time;
+                                player.riderAnimations.CrossFadeQueued("Driving");
+                                player.kryptonTransformEndTime = GlobalState.time;
                             }
 
-                            afa.curGlowEffect.SetActive(false);
-                            afa.charRenderer.material = afa.kryptonDefaultMaterial;
-                            afa.ragdollRenderer.material = afa.kryptonDefaultMaterial;
-                            if (afa.helmetEquipped)
+                            player.curGlowEffect.SetActive(false);
+                            player.charRenderer.material = player.kryptonDefaultMaterial;
+                            player.ragdollRenderer.material = player.kryptonDefaultMaterial;
+                            if (player.helmetEquipped)
                             {
-                                afa.helmet.ChangeColor(Color.green);
+                                player.helmet.ChangeColor(Color.green);
                             }
 
-                            afa.isFlying = false;
-                            afa.inJump = false;
-                            afa.inFrenzy = false;
-                            afa.helicopterChase = false;
-                            afa.SetBonusMeterValue(0f, -1f, 1f, false);
-                            afa.kryptonStatus = KryptonStatus.Krypton;
+                            player.isFlying = false;
+                            player.inJump = false;
+                            player.inFrenzy = false;
+                            player.helicopterChase = false;
+                            player.SetBonusMeterValue(0f, -1f, 1f, false);
+                            player.kryptonStatus = KryptonStatus.Krypton;
                         }
 
                         break;

@@ -48,6 +48,10 @@ public class Admob
     /// returns false, even if Init runs again.
     /// </summary>
     private static bool shuttingDown = false;
+    /// <summary>
+    /// The frame of the last ShowBannerAd call; AdHider leaves a banner shown within the last frames alone.
+    /// </summary>
+    public static int lastCycleUpdateFrame { get; private set; }
 
     public static void Init()
     {
@@ -145,6 +149,7 @@ public class Admob
     
     public static void ShowBannerAd()
     {
+        lastCycleUpdateFrame = Time.frameCount;
         if (initialized && bannerView != null)
         {
             displayingAd = true;

@@ -410,6 +410,12 @@ public class AppStore : MonoBehaviour
 		GetInstance().myProductHandler.SpentTapPoints(amount);
 	}
 	
+	// TapjoyLaneSplitter turns every point into coins as it arrives, so no points are left to spend on an item.
+	public static void SpendTapPoints(string itemId)
+	{
+		SpendTapPointsFailed("You have no " + LaneSplitterPurchases.tapPointCurrencyName + " to spend on " + itemId + ". Use your coins in the store.");
+	}
+	
 	public static void SpendTapPointsFailed(string error)
 	{
 		DeviceUtils.ShowOKAlertDialog("Error", error);

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Action of a playTextMenu button.
+/// </summary>
+public enum ButtonType {
+	Play,
+	Store
+};

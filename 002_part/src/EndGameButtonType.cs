@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Action of a game-over CharacterReselect button.
+/// </summary>
+public enum EndGameButtonType {
+	CharSelect,
+	Store
+};

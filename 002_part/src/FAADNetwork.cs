@@ -1,0 +1,6 @@
+using System;
+
+public static class FAADNetwork
+{
+    public static bool optedIn { get; set; } = true;
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Action of a MiscButtonFunctions button.
+/// </summary>
+public enum MiscButtonFunctionType {
+	GetMoreCoins,
+	ViewFeaturedApp
+};

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Kinds of position transition effect.
+/// </summary>
+public enum PositionEffectType {
+	Scroll,
+	PingPong
+};

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Kinds of rotation transition effect.
+/// </summary>
+public enum RotationEffectType {
+	PingPong,
+	Lerp
+};

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Kinds of scale transition effect.
+/// </summary>
+public enum ScaleEffectType {
+	SquishAndStretch,
+	Lerp
+};

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Which items of a scenario count for the slalom bonus.
+/// </summary>
+public enum ScenarioSlalomType {
+	None,
+	All,
+	CarsOnly,
+	ObjectsOnly
+};

@@ -1,0 +1,9 @@
+public enum ScoreSubmitStatus {
+	None,
+	WaitingForSessionId,
+	GotSessionId,
+	ErrorGettingSessionId,
+	Submitting,
+	Success,
+	SubmitError
+};

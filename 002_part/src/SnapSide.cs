@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Edge or corner SnapToEdge snaps to.
+/// </summary>
+public enum SnapSide {
+	TopLeft,
+	Left,
+	BottomLeft,
+	Bottom,
+	BottomRight,
+	Right,
+	TopRight,
+	Top
+};

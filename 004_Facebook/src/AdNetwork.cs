@@ -1,0 +1,8 @@
+public enum AdNetwork
+{
+	None,
+	Admob,
+	Tapjoy,
+	Kiip,
+	UnityAds
+}

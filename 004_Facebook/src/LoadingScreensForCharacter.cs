@@ -1,0 +1,6 @@
+[System.Serializable]
+public class LoadingScreensForCharacter
+{
+	public string charName;
+	public string[] loadingScreenNames;
+}

@@ -1,0 +1,9 @@
+public enum MonetizeEventType
+{
+	StartingUp,
+	LoadingMenu,
+	LoadingGame,
+	GameOver,
+	CharReselect,
+	ExitStore
+}

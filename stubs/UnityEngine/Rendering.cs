@@ -1,0 +1,223 @@
+// Stand-in for the Unity engine: rendering, text, GUI, audio, animation and particles as plain state (nothing is drawn or played).
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+    public enum TextureWrapMode { Repeat, Clamp }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAlignment { Left, Center, Right }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum AnimationBlendMode { Blend, Additive }
+
+    public class Texture : Object
+    {
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+        public TextureWrapMode wrapMode { get; set; }
+        public FilterMode filterMode { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
+        public byte[] data { get; private set; }
+        public bool LoadImage(byte[] bytes) { data = bytes; return true; }
+    }
+
+    public class Shader : Object { }
+
+    public class Material : Object
+    {
+        readonly Dictionary<string, object> properties = new Dictionary<string, object>();
+        public Material() { }
+        public Material(Material source) { foreach (var p in source.properties) properties[p.Key] = p.Value; name = source.name; }
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return Get<Texture>("_MainTex"); } set { properties["_MainTex"] = value; } }
+        public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+        public Vector2 mainTextureScale { get { return Get("_MainTex.scale", Vector2.one); } set { properties["_MainTex.scale"] = value; } }
+        public void SetColor(string property, Color value) { properties[property] = value; }
+        public Color GetColor(string property) { return Get(property, Color.white); }
+        public void SetFloat(string property, float value) { properties[property] = value; }
+        public float GetFloat(string property) { return Get(property, 0f); }
+        public void SetTextureOffset(string property, Vector2 offset) { properties[property + ".offset"] = offset; }
+        public Vector2 GetTextureOffset(string property) { return Get(property + ".offset", Vector2.zero); }
+        T Get<T>(string key, T fallback = default) { return properties.TryGetValue(key, out object v) && v is T t ? t : fallback; }
+    }
+
+    public class Renderer : Component
+    {
+        Material shared, own;
+        bool on = true;
+        public bool enabled { get { return on; } set { on = value; } }
+        public bool isVisible { get { return on && gameObject.activeInHierarchy; } }
+        public bool castShadows { get; set; }
+        public bool receiveShadows { get; set; }
+        public Material sharedMaterial { get { return shared; } set { shared = value; own = null; } }
+        public Material material
+        {
+            get { return own ?? (own = shared == null ? new Material() : new Material(shared)); }
+            set { shared = own = value; }
+        }
+        public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
+        public Bounds bounds { get { return Physics.WorldBounds(transform, Vector3.zero, Vector3.one); } }
+    }
+
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+    public class TrailRenderer : Renderer { public float time { get; set; } }
+    public class Projector : Behaviour { public Material material { get; set; } }
+    public class Light : Behaviour { public Color color { get; set; } public float intensity { get; set; } = 1f; }
+
+    public class Font : Object
+    {
+        public bool HasCharacter(char c) { return c >= ' ' && c <= '~'; }
+    }
+
+    public class TextMesh : Component
+    {
+        public string text { get; set; } = "";
+        public Color color { get; set; } = Color.white;
+        public Font font { get; set; }
+        public float characterSize { get; set; } = 1f;
+        public int fontSize { get; set; }
+        public TextAnchor anchor { get; set; }
+        public TextAlignment alignment { get; set; }
+    }
+
+    public class GUIElement : Behaviour { }
+    public class GUIText : GUIElement
+    {
+        public string text { get; set; } = "";
+        public Color color { get; set; } = Color.white;
+        public Font font { get; set; }
+        public Material material { get; set; } = new Material();
+        public Vector2 pixelOffset { get; set; }
+        public TextAnchor anchor { get; set; }
+    }
+    public class GUITexture : GUIElement
+    {
+        public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
+        public Texture texture { get; set; }
+        public Rect pixelInset { get; set; }
+    }
+
+    public class GUIStyleState { public Color textColor; }
+    public class GUIStyle { public Font font; public int fontSize; public TextAnchor alignment; public GUIStyleState normal = new GUIStyleState(); }
+    public class GUISkin : Object { public GUIStyle label = new GUIStyle(); public GUIStyle button = new GUIStyle(); public Font font; }
+
+    public static class GUI
+    {
+        public static GUISkin skin { get; set; } = new GUISkin();
+        public static void Label(Rect position, string text) { Host.Drawn.Add(text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Host.Drawn.Add(text); }
+        public static bool Button(Rect position, string text) { Host.Drawn.Add(text); return false; }
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontal, GUIStyle vertical) { return scrollPosition; }
+        public static void EndScrollView() { }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; set; }
+    }
+
+    public class AudioSource : Behaviour
+    {
+        float startedAt = float.NegativeInfinity;
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public bool playOnAwake { get; set; } = true;
+        public float time { get; set; }
+        public bool isPlaying { get { return clip != null && (loop ? startedAt > float.NegativeInfinity : Time.realtimeSinceStartup - startedAt < clip.length); } }
+        public void Play() { startedAt = Time.realtimeSinceStartup; }
+        public void Play(ulong delay) { Play(); }
+        public void PlayOneShot(AudioClip clip) { }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void Stop() { startedAt = float.NegativeInfinity; }
+        public void Pause() { startedAt = float.NegativeInfinity; }
+    }
+
+    public class AnimationClip : Object
+    {
+        public float length { get; set; }
+        public WrapMode wrapMode { get; set; }
+    }
+
+    public class AnimationState
+    {
+        internal float startedAt = float.NegativeInfinity;
+        public string name { get; internal set; }
+        public AnimationClip clip { get; internal set; }
+        public float speed { get; set; } = 1f;
+        public float weight { get; set; }
+        public float time { get; set; }
+        public int layer { get; set; }
+        public bool enabled { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public AnimationBlendMode blendMode { get; set; }
+        public float length { get { return clip != null ? clip.length : 0f; } }
+        public float normalizedTime { get { return length > 0f ? time / length : 1f; } set { time = value * length; } }
+        internal bool Playing { get { return startedAt > float.NegativeInfinity && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.ClampForever || Time.time - startedAt < length); } }
+    }
+
+    public class Animation : Behaviour, System.Collections.IEnumerable
+    {
+        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+        public AnimationClip clip { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public bool playAutomatically { get; set; } = true;
+        public AnimationState this[string name] { get { return states.TryGetValue(name, out AnimationState s) ? s : null; } }
+        public bool isPlaying { get { return states.Values.Any(s => s.Playing); } }
+        public System.Collections.IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
+
+        public void AddClip(AnimationClip clip, string name) { states[name] = new AnimationState { name = name, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default }; }
+        public bool IsPlaying(string name) { return this[name] != null && this[name].Playing; }
+        public bool Play() { return clip != null && Play(clip.name); }
+        public bool Play(string name)
+        {
+            AnimationState s = this[name];
+            if (s == null) return false;
+            foreach (AnimationState other in states.Values) if (other.layer == s.layer) other.startedAt = float.NegativeInfinity;
+            s.startedAt = Time.time;
+            s.time = 0f;
+            s.enabled = true;
+            return true;
+        }
+        public void CrossFade(string name) { Play(name); }
+        public void CrossFade(string name, float fadeLength) { Play(name); }
+        public void Blend(string name) { if (this[name] != null) this[name].startedAt = Time.time; }
+        public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
+        public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
+        public void Stop() { foreach (AnimationState s in states.Values) s.startedAt = float.NegativeInfinity; }
+        public void Stop(string name) { if (this[name] != null) this[name].startedAt = float.NegativeInfinity; }
+    }
+
+    public class ParticleSystem : Component
+    {
+        public bool enableEmission { get; set; } = true;
+        public float emissionRate { get; set; }
+        public float startSize { get; set; } = 1f;
+        public bool isPlaying { get; private set; }
+        public void Play(bool withChildren = true) { isPlaying = true; }
+        public void Stop(bool withChildren = true) { isPlaying = false; }
+        public void Clear() { }
+        public void Emit(int count) { }
+    }
+
+    public class ParticleEmitter : Component
+    {
+        public bool emit { get; set; }
+        public bool enabled { get; set; } = true;
+        public float minEmission { get; set; }
+        public float maxEmission { get; set; }
+        public void Emit() { }
+        public void ClearParticles() { }
+    }
+}
