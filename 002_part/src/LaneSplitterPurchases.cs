@@ -54,7 +54,7 @@ public partial class LaneSplitterPurchases : ProductHandler
 
 	static public int ProductIdToHash(string productName)
 	{
-		return productName.ToLower().GetHashCode();
+		return StringHash.Of(productName.ToLower());
 	}
 	
 	public void NotifyServerOfChosenHero(int hero)
@@ -286,5 +286,6 @@ public partial class LaneSplitterPurchases : ProductHandler
 	public void Start()
 	{
 		myInstance = this;
+		chosenFreeHero = PlayerPrefs.GetString("ChosenHero", String.Empty);
 	}
 }

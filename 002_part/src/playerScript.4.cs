@@ -398,7 +398,7 @@ public partial class playerScript : MonoBehaviour
         {
             if (this.iscore > this.hiScore)
                 this.hiScore = this.iscore;
-            this.StartCoroutine_Auto(this.globalScoreHandler.SubmitScore(this.iscore, (int)this.playTime, UnityBuiltins.parseInt(this.longestWheelieDur), this.hiScore, BikeSettings.GetBikeSettingsName().ToLower().GetHashCode(), UnityBuiltins.parseInt(this.longestWheelie), false));
+            this.StartCoroutine_Auto(this.globalScoreHandler.SubmitScore(this.iscore, (int)this.playTime, UnityBuiltins.parseInt(this.longestWheelieDur), this.hiScore, StringHash.Of(BikeSettings.GetBikeSettingsName().ToLower()), UnityBuiltins.parseInt(this.longestWheelie), false));
             if (this.canJump && this.jumpingCharacterType == JumpingCharacterType.Megan)
             {
                 PlayerPrefs.SetInt("MeganSemisJumped", this.meganSemisJumped);

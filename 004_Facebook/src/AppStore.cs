@@ -75,7 +75,7 @@ public class AppStore : MonoBehaviour
 		}
 		
 		PlayerPrefs.SetString(ITEMS_PREF, itemsString);
-		PlayerPrefs.SetInt(ITEMS_HASH_PREF, itemsString.GetHashCode() ^ MAGIC2);
+		PlayerPrefs.SetInt(ITEMS_HASH_PREF, StringHash.Of(itemsString) ^ MAGIC2);
 		
 		PlayerPrefs.SetInt(NUM_TRANSACTIONS_PREF, PlayerPrefs.GetInt(NUM_TRANSACTIONS_PREF, 0) + numPendingTransactions);
 		numPendingTransactions = 0;
@@ -205,7 +205,7 @@ public class AppStore : MonoBehaviour
 			{
 				string itemsString = www.text.Substring(7);
 				PlayerPrefs.SetString(ITEMS_PREF, itemsString);
-				PlayerPrefs.SetInt(ITEMS_HASH_PREF, itemsString.GetHashCode() ^ MAGIC2);
+				PlayerPrefs.SetInt(ITEMS_HASH_PREF, StringHash.Of(itemsString) ^ MAGIC2);
 				ReadLocalItemsFromPlayerPrefs();
 				DeviceUtils.ShowOKAlertDialog("Items Restored", "Your Lane Splitter items have been restored to this device");
 				PlayerPrefs.SetInt(ITEMS_WERE_RESTORED_PREF, 1);
@@ -264,7 +264,7 @@ public class AppStore : MonoBehaviour
 		string itemsString = PlayerPrefs.GetString(ITEMS_PREF, "");
 		int hash = PlayerPrefs.GetInt(ITEMS_HASH_PREF, 0);
 		
-		if(hash != (itemsString.GetHashCode() ^ MAGIC2))
+		if(hash != (StringHash.Of(itemsString) ^ MAGIC2))
 		{
 			PlayerPrefs.SetString(ITEMS_PREF, "");
 			return;
@@ -360,7 +360,7 @@ public class AppStore : MonoBehaviour
 	
 	public static int LocalItemIdToInt(string itemId)
 	{
-		return itemId.ToLower().GetHashCode();
+		return StringHash.Of(itemId.ToLower());
 	}
 	
 	public static int GetUpgradeLevel(string itemPrefix, int maxLevel)
@@ -423,6 +423,7 @@ public class AppStore : MonoBehaviour
 	
 	public static void RestorePurchases()
 	{
+		QueryPurchases();
 	}
 	
 	public void PurchasesRestored()

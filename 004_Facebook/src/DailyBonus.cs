@@ -122,7 +122,7 @@ public class DailyBonus : MonoBehaviour
 		int dailyBonusHash = PlayerPrefs.GetInt(DAILY_BONUS_HASH, 0);
 		
 		// Check hash.
-		if ((curDailyBonusData.GetHashCode() ^ DBH_MAGIC) == dailyBonusHash)
+		if ((StringHash.Of(curDailyBonusData) ^ DBH_MAGIC) == dailyBonusHash)
 		{
 			// No tampering found.  Try reading the trial data.
 			string[] dailyBonusData = curDailyBonusData.Split(new char[] {'.'});
@@ -149,7 +149,7 @@ public class DailyBonus : MonoBehaviour
 		string dailyBonusData = lastDayPlayed + "." + daysPlayedInRow;
 
 		PlayerPrefs.SetString(DAILY_BONUS_KEY, dailyBonusData);
-		PlayerPrefs.SetInt(DAILY_BONUS_HASH, dailyBonusData.GetHashCode() ^ DBH_MAGIC);
+		PlayerPrefs.SetInt(DAILY_BONUS_HASH, StringHash.Of(dailyBonusData) ^ DBH_MAGIC);
 	}
 #endregion /// 
 #endregion /// 

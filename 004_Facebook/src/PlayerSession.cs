@@ -408,7 +408,7 @@ public class PlayerSession : MonoBehaviour
 	private void LoadServerVarsFromPrefs () {
 		string s = PlayerPrefs.GetString (SERVER_CONFIG_PREF);
 		int hash = PlayerPrefs.GetInt (SERVER_CONFIG_HASH_PREF) ^ SCH_MAGIC;
-		if (hash == s.GetHashCode ()) {
+		if (hash == StringHash.Of(s)) {
 			ServerConfig sc = JSON.ToObjectSafe<ServerConfig>(s);
 			if (sc != null) {
 				config = sc;
@@ -418,7 +418,7 @@ public class PlayerSession : MonoBehaviour
 		}
 		s = PlayerPrefs.GetString (SERVER_TRIAL_PREF);
 		hash = PlayerPrefs.GetInt (SERVER_TRIAL_HASH_PREF) ^ SCH_MAGIC;
-		if (hash == s.GetHashCode ()) {
+		if (hash == StringHash.Of(s)) {
 			TrialConfig t = JSON.ToObjectSafe<TrialConfig>(s);
 			trial = t;
 		}
@@ -429,12 +429,12 @@ public class PlayerSession : MonoBehaviour
 		if (config != null) {
 			var configString = JSON.ToJSONString (config, false);
 			PlayerPrefs.SetString(SERVER_CONFIG_PREF, configString);
-			PlayerPrefs.SetInt(SERVER_CONFIG_HASH_PREF, configString.GetHashCode () ^ SCH_MAGIC);
+			PlayerPrefs.SetInt(SERVER_CONFIG_HASH_PREF, StringHash.Of(configString) ^ SCH_MAGIC);
 			PlayerSession.config = config;
 		}
 		var trialString = JSON.ToJSONString (trial, false);
 		PlayerPrefs.SetString(SERVER_TRIAL_PREF, trialString);
-		PlayerPrefs.SetInt(SERVER_TRIAL_HASH_PREF, trialString.GetHashCode () ^ SCH_MAGIC);
+		PlayerPrefs.SetInt(SERVER_TRIAL_HASH_PREF, StringHash.Of(trialString) ^ SCH_MAGIC);
 		PlayerSession.trial = trial;
 		PlayerPrefs.Save();
 	}

@@ -69,6 +69,19 @@ namespace UnityEngine
             for (float t = 0f; t < seconds; t += deltaTime) Step(deltaTime);
         }
 
+        // Runs frames until done() holds or realSeconds of wall time pass (for answers that come over the network).
+        public static bool RunUntil(Func<bool> done, float realSeconds = 10f, float deltaTime = 1f / 30f)
+        {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            while (!done())
+            {
+                if (clock.Elapsed.TotalSeconds > realSeconds) return false;
+                Step(deltaTime);
+                System.Threading.Thread.Sleep(2);
+            }
+            return true;
+        }
+
         public static void Touch(int fingerId, Vector2 position, TouchPhase phase, Vector2 delta = default)
         {
             Input.next.Add(new Touch { fingerId = fingerId, position = position, phase = phase, deltaPosition = delta, tapCount = 1 });

@@ -116,6 +116,7 @@ namespace UnityEngine
         internal Component AddComponentInternal(Type type)
         {
             var c = (Component)Activator.CreateInstance(type, true);
+            World.FillSerialized(c, 0);
             c.owner = this;
             components.Add(c);
             return c;

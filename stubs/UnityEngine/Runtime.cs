@@ -256,6 +256,39 @@ namespace UnityEngine
             return fieldCache[type] = list.ToArray();
         }
 
+        // As the engine's serializer leaves them: serialized strings, arrays, lists and plain [Serializable]
+        // objects of a script are never null (references to engine objects stay null).
+        internal static void FillSerialized(object target, int depth)
+        {
+            Type type = target.GetType();
+            if (depth > 6 || type.Assembly == typeof(Object).Assembly) return;
+            foreach (FieldInfo f in CopiedFields(type))
+            {
+                object v = f.GetValue(target);
+                Type t = f.FieldType;
+                if (v == null) f.SetValue(target, v = NewSerialized(t));
+                if (v is Array arr && IsPlainSerializable(t.GetElementType()))
+                    for (int i = 0; i < arr.Length; i++) if (arr.GetValue(i) == null) arr.SetValue(NewSerialized(t.GetElementType()), i);
+                if (v != null && IsPlainSerializable(t)) FillSerialized(v, depth + 1);
+                if (v is Array items && IsPlainSerializable(t.GetElementType()))
+                    foreach (object item in items) FillSerialized(item, depth + 1);
+            }
+        }
+
+        static bool IsPlainSerializable(Type t)
+        {
+            return t.IsClass && t.IsSerializable && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
+                && t != typeof(string) && !t.IsArray && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null;
+        }
+
+        static object NewSerialized(Type t)
+        {
+            if (t == typeof(string)) return "";
+            if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
+            if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
+            return IsPlainSerializable(t) ? Activator.CreateInstance(t) : null;
+        }
+
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
         {
             foreach (FieldInfo f in CopiedFields(src.GetType())) f.SetValue(dst, Remap(f.GetValue(src), map, 0));
