@@ -53,6 +53,7 @@ public class NewsButton : MonoBehaviour
 	{
 		PlayerPrefs.SetString("WebViewURL", newsUrl);
 		PlayerPrefs.SetInt("ShowWebView", 1);
+		Application.OpenURL(newsUrl);
 		newsShowing = true;
 			
 		PlayerPrefs.SetInt("HasReadNews", 1);

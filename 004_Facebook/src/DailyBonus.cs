@@ -101,7 +101,11 @@ public class DailyBonus : MonoBehaviour
 	private static void CheckDaysInRow()
 	{
 		int curDay = DailyTrial.GetCurrentDay();
-		if (curDay == (lastDayPlayed+1))
+		if (curDay == lastDayPlayed)
+		{
+			// bonus already collected today
+		}
+		else if (curDay == (lastDayPlayed+1))
 		{
 			// consecutive day
 		}

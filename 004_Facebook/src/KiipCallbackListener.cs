@@ -28,7 +28,7 @@ public class KiipCallbackListener : MonoBehaviour
     void Awake()
     {
         // attach object reference to callback implementation
-        callbackProcessor = (KiipCallbackInterface)GameObject.Find("KiipCallbackProcessor").GetComponent ("KiipCallbackInterface");
+        callbackProcessor = (KiipCallbackInterface)GameObject.Find("KiipCallbackProcessor").GetComponent (typeof(KiipCallbackInterface));
 
         // build a string array with the native code data delimiter string, 
         // pass this string to split native code strings

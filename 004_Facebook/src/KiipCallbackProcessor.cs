@@ -34,16 +34,16 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
         {
             Kiip.ShowLatestPromos();
         }
-        startup = false;
+        KiipLaneSplitterEvents.startup = false;
     }
 
     public bool ShouldShowPromo()
     {
-        if (suppressNotifications)
+        if (KiipLaneSplitterEvents.suppressNotifications)
         {
             return false;
         }
-        if (startup)
+        if (KiipLaneSplitterEvents.startup)
         {
             return true;
         }
@@ -82,7 +82,7 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
     {
         Debug.Log("OnUnlockAchievement rewardId=" + rewardId + " title=" + title + " message=" + message + " position=" + position);
 
-        if (suppressNotifications || notificationShowing)
+        if (KiipLaneSplitterEvents.suppressNotifications || KiipLaneSplitterEvents.notificationShowing)
         {
             pendingAchievement = true;
         }
@@ -103,7 +103,7 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
     {
         Debug.Log("OnSaveLeaderboard rewardId=" + rewardId + " title=" + title + " message=" + message + " position=" + position);
 
-        if (suppressNotifications || notificationShowing)
+        if (KiipLaneSplitterEvents.suppressNotifications || KiipLaneSplitterEvents.notificationShowing)
         {
             pendingLeaderboard = true;
         }
@@ -122,7 +122,7 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
     /// </remarks> 
     public static void ShowPendingNotification()
     {
-        if (suppressNotifications)
+        if (KiipLaneSplitterEvents.suppressNotifications)
         {
             // do not interrupt
             return;
@@ -183,10 +183,10 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
     {
         Debug.Log("OnSwarm leaderboardId=" + leaderboardId);
 
-        currentLeaderboard = leaderboardId;
+        KiipLaneSplitterEvents.currentLeaderboard = leaderboardId;
 
         // set this to alert the auto close of the character menu to start game
-        swarmActivated = true;
+        KiipLaneSplitterEvents.swarmActivated = true;
         GameObject charScreen = GameObject.Find("CharSelectScreen(Clone)");
         if (charScreen == null)
         {
@@ -230,7 +230,7 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
     {
         Debug.Log("OnNotificationDidShow rewardId=" + rewardId);
 
-        notificationShowing = true;
+        KiipLaneSplitterEvents.notificationShowing = true;
     }
 
     /// <summary>
@@ -256,7 +256,7 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
     {
         Debug.Log("OnNotificationDidDismiss rewardId=" + rewardId);
 
-        notificationShowing = false;
+        KiipLaneSplitterEvents.notificationShowing = false;
 
         ShowPendingNotification();
     }
@@ -276,8 +276,8 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
     {
         Debug.Log("OnFullscreenDidShow rewardId=" + rewardId);
 
-        fullscreenShowing = true;
-        notificationShowing = true;
+        KiipLaneSplitterEvents.fullscreenShowing = true;
+        KiipLaneSplitterEvents.notificationShowing = true;
 
         GameObject gameScene = GameObject.Find("GameScene");
         if (gameScene != null)
@@ -308,8 +308,8 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
     {   
         Debug.Log("OnFullscreenDidDismiss rewardId=" + rewardId);
         
-        fullscreenShowing = false;
-        notificationShowing = false;
+        KiipLaneSplitterEvents.fullscreenShowing = false;
+        KiipLaneSplitterEvents.notificationShowing = false;
 
         ShowPendingNotification();
     }

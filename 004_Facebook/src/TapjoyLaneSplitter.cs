@@ -62,6 +62,7 @@ public class TapjoyLaneSplitter : MonoBehaviour
         if (_instance != null)
         {
             UnityEngine.Object.Destroy(this);
+            return;
         }
         _instance = this;
     }

@@ -278,7 +278,7 @@ namespace UnityEngine
         static bool IsPlainSerializable(Type t)
         {
             return t.IsClass && t.IsSerializable && !t.IsAbstract && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t)
-                && t != typeof(string) && !t.IsArray && t.Assembly != typeof(object).Assembly && t.GetConstructor(Type.EmptyTypes) != null;
+                && t != typeof(string) && !t.IsArray && t.Assembly != typeof(object).Assembly;
         }
 
         static object NewSerialized(Type t)
@@ -286,7 +286,8 @@ namespace UnityEngine
             if (t == typeof(string)) return "";
             if (t.IsArray) return Array.CreateInstance(t.GetElementType(), 0);
             if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(t);
-            return IsPlainSerializable(t) ? Activator.CreateInstance(t) : null;
+            if (!IsPlainSerializable(t)) return null;
+            return t.GetConstructor(Type.EmptyTypes) != null ? Activator.CreateInstance(t) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
         }
 
         static void CopyFields(object src, object dst, Dictionary<object, object> map)
@@ -368,7 +369,7 @@ namespace UnityEngine
                 args[0] = arg == null ? (p.IsValueType ? Activator.CreateInstance(p) : null) : p.IsInstanceOfType(arg) ? arg : Convert.ChangeType(arg, p);
             }
             try { return m.Invoke(target, args); }
-            catch (TargetInvocationException e) { throw e.InnerException; }
+            catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
         }
 
         // Calls a message the way the engine does: a failure is logged, an IEnumerator result runs as a coroutine.

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 // A fresh start of the program: an empty world and empty prefs, the game's static state of an earlier test
-// set back, then scene 0 as the start builds it.
+// set back, then scene 0 as the start builds it, run until the menu level is loaded.
 static class Fresh
 {
 	public static Loader Start(bool withServer = false)
@@ -18,7 +18,9 @@ static class Fresh
 		PlayerSession.config = new PlayerSession.ServerConfig();
 		PlayerSession.trial = new PlayerSession.TrialConfig();
 		DeviceUtils.dialogShowing = false;
-		return Scene0.Build();
+		Loader loader = Scene0.Build();
+		Host.RunUntil(() => Application.loadedLevel == 1);
+		return loader;
 	}
 
 	// A fresh start with the game server, once the first-run item restore has been answered.
