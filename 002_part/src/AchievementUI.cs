@@ -173,6 +173,13 @@ public class AchievementUI : MonoBehaviour
 
     public virtual void ShowAchievement(string achievementId)
     {
+        AchievementDesc achievement;
+        if (!this.achievementDict.TryGetValue(achievementId, out achievement) || achievement.disabled || achievement.completed)
+        {
+            return;
+        }
+        achievement.completed = true;
+        StartCoroutine_Auto(this.ShowLocalAchievement(achievement));
     }
 
     public virtual IEnumerator ShowLocalAchievement(AchievementDesc achievement)
@@ -197,7 +204,6 @@ public class AchievementUI : MonoBehaviour
 
     public virtual void ReportCompletedAchievements()
     {
-        AchievementDesc kiipAchievement = null;
         AchievementDesc[] descs = this.achievementDescs;
         for (int index = 0; index < descs.Length; index++)
         {
@@ -211,7 +217,7 @@ public class AchievementUI : MonoBehaviour
             // while this component's GameObject still exists.
             if (a.isKiipAchievement && !a.didReportToKiip)
             {
-                kiipAchievement = a;
+                AchievementDesc kiipAchievement = a;
                 PlayerSession.SaveKiipMoment(a.achievementId, delegate
                 {
                     if (this.gameObject)

@@ -218,7 +218,7 @@ static class MenuScene
 		Button<OptionToggle>("Sound", o, -5, 2.5f, t => t.playerPref = "SoundOn").gameObject.AddComponent<SoundOptionOnOff>();
 		Button<OptionArray>("Controls", o, -3.5f, 2.5f, a => { a.playerPref = "ControlScheme"; a.displayStrings = new[] { "Tilt", "Touch", "Swipe" }; });
 		Button<RestoreDefaults>("RestoreDefaults", o, -2, 2.5f);
-		Button<NameField>("Name", o, -6.5f, 1);
+		Button<NameField>("Name", o, -6.5f, 1).GetComponent<TextMesh>().font = new Font();
 		Button<ClearPlayerPrefsOnFingerUp>("ClearPrefs", o, -0.5f, 2.5f);
 	}
 

@@ -142,4 +142,119 @@ public class MenuTests
 		Assert.True(like.fbConnectButton.activeSelf);
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void OptionsWriteTheirPrefsRestoreTheirDefaultsTakeTheNameAndResetScoresOrAllPrefs()
+	{
+		MenuScene.Start();
+		MenuScene.Tap("Volume");
+		Assert.Equal(0.5f, PlayerPrefs.GetFloat("VolumePercent"), 2);
+		Assert.Equal(0.5f, AudioListener.volume, 2);
+		MenuScene.Tap("Sound");
+		MenuScene.Tap("Controls");
+		Assert.Equal(new[] { 0, 1 }, new[] { PlayerPrefs.GetInt("SoundOn"), PlayerPrefs.GetInt("ControlScheme") });
+		Assert.Equal(new[] { "Off", "Touch" }, new[] { MenuScene.Find<TextMesh>("Sound").text, MenuScene.Find<TextMesh>("Controls").text });
+		Assert.Equal(0f, AudioListener.volume);
+		MenuScene.Tap("RestoreDefaults");
+		Assert.Equal(new[] { 1, 0 }, new[] { PlayerPrefs.GetInt("SoundOn"), PlayerPrefs.GetInt("ControlScheme") });
+		Assert.Equal(1f, PlayerPrefs.GetFloat("VolumePercent"));
+		Assert.Equal(1f, AudioListener.volume);
+
+		MenuScene.Tap("Name");
+		Host.Keyboard(" Ann|Lee ", false);
+		Host.Step();
+		Host.Keyboard(MenuScene.Find<TextMesh>("Name").text);
+		Host.Step();
+		Assert.Equal("Ann.Lee", PlayerPrefs.GetString("Player Name"));
+
+		PlayerPrefs.SetInt("Score1", 900);
+		MenuScene.Tap("ResetScores");
+		Assert.Equal("Really Reset?", EtceteraAndroid.lastDialog.title);
+		Fresh.Answer("No");
+		Host.Step();
+		Assert.True(PlayerPrefs.HasKey("Score1"));
+		MenuScene.Tap("ResetScores");
+		Fresh.Answer("Yes");
+		Host.Step();
+		Assert.False(PlayerPrefs.HasKey("Score1"));
+
+		AppStore.StoreLocalItem("TotalCoins", 100);
+		MenuScene.Tap("ClearPrefs");
+		Assert.False(PlayerPrefs.HasKey("Player Name"));
+		Assert.Equal(0, AppStore.GetLocalItem("TotalCoins"));
+		Assert.Empty(Host.Errors);
+	}
+
+	// Another player's score on the score server, sent the way the game sends one.
+	static void SubmitScore(string name, int score, int wheelieSeconds)
+	{
+		WWW session = new WWW("http://scores.example/getuniqueid.php");
+		Host.RunUntil(() => session.isDone);
+		WWWForm form = new WWWForm();
+		form.AddField("gameId", session.text);
+		form.AddField("userId", name + "-device");
+		form.AddField("name", name);
+		form.AddField("score", score);
+		form.AddField("state1", wheelieSeconds);
+		WWW submit = new WWW("http://scores.example/submitscore.php", form);
+		Host.RunUntil(() => submit.isDone);
+	}
+
+	[Fact]
+	public void StatsShowLocalGlobalGameCenterAndFacebookScoresByTypeAndTheLifetimeStats()
+	{
+		MenuScene.Start(true);
+		SubmitScore("Zed", 4321, 65);
+		PlayerPrefs.SetInt("Score1", 900);
+		PlayerPrefs.SetString("PlayerName1", "Ann");
+		PlayerPrefs.SetInt("BestJump", 250);
+		MenuScene.Tap("ShowStats");
+		Host.Run(0.2f);
+		Assert.Equal(new[] { "1. Ann", "900" }, Host.Drawn);
+
+		MenuScene.Tap("GlobalTab");
+		Assert.True(Host.RunUntil(() => Host.Drawn.Contains("4321")));
+		MenuScene.Tap("ScoreType");
+		Assert.Equal("Longest Wheelies", MenuScene.Find<TextMesh>("ScoreType").text);
+		Assert.True(Host.RunUntil(() => Host.Drawn.Contains(GarletecUtils.FormatTime(65))));
+		MenuScene.Tap("GameCenterTab");
+		Assert.Contains("Not available", Host.Drawn);
+		MenuScene.Tap("FacebookTab");
+		Assert.Contains("Not connected.", Host.Drawn);
+		MenuScene.Tap("StatsTab");
+		Assert.Equal("250pts", Host.Drawn[Host.Drawn.IndexOf("Best Jump") + 1]);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void AnAchievementReachedInARunShowsItsBannerOnceAndIsReportedOnce()
+	{
+		Fresh.Start();
+		AchievementUI ui = SceneObjects.Make<AchievementUI>("AchievementUI", a => {
+			a.gameObject.AddComponent<UIScrollingElement>().scrollOnStart = false;
+			a.achievementDescs = new[] {
+				new AchievementDesc { achievementId = "Pass500", achievementTitle = "Passed 500 cars", isKiipAchievement = true },
+				new AchievementDesc { achievementId = "Wheelie5", achievementTitle = "Wheelie 5 s", isKiipAchievement = true },
+				new AchievementDesc { achievementId = "Slalom", achievementTitle = "Slalom", disabled = true } };
+		});
+		Host.Run(60f);
+		Kiip.savedMoments.Clear();
+		ui.ShowAchievement("Pass500");
+		ui.ShowAchievement("Pass500");
+		ui.ShowAchievement("Slalom");
+		Host.Run(1f);
+		Assert.Equal("Passed 500 cars", ui.titleText.text);
+		Assert.True(ui.bg.activeSelf);
+		Host.Run(5f);
+		Assert.False(ui.bg.activeSelf);
+
+		ui.ShowAchievement("Wheelie5");
+		for (int i = 0; i < 2; i++)
+		{
+			ui.ReportCompletedAchievements();
+			Host.Step();
+		}
+		Assert.Equal(new[] { "Pass500", "Wheelie5" }, Kiip.savedMoments.Select(m => m.momentId));
+		Assert.Equal(new[] { true, true, false }, ui.achievementDescs.Select(a => a.completed));
+	}
 }
