@@ -45,7 +45,8 @@ public class BikeInventoryController : MonoBehaviour {
 	// false until we initalize our ui bikes
 	private bool spawnedUi = false;
 
-	private GameMode curGameMode;
+	// Story until SetCurrentGameMode, as when Story was the enum's first (default) value.
+	private GameMode curGameMode = GameMode.Story;
 
 	private StoryPlayButton storyPlayButton;
 

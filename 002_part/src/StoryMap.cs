@@ -49,7 +49,7 @@ public class StoryMap : MonoBehaviour {
 			
 		// Defaults to 1, so with no saved progress the first level still counts as passed and
 		// selectable.
-		int curMaxLevel = PlayerPrefs.GetInt("CurrentMaxLevel" + bikeSettings.bikeModel.name, 1);
+		int curMaxLevel = PlayerPrefs.GetInt("CurrentMaxLevel" + bikeSettings.name, 1);
 		
 		if(!BikeSettings.CheckCurrentStoryModeReferences(curMaxLevel - 1)) {
 			yield break;
@@ -132,7 +132,7 @@ public class StoryMap : MonoBehaviour {
 		curTransform.gameObject.layer = 2;
 		
 		// Star count saved per bike and level; values above 3 still light only 3 stars.
-		int totalAwards = PlayerPrefs.GetInt("AwardsEarned" + bikeSettings.bikeModel + number, 0);
+		int totalAwards = PlayerPrefs.GetInt("AwardsEarned" + bikeSettings.name + number, 0);
 		
 		// Every level object must hold AwardObject0 to AwardObject2 children, or the lookup
 		// returns null.

@@ -51,10 +51,10 @@ public partial class playerScript : MonoBehaviour
             storyModeSettings = bikeSettings.storyModeSettings;
 
             // Game mode 1 reads a per-bike level stored under "CurrentMaxLevel" plus the bike
-            // model's name, defaulting to 1 when nothing is stored; every other mode uses 0.
+            // settings' name, defaulting to 1 when nothing is stored; every other mode uses 0.
             if (curGameMode == 1)
             {
-                curMaxLevel = PlayerPrefs.GetInt("CurrentMaxLevel" + bikeSettings.bikeModel.name, 1);
+                curMaxLevel = PlayerPrefs.GetInt("CurrentMaxLevel" + bikeSettingsName, 1);
             }
             else
             {

@@ -20,11 +20,11 @@ static class MenuScene
 	}
 
 	// A tap as a finger makes it: down on the object's screen point, up on the next frame.
-	public static void Tap(Component target) { Tap(target.gameObject); }
+	public static void Tap(Component target, Camera through = null) { Tap(target.gameObject, through); }
 	public static void Tap(string name) { Tap(GameObject.Find(name)); }
-	public static void Tap(GameObject target)
+	public static void Tap(GameObject target, Camera through = null)
 	{
-		Vector3 p = camera.WorldToScreenPoint(target.transform.position);
+		Vector3 p = (through ?? camera).WorldToScreenPoint(target.transform.position);
 		Host.Touch(0, new Vector2(p.x, p.y), TouchPhase.Began);
 		Host.Step();
 		Host.Touch(0, new Vector2(p.x, p.y), TouchPhase.Ended);

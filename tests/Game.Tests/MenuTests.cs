@@ -257,4 +257,77 @@ public class MenuTests
 		Assert.Equal(new[] { "Pass500", "Wheelie5" }, Kiip.savedMoments.Select(m => m.momentId));
 		Assert.Equal(new[] { true, true, false }, ui.achievementDescs.Select(a => a.completed));
 	}
+
+	[Fact]
+	public void TheGarageBuysABikeWithCashItsStoryMapShowsTheLevelsAndStarsWonAndALevelStarts()
+	{
+		MenuScene.Start();
+		PlayerPrefs.SetInt("PlayerCash", 5000);
+		PlayerPrefs.SetInt("CurrentMaxLevelStreetBike", 2);
+		PlayerPrefs.SetInt("AwardsEarnedStreetBike0", 3);
+		PlayerPrefs.SetInt("AwardsEarnedStreetBike1", 1);
+		MenuScene.Tap("GarageButton");
+		MenuScene.Tap("GarageNext");
+		Host.Run(0.3f);
+		MenuScene.Tap("BuyRide");
+		Host.Run(0.1f);
+		Assert.Equal(2000, PlayerPrefs.GetInt("PlayerCash"));
+		Assert.Equal(1, PlayerPrefs.GetInt("BikeBought_street"));
+		Assert.Equal("StreetBike", PlayerPrefs.GetString("CurActiveBikePrefab"));
+
+		MenuScene.Tap("BuyRide");
+		Host.Run(0.3f);
+		Assert.Equal(1, PlayerPrefs.GetInt("GameMode", -1));
+		string[] levels = Enumerable.Range(0, 3).Select(i => MenuScene.Find<Renderer>("LevelObject" + i).material.name).ToArray();
+		Assert.Equal(new[] { "passed", "passed", "not passed" }, levels);
+		string[] stars = Enumerable.Range(0, 2).SelectMany(i => Enumerable.Range(0, 3).Select(j =>
+			GameObject.Find("LevelObject" + i + "/AwardObject" + j).GetComponent<Renderer>().material.name)).ToArray();
+		Assert.Equal(new[] { "star", "star", "star", "star", "no star", "no star" }, stars);
+
+		MenuScene.Tap("LevelObject1");
+		MenuScene.Tap("StoryPlay");
+		Assert.Equal(1, PlayerPrefs.GetInt("CurrentLevel"));
+		Assert.True(Host.RunUntil(() => Application.loadedLevel == 2));
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void FacebookButtonsTryToConnectAndStayNotConnected()
+	{
+		MenuScene.Start();
+		MenuScene.Tap("FacebookConnect");
+		MenuScene.Tap("StoreFacebookConnect");
+		Assert.Equal("Connect", MenuScene.Find<TextMesh>("FacebookConnect").text);
+		Assert.False(FacebookLaneSplitter.IsConnecting());
+
+		// The game over screen's button that posts the score to the wall, with what its game scene holds.
+		GameObject game = new GameObject("GameScene");
+		game.SetActive(false);
+		GlobalState state = game.AddComponent<GlobalState>();
+		state.playerObject = Child<playerScript>(game, "Player");
+		state.playerObject.gameObject.SetActive(false);
+		state.guiInteraction = Child<mouseDown>(game, "GuiCamera");
+		Camera gui = state.guiInteraction.gameObject.AddComponent<Camera>();
+		gui.orthographic = true;
+		gui.transform.position = new Vector3(0, 0, -10);
+		state.pauseButton = Child<PauseButton>(game, "Pause");
+		state.menuButton = state.askQuitButton = Child<Menu>(game, "Menu");
+		state.pauseMenu = state.menuButton.gameObject;
+		GameObject post = Child<FacebookSubmit>(game, "PostToWall").gameObject;
+		post.AddComponent<BoxCollider>();
+		post.transform.position = new Vector3(0, 4, 0);
+		game.SetActive(true);
+		MenuScene.Tap(post, gui);
+		Host.Step();
+		Assert.Equal(3, Host.Logs.Count(l => l.StartsWith("Log: Facebook login failed")));
+		Assert.False(FacebookLaneSplitter.HasPostedToWall());
+		Assert.Empty(Host.Errors);
+	}
+
+	static T Child<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go.AddComponent<T>();
+	}
 }
