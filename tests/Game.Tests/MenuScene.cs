@@ -11,7 +11,6 @@ static class MenuScene
 	public const int StoreRowLayer = 8;
 	public static Camera camera;
 	public static CharSelectScreen charSelectPrefab;
-	public static StoreItem[] storeItems;
 
 	// A fresh program start to the menu level, laid out as above.
 	public static Loader Start(bool withServer = false)
@@ -83,7 +82,7 @@ static class MenuScene
 	{
 		GameObject root = Host.Prefab(new GameObject("CharSelectScreen", typeof(AudioSource)));
 		Transform r = root.transform;
-		GameObject ui = Part("UI", r, 0, 0, -10, typeof(Camera), typeof(AudioSource));
+		GameObject ui = Part("UI", r, 0, 0, -10, typeof(Camera));
 		Ortho(ui);
 		Waypoints waypoints = ui.AddComponent<Waypoints>();
 		waypoints.waypoints = Enumerable.Range(0, 8).Select(i => Part("Waypoint" + i, r, 0, 0, -10).transform).ToArray();
@@ -138,7 +137,7 @@ static class MenuScene
 	// The store: StoreItem entries, category and item row prefabs, the scroll view they are built into.
 	static StoreItemHandler StoreList(Transform r, Camera ui)
 	{
-		storeItems = new[] {
+		StoreItem[] items = {
 			new StoreItem { isCategory = true, itemName = "Upgrades", itemId = "Upgrades" },
 			new StoreItem { itemName = "Helmet", itemId = "Helm01", itemPrice = 500, itemDescription = "Saves you once." },
 			new StoreItem { itemName = "Multiplier", itemId = "UpMult", isUpgradeRoot = true, itemDescription = "More points." },
@@ -158,10 +157,10 @@ static class MenuScene
 		scrollView.guiCamera = ui;
 		scrollView.objToScroll = content;
 		scrollView.scrollViewMask = 1 << StoreRowLayer;
-		scrollView.viewSize = new Vector2(6.5f, 6);
+		scrollView.viewSize = new Vector2(6.5f, 4.5f);
 
 		StoreItemHandler store = Part("Store", r, 0, 20, 0).AddComponent<StoreItemHandler>();
-		store.items = storeItems;
+		store.items = items;
 		store.scrollView = scrollView;
 		store.storeItemPrefab = ItemRow();
 		store.storeCategoryPrefab = SceneObjects.Make<StoreCategoryPrefab>("CategoryRow", c => c.background.transform.localScale = new Vector3(6, 0.6f, 1),
@@ -207,7 +206,7 @@ static class MenuScene
 	static void Options(Transform m)
 	{
 		Transform o = Part("Options", m, 0, 0, 0).transform;
-		VolumeSlider volume = Button<VolumeSlider>("Volume", o, -6.5f, 2.5f, v => {
+		Button<VolumeSlider>("Volume", o, -6.5f, 2.5f, v => {
 			v.leftSide = Part("Left", v.transform, -0.5f, 0, 0).transform;
 			v.rightSide = Part("Right", v.transform, 0.5f, 0, 0).transform;
 			v.marker = Part("Marker", v.transform, 0, 0, 0, typeof(MeshRenderer)).transform;
@@ -270,6 +269,7 @@ static class MenuScene
 		Button<BuyRideSelectButton>("BuyRide", m, -3.5f, -3.5f).gameObject.AddComponent<AudioSource>();
 		Button<StoryPlayButton>("StoryPlay", m, -2, -3.5f).tag = "StoryPlayButton";
 		Part("MapBackground", m, 0, 0, 0).tag = "MapBackground";
+		// The map's levels are radio buttons; their controller is itself a radio button of the garage.
 		GameObject levels = Part("MapLevels", m, 0, 20, 0, typeof(RadioButtonController));
 		levels.AddComponent<Button>().radioButton = true;
 		levels.tag = "MapRadioButtonController";
@@ -294,8 +294,7 @@ static class MenuScene
 			for (int j = 0; j < 3; j++)
 				Part("AwardObject" + j, level.transform, 0, 0, 0, typeof(MeshRenderer));
 		}
-		GameObject bike = new GameObject("StreetBike");
-		bike.SetActive(false);
+		GameObject bike = Host.Prefab(new GameObject("StreetBike"));
 		BikeSettings settings = bike.AddComponent<BikeSettings>();
 		settings.bikeModel = Part("StreetBikeModel", bike.transform, 0, 0, 0);
 		settings.storyModeSettings.storyMap = map;

@@ -50,7 +50,7 @@ public class MenuTests
 		MenuScene.Tap("PlayText");
 		Host.Run(0.5f);
 		CharIconSelector carousel = CharSelectScreen.GetInstance().iconSelector;
-		Assert.Equal("Jake", carousel.charName.text);
+		Assert.Equal(new[] { "Jake", "Jake rides." }, new[] { carousel.charName.text, carousel.charTextDescription.text });
 		Assert.Equal("1200", carousel.charHighScoreText.text);
 		Assert.False(carousel.upgradeNow.activeSelf);
 
@@ -122,6 +122,7 @@ public class MenuTests
 		Fresh.Answer("Yes");
 		Host.Run(0.6f);
 		Assert.False(MenuScene.Row("scooter").GetComponentInChildren<ItemOpen>().itemIsOpen);
+		Assert.True(MenuScene.Store.scrollView.scrollTargetPos.y > 0);
 		Assert.False(LaneSplitterPurchases.IsBikePurchased("scooter"));
 
 		Open("coins.5000");
@@ -147,6 +148,9 @@ public class MenuTests
 	public void OptionsWriteTheirPrefsRestoreTheirDefaultsTakeTheNameAndResetScoresOrAllPrefs()
 	{
 		MenuScene.Start();
+		PlayerPrefs.SetFloat("VolumePercent", 0.3f);
+		Host.Step();
+		Assert.Equal(0.3f, AudioListener.volume);
 		MenuScene.Tap("Volume");
 		Assert.Equal(0.5f, PlayerPrefs.GetFloat("VolumePercent"), 2);
 		Assert.Equal(0.5f, AudioListener.volume, 2);
