@@ -54,10 +54,8 @@ public class StoreItemHandler : MonoBehaviour
 	public static List<StoreItem> BuildItemList(IEnumerable<StoreItem> source)
 	{
 		List<StoreItem> all = new List<StoreItem>();
-		if (source != null)
-			foreach (StoreItem s in source)
-				if (s != null)
-					all.Add(StoreItem.Copy(s));
+		foreach (StoreItem s in source)
+			all.Add(StoreItem.Copy(s));
 
 		foreach (StoreItem item in all)
 		{
@@ -102,8 +100,8 @@ public class StoreItemHandler : MonoBehaviour
 	public StoreItem GetReadOnlyItem(string id)
 	{
 		StoreItem item = parsedItems.Find(o => SameId(o.itemId, id));
-		if (item == null && items != null)
-			item = System.Array.Find(items, o => o != null && SameId(o.itemId, id));
+		if (item == null)
+			item = System.Array.Find(items, o => SameId(o.itemId, id));
 		return item != null ? StoreItem.Copy(item) : null;
 	}
 
@@ -206,8 +204,6 @@ public class StoreItemHandler : MonoBehaviour
 	/// </summary>
 	public IEnumerator AttemptToPurchaseItem(int itemNum)
 	{
-		if (itemNum < 0 || itemNum >= parsedItems.Count || !AppStore.ObjectExists())
-			yield break;
 		StoreItem item = parsedItems[itemNum];
 		StoreItem buy = NextPurchase(item);
 		if (item.isCategory || buy == null || (IsLockable(item) && IsOwned(item)))
@@ -461,7 +457,7 @@ public class StoreItemHandler : MonoBehaviour
 	void RowExtent(StoreItem item, out float min, out float max)
 	{
 		Renderer bg = item.categoryPrefab ? item.categoryPrefab.background : item.itemPrefab.itemBackground;
-		Bounds b = bg ? bg.bounds : GarletecUtils.GetBoundsRecursively(RowTransform(item));
+		Bounds b = bg.bounds;
 		Matrix4x4 toLocal = scrollView.objToScroll.transform.worldToLocalMatrix;
 		float a = toLocal.MultiplyPoint(b.min).y;
 		float c = toLocal.MultiplyPoint(b.max).y;
