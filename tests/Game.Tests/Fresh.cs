@@ -30,9 +30,9 @@ static class Fresh
 	}
 
 	// A fresh start with the game server, once the first-run item restore has been answered.
-	public static Loader StartSettled(System.Action<int> layOutLevel = null)
+	public static Loader StartSettled()
 	{
-		Loader loader = Start(true, layOutLevel);
+		Loader loader = Start(true);
 		Host.RunUntil(() => AppStore.ServerHasSentItems());
 		if (DeviceUtils.IsAlertDialogShowing())
 			Answer("Ok");
