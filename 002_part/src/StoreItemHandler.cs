@@ -217,7 +217,7 @@ public class StoreItemHandler : MonoBehaviour
 
 		if (!RequirementsOwned(item))
 		{
-			DeviceUtils.ShowOKAlertDialog("Lane Splitter", item.itemName + " requires " + RequirementNames(item) + ".");
+			DeviceUtils.ShowOKAlertDialog("Item Locked", item.itemName + " requires " + RequirementNames(item) + ".");
 			while (DeviceUtils.IsAlertDialogShowing()) yield return null;
 			yield break;
 		}

@@ -16,7 +16,7 @@ public class MenuTests
 		Host.Run(0.5f);
 
 		Assert.Equal(3000, PlayerPrefs.GetInt("CharHighScore_default"));
-		Assert.StartsWith("If you like Lane Splitter", EtceteraAndroid.lastDialog.title);
+		Assert.EndsWith("please rate it.  Thanks!", EtceteraAndroid.lastDialog.title);
 		Assert.True(PlayerPrefs.HasKey("NextNagReminderDay"));
 		Assert.Equal(50f, GameObject.Find("CarCamera").GetComponent<Camera>().fieldOfView);
 		Assert.Equal("Menu960x640.jpg", MenuScene.Find<JPGImage>("Card").GetImageName());
