@@ -11,13 +11,13 @@ public partial class playerScript : MonoBehaviour
 		if (busted) {return;}
 		if (inJump) {return;}
 		if (boostState != BoostState.None) {return;}
-		if (_transform.position.x <= sidewallCollisionLeftX)
+		if (_transform.position.x >= sidewallCollisionLeftX)
 		{
 			StartCoroutine(PlayerDeath(sidewallCollisionLeft.gameObject, false));
 		}
 		else
 		{
-			if (_transform.position.x >= sidewallCollisionRightX)
+			if (_transform.position.x <= sidewallCollisionRightX)
 			{
 				StartCoroutine(PlayerDeath(sidewallCollisionRight.gameObject, false));
 			}

@@ -59,6 +59,7 @@ namespace UnityEngine
             Coroutines.Resume();
             Invokes.Run();
             World.Broadcast("LateUpdate");
+            World.WillRender();
             Drawn.Clear();
             World.Broadcast("OnGUI");
             World.EndFrame();

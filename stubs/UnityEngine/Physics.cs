@@ -20,7 +20,10 @@ namespace UnityEngine
         bool on = true;
         public bool enabled { get { return on; } set { on = value; } }
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
+        public Rigidbody attachedRigidbody
+        {
+            get { for (Transform t = transform; t != null; t = t.parent) if (t.GetComponent<Rigidbody>() is Rigidbody r) return r; return null; }
+        }
         protected virtual Vector3 LocalCenter { get { return Vector3.zero; } }
         protected virtual Vector3 LocalSize { get { return Vector3.one; } }
         public Bounds bounds { get { return Physics.WorldBounds(transform, LocalCenter, LocalSize); } }
@@ -127,7 +130,8 @@ namespace UnityEngine
             return Active().Any(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.Intersects(capsule));
         }
 
-        // Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider.
+        // Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider,
+        // and to the object of the rigidbody a collider belongs to when that is a parent.
         internal static void Step()
         {
             List<Collider> all = Active().ToList();
@@ -146,8 +150,14 @@ namespace UnityEngine
         static void Notify((Collider a, Collider b) pair, string message)
         {
             if (pair.a.destroyed || pair.b.destroyed) return;
-            World.Send(new[] { pair.a.gameObject }, message, pair.b, SendMessageOptions.DontRequireReceiver);
-            if (!pair.b.destroyed && !pair.a.destroyed) World.Send(new[] { pair.b.gameObject }, message, pair.a, SendMessageOptions.DontRequireReceiver);
+            World.Send(Receivers(pair.a), message, pair.b, SendMessageOptions.DontRequireReceiver);
+            if (!pair.b.destroyed && !pair.a.destroyed) World.Send(Receivers(pair.b), message, pair.a, SendMessageOptions.DontRequireReceiver);
+        }
+
+        static GameObject[] Receivers(Collider c)
+        {
+            Rigidbody body = c.attachedRigidbody;
+            return body == null || body.gameObject == c.gameObject ? new[] { c.gameObject } : new[] { c.gameObject, body.gameObject };
         }
     }
 

@@ -129,6 +129,13 @@ namespace UnityEngine
                 if (IsLive(mb) && (mb.started || message == "OnLevelWasLoaded" || message == "OnApplicationPause")) Messages.Run(mb, message, arg);
         }
 
+        // Before a frame is drawn, the scripts on each visible renderer's object hear that it will be rendered.
+        internal static void WillRender()
+        {
+            foreach (MonoBehaviour mb in LiveScripts())
+                if (IsLive(mb) && mb.started && mb.renderer != null && mb.renderer.isVisible) Messages.Run(mb, "OnWillRenderObject");
+        }
+
         // ---- messages sent by name ----
         internal static void Send(IList<GameObject> targets, string method, object value, SendMessageOptions options)
         {

@@ -1,0 +1,328 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+// Level 2, the game scene, as the level and its prefabs hold it. Everything lies under the GlobalState object
+// (tag "GameScene"; its Awake destroys whatever else a scene holds): the cameras and the HUD, the tagged audio
+// sources, the traffic director, the difficulty, the road and the player. The character's bike settings are a
+// Resources prefab "Prefabs/Bikes/<name>" with its bike, rider, ragdoll and helmet prefabs.
+// The named objects are laid out first, in the order their Start must run. Then every empty engine reference of
+// their scripts is filled the way SceneObjects does: a field takes the scene object of its name if there is one
+// (the pause menu that GlobalState, PauseButton and ResumeButton all name), else the scene's only object of its
+// type (the player, the traffic director...), else a new child object that then carries that name.
+static class GameScene
+{
+	public const string Bike = "default";
+
+	// Plays a run as the menu starts one: the chosen bike and game mode 0 are stored and level 2 is loaded behind
+	// the loading screen. bike changes the character's settings, scene the level's objects before they wake.
+	public static GlobalState Play(Action<BikeSettings> bike = null, Action<GlobalState> scene = null, string name = Bike)
+	{
+		Fresh.Start();
+		Host.Run(0.5f);
+		BikeSettings.Cleanup();
+		UnityEngine.Random.seed = 7;
+		Host.Resource("Prefabs/Bikes/" + name, Settings(name, bike));
+		Host.LevelLoaded += level => { if (level == 2) Build(scene); };
+		PlayerPrefs.SetString("CurActiveBikePrefab", name);
+		PlayerPrefs.SetInt("GameMode", 0);
+		Loader.LoadLevel(2, true);
+		if (!Host.RunUntil(() => Application.loadedLevel == 2 && !GlobalState.GetInstance().isPaused))
+			throw new InvalidOperationException("level 2 did not load: " + string.Join("\n", Host.Errors));
+		return GlobalState.GetInstance();
+	}
+
+	// Runs until the countdown has let the bike go.
+	public static void Countdown(GlobalState game)
+	{
+		Host.RunUntil(() => game.playerObject.countDownObject.finishedCountdown);
+	}
+
+	// Tilts the device, less as the bike nears x, until it rides there (a tilt to the right steers toward -x).
+	public static void SteerTo(GlobalState game, float x)
+	{
+		Transform bike = game.playerObject.transform;
+		for (int settled = 0, i = 0; settled < 15 && i < 300; i++)
+		{
+			float off = bike.position.x - x;
+			settled = Mathf.Abs(off) < 0.05f ? settled + 1 : 0;
+			Host.Tilt(new Vector3(Mathf.Clamp(off * 0.05f, -0.1f, 0.1f), 0f, 0f));
+			Host.Step();
+		}
+		Host.Tilt(Vector3.zero);
+	}
+
+	// ---- prefabs ----
+
+	// The character's bike settings with the models they name: a bike with its collider, the animated rider and
+	// the ragdoll with their head bones, a helmet, and a sound for every engine clip.
+	static GameObject Settings(string name, Action<BikeSettings> setup)
+	{
+		GameObject go = Host.Prefab(new GameObject(name));
+		BikeSettings s = go.AddComponent<BikeSettings>();
+		s.charName = name;
+		s.bikeModel = Model("Bike", new Vector3(0.6f, 1f, 2f), typeof(MeshRenderer));
+		s.animatedCharacter = Rider("Rider", typeof(Animation));
+		Clips(s.animatedCharacter.animation, "Driving", "LeanLeft", "LeanRight", "Busted", "ThrottleIntro", "Throttle", "Jumping", "Landing");
+		s.ragdollCharacter = Rider("Ragdoll", typeof(Rigidbody));
+		s.ragdollCharacter.transform.Find("Bip001").gameObject.AddComponent<riderCollision>();
+		s.characterMaterial = new Material();
+		GameObject helmet = Host.Prefab(new GameObject("Helmet", typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource)));
+		helmet.AddComponent<Helmet>().helmetRenderer = helmet.renderer;
+		s.playerHelmet = helmet;
+		foreach (FieldInfo f in typeof(BikeSettings).GetFields().Where(f => f.FieldType == typeof(AudioClip)))
+			f.SetValue(s, new AudioClip { name = f.Name, length = 1f });
+		setup?.Invoke(s);
+		return go;
+	}
+
+	static GameObject Rider(string name, Type part)
+	{
+		GameObject go = Host.Prefab(new GameObject(name));
+		GameObject bip = new GameObject("Bip001", typeof(SkinnedMeshRenderer), typeof(AudioSource), part);
+		bip.transform.parent = go.transform;
+		go.AddComponent<HeadFinder>().headBone = bip.transform;
+		if (part == typeof(Animation)) go.AddComponent<Animation>();
+		return go;
+	}
+
+	public static void Clips(Animation animation, params string[] names)
+	{
+		foreach (string n in names)
+			animation.AddClip(new AnimationClip { name = n, length = 1f, wrapMode = n == "Driving" ? WrapMode.Loop : WrapMode.Once }, n);
+	}
+
+	// A prefab whose collider (and renderer) has the given size.
+	public static GameObject Model(string name, Vector3 size, params Type[] parts)
+	{
+		GameObject go = Host.Prefab(new GameObject(name, parts));
+		go.AddComponent<BoxCollider>().size = size;
+		return go;
+	}
+
+	// A car prefab: a trigger body 1.8 wide and 4 long that keeps its lane unless laneChangeChance is given.
+	public static GameObject Car(string name, CarName carName, float laneChangeChance = 0f)
+	{
+		GameObject go = Host.Prefab(new GameObject(name, typeof(MeshRenderer), typeof(AudioSource)));
+		go.transform.localScale = new Vector3(1.8f, 1.5f, 4f);
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<Rigidbody>().isKinematic = true;
+		go.AddComponent<turnAndLean>();
+		carBehavior car = go.AddComponent<carBehavior>();
+		car.carName = carName;
+		car.laneChangeChance = laneChangeChance;
+		car.passBySoundSource = go.audio;
+		return go;
+	}
+
+	// A scenario: what its prefab holds at each lane x and distance -z is spawned in that formation; an item named
+	// after a car prefab brings a car of that type, anything else is spawned as it is.
+	public static ScenarioDef Scenario(string name, params (GameObject item, Vector3 at)[] items)
+	{
+		GameObject prefab = Host.Prefab(new GameObject(name));
+		foreach (var (item, at) in items)
+		{
+			item.transform.parent = prefab.transform;
+			item.transform.localPosition = at;
+		}
+		return new ScenarioDef { scenarioPrefab = prefab };
+	}
+
+	// Survival runs the scenario once the bike has gone the distance.
+	public static void Survival(BikeSettings bike, ScenarioDef scenario, float distance)
+	{
+		bike.survivalModeSettings.usesScenarios = true;
+		bike.survivalModeSettings.scenarios = new[] { scenario };
+		bike.survivalModeSettings.scenarioSetups = new[] { new ScenarioSetup {
+			scenarioNames = new[] { scenario.scenarioPrefab.name }, minStartDist = distance, maxStartDist = distance, startBuffer = 0f } };
+	}
+
+	public static CarDifficultyEntry Entry(GameObject prefab, params int[] lanes)
+	{
+		return new CarDifficultyEntry { carObject = prefab, poolSize = 6, laneProbabilities = lanes.Length == 3 ? lanes : new[] { 50, 50, 50 } };
+	}
+
+	// ---- the level ----
+
+	static readonly Dictionary<string, GameObject> named = new Dictionary<string, GameObject>();
+	static readonly List<Component> laidOut = new List<Component>();
+
+	static void Build(Action<GlobalState> scene)
+	{
+		named.Clear();
+		laidOut.Clear();
+		GameObject root = new GameObject("GlobalState") { tag = "GameScene" };
+		root.SetActive(false);
+		GlobalState game = Add<GlobalState>(root, "globalState");
+		Transform r = root.transform;
+
+		Add<TimeOfDay>(r, "timeOfDay").timeOfDay = new[] { new TimeOfDaySetting { name = "Day" } };
+		Camera main = Add<Camera>(r, "cameraObject", "mainCamera", "Main Camera");
+		main.tag = "MainCamera";
+		main.gameObject.AddComponent<AudioSource>();
+		main.transform.position = new Vector3(0f, 3f, 8f);
+		main.transform.eulerAngles = new Vector3(10f, 180f, 0f);
+		Camera gui = Add<Camera>(r, "guiCamera", "GuiCamera");
+		gui.tag = "GuiCamera";
+		gui.orthographic = true;
+		gui.transform.position = new Vector3(0f, 100f, 0f);
+		Add<mouseDown>(gui.transform, "guiInteraction");
+
+		// The HUD under the GUI camera.
+		Transform hud = gui.transform;
+		Button<PauseButton>(hud, "pauseButton", new Vector3(6f, 4f, 5f));
+		GameObject pauseMenu = Add<Transform>(hud, "pauseMenu").gameObject;
+		Button<ResumeButton>(pauseMenu.transform, "resumeButton", new Vector3(0f, 1f, 5f));
+		Button<Menu>(pauseMenu.transform, "menuButton", new Vector3(0f, -1f, 5f));
+		GameObject endGame = Add<Transform>(hud, "endGameUI").gameObject;
+		Button<Menu>(endGame.transform, "askQuitButton", new Vector3(0f, -3f, 5f)).ask = true;
+		Transform score = Add<Transform>(hud, "inGameScoreObj");
+		Text<PlayerVarTextDisplay>(score, "scoreDisplay").playerVariable = PlayerVariable.Score;
+		Text<PlayerVarTextDisplay>(score, "coinPlayerVarTextDisplay").playerVariable = PlayerVariable.CoinAmount;
+		Text<Countdown>(hud, "countDownObject").gameObject.AddComponent<spinningText>();
+		Text<BonusText>(hud, "bonusText");
+		Text<BonusText>(hud, "scoreAddText");
+		Text<BonusText>(hud, "kudosText");
+		Text<AchievementUI>(hud, "achievementUI").gameObject.AddComponent<UIScrollingElement>();
+		named["itemButtons"] = Add<Transform>(hud, "HelmetButton").gameObject;
+		Text<Gage>(Add<Transform>(r, "gageObject"), "gage");
+
+		Add<AudioSource>(r, "AudioSource2").tag = "AudioSource2";
+		Add<AudioSource>(r, "staticAudioSource").tag = "StaticAudioSource";
+
+		WarningIcon warning = Add<WarningIcon>(r, "warningIcon");
+		warning.lanes = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+			(warning.lanes[i] = Add<MeshRenderer>(warning.transform, "lane" + i).gameObject).transform.position = new Vector3(3f - 3f * i, 0f, -20f);
+		Add<trafficDirector>(r, "trafficDir");
+		difficultyProgression diff = Add<difficultyProgression>(r, "diffProg");
+		diff.gameObject.AddComponent<AudioSource>();
+		diff.carEntries = new[] { Entry(Car("Sedan", CarName.Sedan)) };
+		RoadStripGenerator road = Add<RoadStripGenerator>(r, "roadDir");
+		road.stripLength = 100f;
+		road.tunnelPrefab = Host.Prefab(new GameObject("Tunnel"));
+		road.tunnelPrefab.AddComponent<RoadStrip>().isTunnel = true;
+		GameObject strip = Host.Prefab(new GameObject("Strip"));
+		strip.AddComponent<RoadStrip>();
+		// The open road and the traffic stretch, each a short strip before a tunnel.
+		road.sequences = new[] { Sequence(strip), Sequence(strip) };
+
+		playerScript player = Add<playerScript>(r, "playerObject", "plyr", "player", "Player");
+		player.tag = "Player";
+		player.gameObject.layer = 10;
+		named["tal"] = player.gameObject;
+		player.gameObject.AddComponent<turnAndLean>();
+		player.itemButtons = new[] { named["itemButtons"] };
+		Add<Transform>(player.transform, "leftShoulder").position = new Vector3(4.5f, 0f, 0f);
+		Add<Transform>(player.transform, "rightShoulder").position = new Vector3(-4.5f, 0f, 0f);
+		Add<BoxCollider>(r, "sidewallCollisionLeft").transform.position = new Vector3(6f, 0.5f, 0f);
+		Add<BoxCollider>(r, "sidewallCollisionRight").transform.position = new Vector3(-6f, 0.5f, 0f);
+
+		foreach (Component c in laidOut.ToList()) Fill(c, 0);
+		scene?.Invoke(game);
+		root.SetActive(true);
+	}
+
+	static RoadSequence Sequence(GameObject strip)
+	{
+		return new RoadSequence { entries = new[] { new RoadSequenceEntry { stripPrefabs = new[] { strip }, count = 2 } } };
+	}
+
+	// A named scene object with its component; more names may point at the same object.
+	static T Add<T>(Transform parent, params string[] names) where T : Component
+	{
+		GameObject go = new GameObject(names[names.Length - 1]);
+		go.transform.parent = parent;
+		return Add<T>(go, names);
+	}
+
+	static T Add<T>(GameObject go, params string[] names) where T : Component
+	{
+		foreach (string n in names) named[n] = go;
+		T c = go.GetComponent<T>() ?? go.AddComponent<T>();
+		laidOut.Add(c);
+		return c;
+	}
+
+	static T Text<T>(Transform parent, string name) where T : Component
+	{
+		T c = Add<T>(parent, name);
+		Kit(c.gameObject);
+		return c;
+	}
+
+	static T Button<T>(Transform parent, string name, Vector3 position) where T : Component
+	{
+		T c = Text<T>(parent, name);
+		c.transform.localPosition = position;
+		c.gameObject.AddComponent<BoxCollider>();
+		return c;
+	}
+
+	// What a HUD or effect object carries besides its script: something to draw, text, and a sound source.
+	static void Kit(GameObject go)
+	{
+		foreach (Type t in new[] { typeof(MeshRenderer), typeof(TextMesh), typeof(AudioSource), typeof(GUITexture) })
+			if (go.GetComponent(t) == null) go.AddComponent(t);
+	}
+
+	// ---- filling the references ----
+
+	// References the scene leaves empty.
+	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView" };
+
+	static void Fill(Component c, int depth)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (f.IsDefined(typeof(HideInInspector)) || Unset.Contains(f.Name) || f.IsDefined(typeof(NonSerializedAttribute)) || f.IsInitOnly) continue;
+			if (f.GetValue(c) is Object o && o != null) continue;
+			// A cached "_name" reference points at the object's own part.
+			object value = !f.Name.StartsWith("_") ? Find(f.FieldType, f.Name, c.transform, depth)
+				: typeof(Component).IsAssignableFrom(f.FieldType) ? c.GetComponent(f.FieldType) : null;
+			if (value != null) f.SetValue(c, value);
+		}
+	}
+
+	static object Find(Type type, string name, Transform parent, int depth)
+	{
+		if (named.TryGetValue(name, out GameObject go))
+		{
+			if (type == typeof(GameObject)) return go;
+			if (type == typeof(Transform)) return go.transform;
+			if (typeof(Component).IsAssignableFrom(type) && go.GetComponent(type) != null) return go.GetComponent(type);
+		}
+		if (typeof(Component).IsAssignableFrom(type))
+		{
+			Component[] only = laidOut.Where(type.IsInstanceOfType).ToArray();
+			if (only.Length == 1) return only[0];
+		}
+		if (type == typeof(GameObject) || type == typeof(Transform) || (typeof(Component).IsAssignableFrom(type) && depth < 6))
+		{
+			GameObject child = new GameObject(name);
+			if (name.EndsWith("Prefab")) Host.Prefab(child);
+			else child.transform.parent = parent;
+			named[name] = child;
+			Kit(child);
+			if (type == typeof(GameObject)) return child;
+			if (type == typeof(Transform)) return child.transform;
+			Type concrete = type == typeof(Renderer) ? typeof(MeshRenderer) : type == typeof(Collider) ? typeof(BoxCollider) : type;
+			if (concrete.IsAbstract) return null;
+			Component made = child.GetComponent(concrete) ?? child.AddComponent(concrete);
+			if (made is MonoBehaviour)
+			{
+				// As the editor does when a script is added to an object.
+				made.GetType().GetMethod("Reset", Type.EmptyTypes)?.Invoke(made, null);
+				Fill(made, depth + 1);
+			}
+			return made;
+		}
+		if (type == typeof(Texture2D)) return new Texture2D(4, 4);
+		if (typeof(Object).IsAssignableFrom(type) && !type.IsAbstract && type.GetConstructor(Type.EmptyTypes) != null)
+			return Activator.CreateInstance(type);
+		return null;
+	}
+}
