@@ -177,6 +177,17 @@ namespace UnityEngine
         public bool isPlaying { get { return states.Values.Any(s => s.Playing); } }
         public System.Collections.IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
 
+        // Instantiate gives the copy the same clips, each in a state of its own.
+        internal void CopyClips(Animation source)
+        {
+            foreach (AnimationState s in source.states.Values)
+            {
+                AddClip(s.clip, s.name);
+                AnimationState c = this[s.name];
+                c.wrapMode = s.wrapMode; c.blendMode = s.blendMode; c.layer = s.layer; c.weight = s.weight; c.speed = s.speed;
+            }
+        }
+
         public void AddClip(AnimationClip clip, string name) { states[name] = new AnimationState { name = name, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default }; }
         public bool IsPlaying(string name) { return this[name] != null && this[name].Playing; }
         public bool Play() { return clip != null && Play(clip.name); }

@@ -233,7 +233,11 @@ namespace UnityEngine
                 dt.localPosition = st.localPosition;
                 dt.localRotation = st.localRotation;
                 dt.localScale = st.localScale;
-                foreach (Component sc in st.gameObject.components.Skip(1)) CopyFields(sc, (Component)map[sc], map);
+                foreach (Component sc in st.gameObject.components.Skip(1))
+                {
+                    CopyFields(sc, (Component)map[sc], map);
+                    if (sc is Animation animation) ((Animation)map[sc]).CopyClips(animation);
+                }
             }
             var root = (GameObject)map[source];
             root.name = source.name + "(Clone)";

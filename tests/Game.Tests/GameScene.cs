@@ -55,6 +55,16 @@ static class GameScene
 		Host.Tilt(Vector3.zero);
 	}
 
+	// Holds a finger on the lower screen for the seconds, or until done() holds; the finger lifts after.
+	public static void Hold(float seconds, Func<bool> done = null)
+	{
+		for (float t = 0f; t < seconds && (done == null || !done()); t += 1f / 30f)
+		{
+			Host.Touch(0, new Vector2(480f, 100f), t == 0f ? TouchPhase.Began : TouchPhase.Stationary);
+			Host.Step();
+		}
+	}
+
 	// ---- prefabs ----
 
 	// The character's bike settings with the models they name: a bike with its collider, the animated rider and
@@ -64,7 +74,8 @@ static class GameScene
 		GameObject go = Host.Prefab(new GameObject(name));
 		BikeSettings s = go.AddComponent<BikeSettings>();
 		s.charName = name;
-		s.bikeModel = Model("Bike", new Vector3(0.6f, 1f, 2f), typeof(MeshRenderer));
+		s.bikeModel = Model("Bike", new Vector3(0.6f, 1.5f, 2f), typeof(MeshRenderer));
+		s.bikeModel.layer = 10;
 		s.animatedCharacter = Rider("Rider", typeof(Animation));
 		Clips(s.animatedCharacter.animation, "Driving", "LeanLeft", "LeanRight", "Busted", "ThrottleIntro", "Throttle", "Jumping", "Landing");
 		s.ragdollCharacter = Rider("Ragdoll", typeof(Rigidbody));
@@ -95,11 +106,13 @@ static class GameScene
 			animation.AddClip(new AnimationClip { name = n, length = 1f, wrapMode = n == "Driving" ? WrapMode.Loop : WrapMode.Once }, n);
 	}
 
-	// A prefab whose collider (and renderer) has the given size.
+	// A prefab whose collider has the given size and stands on the ground.
 	public static GameObject Model(string name, Vector3 size, params Type[] parts)
 	{
 		GameObject go = Host.Prefab(new GameObject(name, parts));
-		go.AddComponent<BoxCollider>().size = size;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.size = size;
+		box.center = new Vector3(0f, size.y / 2f, 0f);
 		return go;
 	}
 
@@ -108,7 +121,9 @@ static class GameScene
 	{
 		GameObject go = Host.Prefab(new GameObject(name, typeof(MeshRenderer), typeof(AudioSource)));
 		go.transform.localScale = new Vector3(1.8f, 1.5f, 4f);
-		go.AddComponent<BoxCollider>().isTrigger = true;
+		BoxCollider body = go.AddComponent<BoxCollider>();
+		body.center = new Vector3(0f, 0.5f, 0f);
+		body.isTrigger = true;
 		go.AddComponent<Rigidbody>().isKinematic = true;
 		go.AddComponent<turnAndLean>();
 		carBehavior car = go.AddComponent<carBehavior>();
@@ -116,6 +131,32 @@ static class GameScene
 		car.laneChangeChance = laneChangeChance;
 		car.passBySoundSource = go.audio;
 		return go;
+	}
+
+	// The tour bus that opens a trick zone for ScaryHarry: its love particles and a pom-pom waving to throw.
+	public static GameObject TourBus()
+	{
+		GameObject go = Car("Bus", CarName.Bus);
+		new GameObject("LoveParticles", typeof(ParticleEmitter)).transform.parent = go.transform;
+		GameObject pomPom = new GameObject("PomPom", typeof(Animation));
+		pomPom.transform.parent = go.transform;
+		Clips(pomPom.animation, "Wave");
+		TourBus bus = go.AddComponent<TourBus>();
+		bus.pomPomAnims = new[] { pomPom.animation };
+		bus.ohhYeahSounds = new[] { new AudioClip() };
+		bus.music = new AudioClip();
+		return go;
+	}
+
+	// ScaryHarry poses with the rider's wave clips where a trick zone allows.
+	public static void ScaryHarry(BikeSettings bike)
+	{
+		bike.character = CurrentCharacter.ScaryHarry;
+		bike.usesLeanAnimations = true;
+		bike.storyModeSettings.riderUsesWheelieAnimations = true;
+		bike.storyModeSettings.riderPoseAnimations = new[] { new WheeliePoseAnimationBundle { poseName = "Wave", poseSensitivity = 1f,
+			startAnimation = new AnimationClip { name = "WaveStart", length = 0.5f }, loopAnimation = new AnimationClip { name = "WaveLoop", wrapMode = WrapMode.Loop },
+			endAnimation = new AnimationClip { name = "WaveEnd", length = 0.5f } } };
 	}
 
 	// A scenario: what its prefab holds at each lane x and distance -z is spawned in that formation; an item named
@@ -169,7 +210,7 @@ static class GameScene
 		gui.tag = "GuiCamera";
 		gui.orthographic = true;
 		gui.transform.position = new Vector3(0f, 100f, 0f);
-		Add<mouseDown>(gui.transform, "guiInteraction");
+		Add<mouseDown>(gui.gameObject, "guiInteraction");
 
 		// The HUD under the GUI camera.
 		Transform hud = gui.transform;
@@ -190,6 +231,7 @@ static class GameScene
 		named["itemButtons"] = Add<Transform>(hud, "HelmetButton").gameObject;
 		Text<Gage>(Add<Transform>(r, "gageObject"), "gage");
 
+		Add<Music>(r, "music").gameObject.AddComponent<AudioSource>();
 		Add<AudioSource>(r, "AudioSource2").tag = "AudioSource2";
 		Add<AudioSource>(r, "staticAudioSource").tag = "StaticAudioSource";
 
@@ -272,7 +314,7 @@ static class GameScene
 	// ---- filling the references ----
 
 	// References the scene leaves empty.
-	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView" };
+	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView", "focus" };
 
 	static void Fill(Component c, int depth)
 	{

@@ -30,4 +30,73 @@ public class RideTests
 		Assert.Equal(((int)player.score).ToString(), Hud(game, "scoreDisplay").text);
 		Assert.Empty(Host.Errors);
 	}
+
+	static GlobalState Traffic(System.Action<BikeSettings> bike = null)
+	{
+		GlobalState game = GameScene.Play(b => {
+			b.survivalModeSettings.overrideStartingDifficulty = true;
+			b.survivalModeSettings.startingDifficulty = 3;
+			bike?.Invoke(b);
+		}, g => g.diffProg.carEntries = new[] { GameScene.Entry(GameScene.Car("Sedan", CarName.Sedan), 50, 50, 0) });
+		GameScene.Countdown(game);
+		GameScene.SteerTo(game, 1.5f);
+		return game;
+	}
+
+	[Fact]
+	public void AHeldTouchWheeliesScoringCarsPassedOnItUntilReleaseOrOverheat()
+	{
+		GlobalState game = Traffic();
+		playerScript player = game.playerObject;
+		int passed = player.carsPassed;
+		GameScene.Hold(3f);
+		Assert.True(player.wheelie);
+		Assert.Equal(50f, player.playerSpeed);
+		int n = player.carsPassed - passed;
+		Assert.InRange(n, 2, 10);
+		Assert.Equal(player.carsPassed + 5 * n * (n + 1) / 2, player.score - player.distanceTraveled, 1);
+		Host.Step();
+		Assert.False(player.wheelie);
+		Assert.True(Host.RunUntil(() => Hud(game, "kudosText").text == "3 second wheelie!", 3f));
+
+		game = Traffic(bike => { bike.canOverheat = true; bike.overheatSpeed = 1f; bike.overheatRecoveryDuration = 2f; });
+		player = game.playerObject;
+		GameScene.Hold(2f, () => player.wheelie);
+		GameScene.Hold(1.5f);
+		Assert.False(player.wheelie);
+		Host.Step();
+		GameScene.Hold(0.5f);
+		Assert.False(player.wheelie);
+		Host.Run(1.5f);
+		GameScene.Hold(0.2f);
+		Assert.True(player.wheelie);
+		Assert.Empty(Host.Errors);
+	}
+
+	[Fact]
+	public void APoseBesideTheTourBusMultipliesAndTheHornMakesCarsGiveWay()
+	{
+		GlobalState game = GameScene.Play(GameScene.ScaryHarry, g => g.diffProg.carEntries = new[] { GameScene.Entry(GameScene.TourBus(), 100, 0, 0) });
+		playerScript player = game.playerObject;
+		GameScene.Countdown(game);
+		Assert.True(Host.RunUntil(() => game.trafficDir.trickZoneActive && player.warningIcon.lanesAreActive, 10f));
+		GameScene.Hold(6f, () => player.bikeState.poseMultiplier == 1);
+		Assert.True(player.inPose);
+		Assert.False(player.wheelie);
+		Assert.Equal("x1", Hud(game, "curMeterMultiplierText").text);
+
+		game = GameScene.Play(bike => bike.storyModeSettings.hasHornCapability = true,
+			g => g.diffProg.carEntries = new[] { GameScene.Entry(GameScene.Car("Sedan", CarName.Sedan, 1f), 100, 0, 0) });
+		player = game.playerObject;
+		float closest = 3f;
+		while (player.carsPassed < 2 && Time.time < 30f)
+		{
+			Host.Button("Horn");
+			Host.Step();
+			foreach (carBehavior car in Object.FindObjectsOfType<carBehavior>())
+				if (car.transform.position.z > -8f && car.transform.position.z < 3f) closest = Mathf.Min(closest, car.transform.position.x);
+		}
+		Assert.InRange(closest, 2.8f, 3.2f);
+		Assert.Empty(Host.Errors);
+	}
 }
