@@ -130,8 +130,8 @@ namespace UnityEngine
             return Active().Any(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.Intersects(capsule));
         }
 
-        // Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider,
-        // and to the object of the rigidbody a collider belongs to when that is a parent.
+        // Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider
+        // (one of the two must belong to a rigidbody), and to the object of that rigidbody when it is a parent.
         internal static void Step()
         {
             List<Collider> all = Active().ToList();
@@ -140,7 +140,8 @@ namespace UnityEngine
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && a.bounds.Intersects(b.bounds)) now.Add((a, b));
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && (a.attachedRigidbody != null || b.attachedRigidbody != null)
+                        && a.bounds.Intersects(b.bounds)) now.Add((a, b));
                 }
             foreach (var pair in now.Where(p => !touching.Contains(p)).ToList()) Notify(pair, "OnTriggerEnter");
             foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) Notify(pair, "OnTriggerExit");

@@ -41,16 +41,20 @@ static class GameScene
 		Host.RunUntil(() => game.playerObject.countDownObject.finishedCountdown);
 	}
 
-	// Tilts the device, less as the bike nears x, until it rides there (a tilt to the right steers toward -x).
+	// One frame with the device tilted toward x, less as the bike nears it (a tilt to the right steers toward -x).
+	public static void Step(GlobalState game, float x)
+	{
+		Host.Tilt(new Vector3(Mathf.Clamp((game.playerObject.transform.position.x - x) * 0.05f, -0.1f, 0.1f), 0f, 0f));
+		Host.Step();
+	}
+
+	// Steers until the bike rides at x, then holds the device level.
 	public static void SteerTo(GlobalState game, float x)
 	{
-		Transform bike = game.playerObject.transform;
 		for (int settled = 0, i = 0; settled < 15 && i < 300; i++)
 		{
-			float off = bike.position.x - x;
-			settled = Mathf.Abs(off) < 0.05f ? settled + 1 : 0;
-			Host.Tilt(new Vector3(Mathf.Clamp(off * 0.05f, -0.1f, 0.1f), 0f, 0f));
-			Host.Step();
+			settled = Mathf.Abs(game.playerObject.transform.position.x - x) < 0.05f ? settled + 1 : 0;
+			Step(game, x);
 		}
 		Host.Tilt(Vector3.zero);
 	}
@@ -79,7 +83,7 @@ static class GameScene
 		s.animatedCharacter = Rider("Rider", typeof(Animation));
 		Clips(s.animatedCharacter.animation, "Driving", "LeanLeft", "LeanRight", "Busted", "ThrottleIntro", "Throttle", "Jumping", "Landing");
 		s.ragdollCharacter = Rider("Ragdoll", typeof(Rigidbody));
-		s.ragdollCharacter.transform.Find("Bip001").gameObject.AddComponent<riderCollision>();
+		s.ragdollCharacter.transform.Find("Bip001").gameObject.AddComponent<riderCollision>().impactSnd = new[] { new AudioClip() };
 		s.characterMaterial = new Material();
 		GameObject helmet = Host.Prefab(new GameObject("Helmet", typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource)));
 		helmet.AddComponent<Helmet>().helmetRenderer = helmet.renderer;
@@ -159,6 +163,48 @@ static class GameScene
 			endAnimation = new AnimationClip { name = "WaveEnd", length = 0.5f } } };
 	}
 
+	// Pickups are tagged for the player's collision to let them by.
+	// A coin of the random coin lines: it rides the road, a magnet pulls it, and its value is the director's pick.
+	public static GameObject Coin()
+	{
+		GameObject go = Host.Prefab(new GameObject("Coin") { tag = "GiftTrigger" });
+		new GameObject("CoinModel", typeof(MeshRenderer)).transform.parent = go.transform;
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		ScenarioObjectMover mover = go.AddComponent<ScenarioObjectMover>();
+		mover.isCoin = true;
+		mover.canBeMagnetized = true;
+		go.AddComponent<GiftPickup>().pickupType = PickupType.Coin;
+		return go;
+	}
+
+	// A bonus on the road (magnet, multiplier, mega coin, daily coin, rocket part...): the mover and, in a child,
+	// the pickup whose collider reaches up to a hovering part.
+	public static GameObject Bonus(PickupType type, int points = 0)
+	{
+		GameObject go = Host.Prefab(new GameObject(type.ToString(), typeof(Animation)));
+		GameObject pickup = new GameObject("Pickup", typeof(MeshRenderer)) { tag = "GiftTrigger" };
+		pickup.transform.parent = go.transform;
+		BoxCollider box = pickup.AddComponent<BoxCollider>();
+		box.size = new Vector3(1.5f, 8f, 1f);
+		box.isTrigger = true;
+		GiftPickup gift = pickup.AddComponent<GiftPickup>();
+		gift.pickupType = type;
+		gift.pointsValue = points;
+		BonusObjectScript mover = go.AddComponent<BonusObjectScript>();
+		mover.usePlayerSpeed = true;
+		mover.playerSpeedMultiplier = 1f;
+		mover.deactivateOnPos = 30f;
+		mover.giftPickup = gift;
+		mover.anim = go.animation;
+		if (type == PickupType.BonusDailyCoin)
+		{
+			DailyBonusPickup daily = go.AddComponent<DailyBonusPickup>();
+			(daily.coinObject = new GameObject("BonusCoin")).transform.parent = go.transform;
+			(daily.firstAidObject = new GameObject("FirstAidKit")).transform.parent = go.transform;
+		}
+		return go;
+	}
+
 	// A scenario: what its prefab holds at each lane x and distance -z is spawned in that formation; an item named
 	// after a car prefab brings a car of that type, anything else is spawned as it is.
 	public static ScenarioDef Scenario(string name, params (GameObject item, Vector3 at)[] items)
@@ -184,6 +230,17 @@ static class GameScene
 	public static CarDifficultyEntry Entry(GameObject prefab, params int[] lanes)
 	{
 		return new CarDifficultyEntry { carObject = prefab, poolSize = 6, laneProbabilities = lanes.Length == 3 ? lanes : new[] { 50, 50, 50 } };
+	}
+
+	// A pickup in the right lane (x -1.5 or -4.5) at the given chance; the coins' entry (chance 0) only serves the
+	// coin lines, which run at x 1.5 and -1.5.
+	public static CarDifficultyEntry Entry(PickupType type, int probability, int points = 0)
+	{
+		CarDifficultyEntry entry = Entry(type == PickupType.Coin ? Coin() : Bonus(type, points), 0, 0, 100);
+		entry.pickupType = type;
+		entry.probability = probability;
+		entry.poolSize = type == PickupType.Coin ? 12 : 2;
+		return entry;
 	}
 
 	// ---- the level ----
