@@ -30,15 +30,22 @@ static class GameScene
 		PlayerPrefs.SetString("CurActiveBikePrefab", name);
 		PlayerPrefs.SetInt("GameMode", 0);
 		Loader.LoadLevel(2, true);
-		if (!Host.RunUntil(() => Application.loadedLevel == 2 && !GlobalState.GetInstance().isPaused))
+		if (!Until(() => Application.loadedLevel == 2 && !GlobalState.GetInstance().isPaused, 10f))
 			throw new InvalidOperationException("level 2 did not load: " + string.Join("\n", Host.Errors));
 		return GlobalState.GetInstance();
+	}
+
+	// Runs frames until done() holds or the seconds of game time pass; tells whether it holds.
+	public static bool Until(Func<bool> done, float seconds = 30f)
+	{
+		for (float t = 0f; t < seconds && !done(); t += 1f / 30f) Host.Step();
+		return done();
 	}
 
 	// Runs until the countdown has let the bike go.
 	public static void Countdown(GlobalState game)
 	{
-		Host.RunUntil(() => game.playerObject.countDownObject.finishedCountdown);
+		Until(() => game.playerObject.countDownObject.finishedCountdown);
 	}
 
 	// One frame with the device tilted toward x, less as the bike nears it (a tilt to the right steers toward -x).

@@ -65,7 +65,7 @@ public class PickupTests
 		SetBonusDays(DailyTrial.GetCurrentDay() - 1, 3);
 		Ride(game, -3f, () => AppStore.GetLocalItem("FirstAid01") == 1);
 		Assert.Equal(before + 200, player.coinTotal);
-		Assert.True(Host.RunUntil(() => game.bonusText.GetComponent<TextMesh>().text == "Daily Bonus!\n+1 first aid kit", 5f));
+		Assert.True(GameScene.Until(() => game.bonusText.GetComponent<TextMesh>().text == "Daily Bonus!\n+1 first aid kit", 5f));
 		Assert.Empty(Host.Errors);
 	}
 }

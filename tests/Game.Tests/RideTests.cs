@@ -19,9 +19,9 @@ public class RideTests
 		Assert.InRange(player.playerSpeed, 1f, 27f);
 
 		GameScene.SteerTo(game, 1.5f);
-		Assert.True(Host.RunUntil(() => player.laneSplits == 1, 5f));
-		Assert.True(Host.RunUntil(() => Hud(game, "bonusText").text == "Lane Split!", 5f));
-		Assert.True(Host.RunUntil(() => game.diffProg.difficultyLevel == 2, 10f));
+		Assert.True(GameScene.Until(() => player.laneSplits == 1));
+		Assert.True(GameScene.Until(() => Hud(game, "bonusText").text == "Lane Split!", 5f));
+		Assert.True(GameScene.Until(() => game.diffProg.difficultyLevel == 2));
 		Host.Run(1f);
 		Assert.Equal(36f, player.playerSpeed);
 		Assert.True(player.isAlive);
@@ -57,7 +57,7 @@ public class RideTests
 		Assert.Equal(player.carsPassed + 5 * n * (n + 1) / 2, player.score - player.distanceTraveled, 1);
 		Host.Step();
 		Assert.False(player.wheelie);
-		Assert.True(Host.RunUntil(() => Hud(game, "kudosText").text == "3 second wheelie!", 3f));
+		Assert.True(GameScene.Until(() => Hud(game, "kudosText").text == "3 second wheelie!", 3f));
 
 		game = Traffic(bike => { bike.canOverheat = true; bike.overheatSpeed = 1f; bike.overheatRecoveryDuration = 2f; });
 		player = game.playerObject;
@@ -79,7 +79,7 @@ public class RideTests
 		GlobalState game = GameScene.Play(GameScene.ScaryHarry, g => g.diffProg.carEntries = new[] { GameScene.Entry(GameScene.TourBus(), 100, 0, 0) });
 		playerScript player = game.playerObject;
 		GameScene.Countdown(game);
-		Assert.True(Host.RunUntil(() => game.trafficDir.trickZoneActive && player.warningIcon.lanesAreActive, 10f));
+		Assert.True(GameScene.Until(() => game.trafficDir.trickZoneActive && player.warningIcon.lanesAreActive));
 		GameScene.Hold(6f, () => player.bikeState.poseMultiplier == 1);
 		Assert.True(player.inPose);
 		Assert.False(player.wheelie);
