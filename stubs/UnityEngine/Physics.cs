@@ -131,16 +131,24 @@ namespace UnityEngine
         }
 
         // Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider
-        // (one of the two must belong to a rigidbody), and to the object of that rigidbody when it is a parent.
+        // (one of the two must belong to a rigidbody, and not both to the same one), and to the object of the rigidbody
+        // a collider belongs to when that is a parent.
         internal static void Step()
         {
+            // A body that is not kinematic flies with its velocity, gravity pulling it.
+            foreach (Rigidbody body in World.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody>()).Where(r => r != null && !r.isKinematic))
+            {
+                if (body.useGravity) body.velocity += gravity * Time.fixedDeltaTime;
+                body.transform.position += body.velocity * Time.fixedDeltaTime;
+            }
             List<Collider> all = Active().ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && (a.attachedRigidbody != null || b.attachedRigidbody != null)
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && (ra != null || rb != null) && ra != rb
                         && a.bounds.Intersects(b.bounds)) now.Add((a, b));
                 }
             foreach (var pair in now.Where(p => !touching.Contains(p)).ToList()) Notify(pair, "OnTriggerEnter");

@@ -127,21 +127,36 @@ static class GameScene
 		return go;
 	}
 
-	// A car prefab: a trigger body 1.8 wide and 4 long that keeps its lane unless laneChangeChance is given.
+	// A car prefab: a trigger body 1.8 wide and 4 long that keeps its lane unless laneChangeChance is given. It
+	// turns and leans its model, the "Renderer" child, and holds window gifts out at its sides.
 	public static GameObject Car(string name, CarName carName, float laneChangeChance = 0f)
 	{
-		GameObject go = Host.Prefab(new GameObject(name, typeof(MeshRenderer), typeof(AudioSource)));
-		go.transform.localScale = new Vector3(1.8f, 1.5f, 4f);
+		GameObject go = Host.Prefab(new GameObject(name, typeof(AudioSource)));
 		BoxCollider body = go.AddComponent<BoxCollider>();
-		body.center = new Vector3(0f, 0.5f, 0f);
+		body.size = new Vector3(1.8f, 1.5f, 4f);
+		body.center = new Vector3(0f, 0.75f, 0f);
 		body.isTrigger = true;
 		go.AddComponent<Rigidbody>().isKinematic = true;
-		go.AddComponent<turnAndLean>();
+		Transform model = Part(go, "Renderer", Vector3.zero);
+		model.gameObject.AddComponent<MeshRenderer>();
+		model.localScale = body.size;
+		go.AddComponent<turnAndLean>().model = model;
+		// Spawned turned half round to face the way the player rides, so the left window is at local -x.
+		Part(go, "GiftL", new Vector3(-1.3f, 0.75f, 0f));
+		Part(go, "GiftR", new Vector3(1.3f, 0.75f, 0f));
 		carBehavior car = go.AddComponent<carBehavior>();
 		car.carName = carName;
 		car.laneChangeChance = laneChangeChance;
 		car.passBySoundSource = go.audio;
 		return go;
+	}
+
+	static Transform Part(GameObject parent, string name, Vector3 at)
+	{
+		Transform part = new GameObject(name).transform;
+		part.parent = parent.transform;
+		part.localPosition = at;
+		return part;
 	}
 
 	// The tour bus that opens a trick zone for ScaryHarry: its love particles and a pom-pom waving to throw.
@@ -212,6 +227,43 @@ static class GameScene
 		return go;
 	}
 
+	// The character takes window gifts: a gift whose pickup sits two levels down, as the car hands it out.
+	public static void Gifts(BikeSettings bike, int points)
+	{
+		bike.storyModeSettings.receivesGifts = true;
+		bike.storyModeSettings.giftSounds = new[] { new AudioClip() };
+		bike.storyModeSettings.gifts = new[] { new GiftType { gifts = new GiftStruct { leftGift = Gift(points), rightGift = Gift(points) } } };
+	}
+
+	static GameObject Gift(int points)
+	{
+		GameObject go = Host.Prefab(new GameObject("Gift"));
+		GameObject hand = new GameObject("Hand");
+		hand.transform.parent = go.transform;
+		GameObject present = new GameObject("Present", typeof(MeshRenderer), typeof(BoxCollider)) { tag = "GiftTrigger" };
+		present.transform.parent = hand.transform;
+		present.collider.isTrigger = true;
+		GiftPickup pickup = present.AddComponent<GiftPickup>();
+		pickup.pickupType = PickupType.Gift;
+		pickup.pointsValue = points;
+		return go;
+	}
+
+	// A cone of a scenario: hit, it scores (a hazard takes points, a bonus cone adds them) and flies off.
+	public static GameObject Cone(GameConeType type)
+	{
+		GameObject go = Host.Prefab(new GameObject("Cone1") { tag = "IgnoreCollision" });
+		go.AddComponent<MeshRenderer>();
+		go.AddComponent<AudioSource>();
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<SetConeType>().curConeType = type;
+		ConeType cone = go.AddComponent<ConeType>();
+		cone.orangePointValue = -50f;
+		cone.greenPointValue = 20f;
+		go.AddComponent<ObjectPhysics>();
+		return go;
+	}
+
 	// A scenario: what its prefab holds at each lane x and distance -z is spawned in that formation; an item named
 	// after a car prefab brings a car of that type, anything else is spawned as it is.
 	public static ScenarioDef Scenario(string name, params (GameObject item, Vector3 at)[] items)
@@ -225,13 +277,13 @@ static class GameScene
 		return new ScenarioDef { scenarioPrefab = prefab };
 	}
 
-	// Survival runs the scenario once the bike has gone the distance.
-	public static void Survival(BikeSettings bike, ScenarioDef scenario, float distance)
+	// Survival runs the scenario once the bike has gone each distance.
+	public static void Survival(BikeSettings bike, ScenarioDef scenario, params float[] distances)
 	{
 		bike.survivalModeSettings.usesScenarios = true;
 		bike.survivalModeSettings.scenarios = new[] { scenario };
-		bike.survivalModeSettings.scenarioSetups = new[] { new ScenarioSetup {
-			scenarioNames = new[] { scenario.scenarioPrefab.name }, minStartDist = distance, maxStartDist = distance, startBuffer = 0f } };
+		bike.survivalModeSettings.scenarioSetups = distances.Select(d => new ScenarioSetup {
+			scenarioNames = new[] { scenario.scenarioPrefab.name }, minStartDist = d, maxStartDist = d, startBuffer = 0f }).ToArray();
 	}
 
 	public static CarDifficultyEntry Entry(GameObject prefab, params int[] lanes)
