@@ -76,6 +76,16 @@ static class GameScene
 		}
 	}
 
+	// Taps a button of the HUD: a finger down and up where the GUI camera shows it.
+	public static void Tap(GlobalState game, Component button)
+	{
+		Vector2 at = game.guiInteraction.GetComponent<Camera>().WorldToScreenPoint(button.transform.position);
+		Host.Touch(0, at, TouchPhase.Began);
+		Host.Step();
+		Host.Touch(0, at, TouchPhase.Ended);
+		Host.Step();
+	}
+
 	// ---- prefabs ----
 
 	// The character's bike settings with the models they name: a bike with its collider, the animated rider and
@@ -328,14 +338,14 @@ static class GameScene
 		gui.transform.position = new Vector3(0f, 100f, 0f);
 		Add<mouseDown>(gui.gameObject, "guiInteraction");
 
-		// The HUD under the GUI camera.
+		// The HUD under the GUI camera; its buttons sit at the top of the screen, where a touch starts no wheelie.
 		Transform hud = gui.transform;
-		Button<PauseButton>(hud, "pauseButton", new Vector3(6f, 4f, 5f));
+		Button<PauseButton>(hud, "pauseButton", new Vector3(6f, 4.5f, 5f));
 		GameObject pauseMenu = Add<Transform>(hud, "pauseMenu").gameObject;
-		Button<ResumeButton>(pauseMenu.transform, "resumeButton", new Vector3(0f, 1f, 5f));
-		Button<Menu>(pauseMenu.transform, "menuButton", new Vector3(0f, -1f, 5f));
+		Button<ResumeButton>(pauseMenu.transform, "resumeButton", new Vector3(-2f, 4.5f, 5f));
+		Button<Menu>(pauseMenu.transform, "menuButton", new Vector3(2f, 4.5f, 5f));
 		GameObject endGame = Add<Transform>(hud, "endGameUI").gameObject;
-		Button<Menu>(endGame.transform, "askQuitButton", new Vector3(0f, -3f, 5f)).ask = true;
+		Button<Menu>(endGame.transform, "askQuitButton", new Vector3(-6f, 4.5f, 5f)).ask = true;
 		Transform score = Add<Transform>(hud, "inGameScoreObj");
 		Text<PlayerVarTextDisplay>(score, "scoreDisplay").playerVariable = PlayerVariable.Score;
 		Text<PlayerVarTextDisplay>(score, "coinPlayerVarTextDisplay").playerVariable = PlayerVariable.CoinAmount;
@@ -394,6 +404,7 @@ static class GameScene
 	{
 		GameObject go = new GameObject(names[names.Length - 1]);
 		go.transform.parent = parent;
+		go.transform.localPosition = Vector3.zero;
 		return Add<T>(go, names);
 	}
 
@@ -430,7 +441,7 @@ static class GameScene
 	// ---- filling the references ----
 
 	// References the scene leaves empty.
-	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView", "focus" };
+	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView", "focus", "endGameUINoCash" };
 
 	static void Fill(Component c, int depth)
 	{
@@ -462,7 +473,11 @@ static class GameScene
 		{
 			GameObject child = new GameObject(name);
 			if (name.EndsWith("Prefab")) Host.Prefab(child);
-			else child.transform.parent = parent;
+			else
+			{
+				child.transform.parent = parent;
+				child.transform.localPosition = Vector3.zero;
+			}
 			named[name] = child;
 			Kit(child);
 			if (type == typeof(GameObject)) return child;

@@ -99,4 +99,39 @@ public class RideTests
 		Assert.InRange(closest, 2.8f, 3.2f);
 		Assert.Empty(Host.Errors);
 	}
+
+	[Fact]
+	public void PauseStopsTimeAndSoundResumeGoesOnTheBackKeyPausesAndMenuLeavesForTheMenu()
+	{
+		GlobalState game = GameScene.Play(null, g => g.diffProg.carEntries = new[] { GameScene.Entry(GameScene.Car("Sedan", CarName.Sedan), 100, 0, 0) });
+		playerScript player = game.playerObject;
+		GameScene.Countdown(game);
+		Host.Run(3f);
+		Assert.True(player.bikeState.curAudioSource.isPlaying);
+
+		GameScene.Tap(game, game.pauseButton);
+		Assert.True(game.isPaused);
+		Assert.True(game.pauseMenu.activeSelf);
+		Assert.False(game.pauseButton.gameObject.activeSelf);
+		Assert.False(player.bikeState.curAudioSource.isPlaying);
+		float distance = player.distanceTraveled;
+		Host.Run(2f);
+		Assert.Equal(distance, player.distanceTraveled);
+
+		GameScene.Tap(game, game.pauseMenu.GetComponentInChildren<ResumeButton>());
+		Assert.False(game.isPaused);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.True(player.bikeState.curAudioSource.isPlaying);
+		Assert.False(game.pauseMenu.activeSelf);
+		Host.Run(1f);
+		Assert.True(player.distanceTraveled > distance + 20f);
+
+		Host.Key(KeyCode.Escape);
+		Host.Step();
+		Assert.True(game.isPaused);
+		GameScene.Tap(game, game.menuButton);
+		Assert.True(GameScene.Until(() => Application.loadedLevel == 1));
+		Assert.True(game == null);
+		Assert.Empty(Host.Errors);
+	}
 }
