@@ -25,7 +25,7 @@ static class GameScene
 		Host.Run(0.5f);
 		BikeSettings.Cleanup();
 		UnityEngine.Random.seed = 7;
-		Host.Resource("Prefabs/Bikes/" + name, Settings(name, bike));
+		Host.Resource("Prefabs/Bikes/" + name, BikePrefab(name, bike));
 		Host.LevelLoaded += level => { if (level == 2) Build(scene); };
 		PlayerPrefs.SetString("CurActiveBikePrefab", name);
 		PlayerPrefs.SetInt("GameMode", 0);
@@ -88,19 +88,22 @@ static class GameScene
 
 	// ---- prefabs ----
 
-	// The character's bike settings with the models they name: a bike with its collider, the animated rider and
-	// the ragdoll with their head bones, a helmet, and a sound for every engine clip.
-	static GameObject Settings(string name, Action<BikeSettings> setup)
+	// A character's bike settings with the models they name: a bike with its collider, the animated rider and
+	// the ragdoll with their head bones, a helmet, and a sound for every engine clip. Play registers the chosen
+	// one; another (the witch's) is registered the same way under its name.
+	public static GameObject BikePrefab(string name, Action<BikeSettings> setup)
 	{
 		GameObject go = Host.Prefab(new GameObject(name));
 		BikeSettings s = go.AddComponent<BikeSettings>();
 		s.charName = name;
 		s.bikeModel = Model("Bike", new Vector3(0.6f, 1.5f, 2f), typeof(MeshRenderer));
 		s.bikeModel.layer = 10;
-		s.animatedCharacter = Rider("Rider", typeof(Animation));
-		Clips(s.animatedCharacter.animation, "Driving", "LeanLeft", "LeanRight", "Busted", "ThrottleIntro", "Throttle", "Jumping", "Landing");
-		s.ragdollCharacter = Rider("Ragdoll", typeof(Rigidbody));
-		s.ragdollCharacter.transform.Find("Bip001").gameObject.AddComponent<riderCollision>().impactSnd = new[] { new AudioClip() };
+		s.animatedCharacter = Rider("Rider");
+		Clips(s.animatedCharacter.AddComponent<Animation>(), "Driving", "LeanLeft", "LeanRight", "Busted", "ThrottleIntro", "Throttle", "Jumping", "Landing");
+		s.ragdollCharacter = Rider("Ragdoll");
+		GameObject body = s.ragdollCharacter.transform.Find("Bip001").gameObject;
+		body.AddComponent<Rigidbody>();
+		body.AddComponent<riderCollision>().impactSnd = new[] { new AudioClip() };
 		s.characterMaterial = new Material();
 		GameObject helmet = Host.Prefab(new GameObject("Helmet", typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource)));
 		helmet.AddComponent<Helmet>().helmetRenderer = helmet.renderer;
@@ -111,13 +114,14 @@ static class GameScene
 		return go;
 	}
 
-	static GameObject Rider(string name, Type part)
+	// A rider: its body ("Bip001") under a root that tells where the head is.
+	static GameObject Rider(string name)
 	{
 		GameObject go = Host.Prefab(new GameObject(name));
-		GameObject bip = new GameObject("Bip001", typeof(SkinnedMeshRenderer), typeof(AudioSource), part);
-		bip.transform.parent = go.transform;
-		go.AddComponent<HeadFinder>().headBone = bip.transform;
-		if (part == typeof(Animation)) go.AddComponent<Animation>();
+		Transform bip = Part(go, "Bip001", Vector3.zero);
+		bip.gameObject.AddComponent<SkinnedMeshRenderer>();
+		bip.gameObject.AddComponent<AudioSource>();
+		go.AddComponent<HeadFinder>().headBone = bip;
 		return go;
 	}
 
@@ -195,8 +199,8 @@ static class GameScene
 			endAnimation = new AnimationClip { name = "WaveEnd", length = 0.5f } } };
 	}
 
-	// Pickups are tagged for the player's collision to let them by.
 	// A coin of the random coin lines: it rides the road, a magnet pulls it, and its value is the director's pick.
+	// Pickups are tagged for the player's collision to let them by.
 	public static GameObject Coin()
 	{
 		GameObject go = Host.Prefab(new GameObject("Coin") { tag = "GiftTrigger" });
@@ -440,7 +444,8 @@ static class GameScene
 
 	// ---- filling the references ----
 
-	// References the scene leaves empty.
+	// References the scene leaves empty: the touch focus found at run time, an optional message target, the
+	// store's list view (the game scene has none) and the second end screen that would stand in for the first.
 	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView", "focus", "endGameUINoCash" };
 
 	static void Fill(Component c, int depth)

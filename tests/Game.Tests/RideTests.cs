@@ -10,7 +10,7 @@ public class RideTests
 	}
 
 	[Fact]
-	public void TheBikeRidesAtTheLevelsSpeedSteersAcrossLanesAndScoresPassedCarsAndLaneSplits()
+	public void TheBikeRidesAtTheLevelsSpeedSteersAcrossLanesScoresPassedCarsAndLaneSplitsAndDiesAtTheWall()
 	{
 		GlobalState game = GameScene.Play(bike => GameScene.Survival(bike, GameScene.Scenario("SideBySide",
 			(new GameObject("Sedan"), new Vector3(3f, 0f, 0f)), (new GameObject("Sedan"), new Vector3(0f, 0f, 0f))), 400f));
@@ -28,6 +28,10 @@ public class RideTests
 		Assert.True(player.carsPassed >= 3);
 		Assert.Equal(player.carsPassed + 25f, player.score - player.distanceTraveled, 1);
 		Assert.Equal(((int)player.score).ToString(), Hud(game, "scoreDisplay").text);
+
+		for (int i = 0; i < 60 && player.isAlive; i++) GameScene.Step(game, 6f);
+		Assert.False(player.isAlive);
+		Assert.False(player.nailDeath);
 		Assert.Empty(Host.Errors);
 	}
 
