@@ -43,19 +43,13 @@ public class PickupTests
 		Assert.Empty(Host.Errors);
 	}
 
-	static void SetBonusDays(int lastDayPlayed, int daysInRow)
-	{
-		typeof(DailyBonus).GetField("lastDayPlayed", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, lastDayPlayed);
-		typeof(DailyBonus).GetField("daysPlayedInRow", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, daysInRow);
-	}
-
 	[Fact]
 	public void TheMultiplierDoublesTheScoreTheMegaCoinAndTheDailyBonusPayTheirReward()
 	{
 		GlobalState game = GameScene.Play(null, g => g.diffProg.carEntries = new[] {
 			GameScene.Entry(PickupType.BonusScoreMultiplier, 100), GameScene.Entry(PickupType.BonusMegaCoin, 100, 50), GameScene.Entry(PickupType.BonusDailyCoin, 300) });
 		playerScript player = game.playerObject;
-		SetBonusDays(DailyTrial.GetCurrentDay() - 1, 2);
+		ServicesTests.SetBonusDays(DailyTrial.GetCurrentDay() - 1, 2);
 		TextMesh multiplier = player.bonusMultiplierUI.multiplierText;
 		Assert.All(Ride(game, -1.5f, () => player.coinTotal >= 50 && multiplier.gameObject.activeInHierarchy), gain => Assert.Equal(50, gain));
 		Assert.Equal("X2", multiplier.text);
@@ -64,7 +58,7 @@ public class PickupTests
 		Assert.Equal(2f * (player.distanceTraveled - distance), player.score - score, 2);
 		int before = player.coinTotal;
 		Assert.Equal(new[] { 200 }, Ride(game, -3f, () => player.coinTotal > before));
-		SetBonusDays(DailyTrial.GetCurrentDay() - 1, 3);
+		ServicesTests.SetBonusDays(DailyTrial.GetCurrentDay() - 1, 3);
 		Ride(game, -3f, () => AppStore.GetLocalItem("FirstAid01") == 1);
 		Assert.Equal(before + 200, player.coinTotal);
 		Assert.True(GameScene.Until(() => game.bonusText.GetComponent<TextMesh>().text == "Daily Bonus!\n+1 first aid kit", 5f));

@@ -5,7 +5,7 @@ using Xunit;
 
 public class ServicesTests
 {
-	static void SetBonusDays(int lastDayPlayed, int daysInRow)
+	internal static void SetBonusDays(int lastDayPlayed, int daysInRow)
 	{
 		typeof(DailyBonus).GetField("lastDayPlayed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, lastDayPlayed);
 		typeof(DailyBonus).GetField("daysPlayedInRow", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, daysInRow);
