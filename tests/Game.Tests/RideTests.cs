@@ -35,6 +35,7 @@ public class RideTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// A run from the traffic stretch (level 3) with cars in the two left lanes and the bike riding between them.
 	static GlobalState Traffic(System.Action<BikeSettings> bike = null)
 	{
 		GlobalState game = GameScene.Play(b => {
