@@ -20,7 +20,10 @@ namespace UnityEngine
         bool on = true;
         public bool enabled { get { return on; } set { on = value; } }
         public bool isTrigger { get; set; }
-        public Rigidbody attachedRigidbody { get { return GetComponent<Rigidbody>(); } }
+        public Rigidbody attachedRigidbody
+        {
+            get { for (Transform t = transform; t != null; t = t.parent) if (t.GetComponent<Rigidbody>() is Rigidbody r) return r; return null; }
+        }
         protected virtual Vector3 LocalCenter { get { return Vector3.zero; } }
         protected virtual Vector3 LocalSize { get { return Vector3.one; } }
         public Bounds bounds { get { return Physics.WorldBounds(transform, LocalCenter, LocalSize); } }
@@ -127,16 +130,26 @@ namespace UnityEngine
             return Active().Any(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.Intersects(capsule));
         }
 
-        // Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider.
+        // Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider
+        // (one of the two must belong to a rigidbody, and not both to the same one), and to the object of the rigidbody
+        // a collider belongs to when that is a parent.
         internal static void Step()
         {
+            // A body that is not kinematic flies with its velocity, gravity pulling it.
+            foreach (Rigidbody body in World.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody>()).Where(r => r != null && !r.isKinematic))
+            {
+                if (body.useGravity) body.velocity += gravity * Time.fixedDeltaTime;
+                body.transform.position += body.velocity * Time.fixedDeltaTime;
+            }
             List<Collider> all = Active().ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)
                 for (int j = i + 1; j < all.Count; j++)
                 {
                     Collider a = all[i], b = all[j];
-                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && a.bounds.Intersects(b.bounds)) now.Add((a, b));
+                    Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    if ((a.isTrigger || b.isTrigger) && a.gameObject != b.gameObject && (ra != null || rb != null) && ra != rb
+                        && a.bounds.Intersects(b.bounds)) now.Add((a, b));
                 }
             foreach (var pair in now.Where(p => !touching.Contains(p)).ToList()) Notify(pair, "OnTriggerEnter");
             foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) Notify(pair, "OnTriggerExit");
@@ -146,8 +159,14 @@ namespace UnityEngine
         static void Notify((Collider a, Collider b) pair, string message)
         {
             if (pair.a.destroyed || pair.b.destroyed) return;
-            World.Send(new[] { pair.a.gameObject }, message, pair.b, SendMessageOptions.DontRequireReceiver);
-            if (!pair.b.destroyed && !pair.a.destroyed) World.Send(new[] { pair.b.gameObject }, message, pair.a, SendMessageOptions.DontRequireReceiver);
+            World.Send(Receivers(pair.a), message, pair.b, SendMessageOptions.DontRequireReceiver);
+            if (!pair.b.destroyed && !pair.a.destroyed) World.Send(Receivers(pair.b), message, pair.a, SendMessageOptions.DontRequireReceiver);
+        }
+
+        static GameObject[] Receivers(Collider c)
+        {
+            Rigidbody body = c.attachedRigidbody;
+            return body == null || body.gameObject == c.gameObject ? new[] { c.gameObject } : new[] { c.gameObject, body.gameObject };
         }
     }
 

@@ -129,6 +129,13 @@ namespace UnityEngine
                 if (IsLive(mb) && (mb.started || message == "OnLevelWasLoaded" || message == "OnApplicationPause")) Messages.Run(mb, message, arg);
         }
 
+        // Before a frame is drawn, the scripts on each visible renderer's object hear that it will be rendered.
+        internal static void WillRender()
+        {
+            foreach (MonoBehaviour mb in LiveScripts())
+                if (IsLive(mb) && mb.started && mb.renderer != null && mb.renderer.isVisible) Messages.Run(mb, "OnWillRenderObject");
+        }
+
         // ---- messages sent by name ----
         internal static void Send(IList<GameObject> targets, string method, object value, SendMessageOptions options)
         {
@@ -226,7 +233,11 @@ namespace UnityEngine
                 dt.localPosition = st.localPosition;
                 dt.localRotation = st.localRotation;
                 dt.localScale = st.localScale;
-                foreach (Component sc in st.gameObject.components.Skip(1)) CopyFields(sc, (Component)map[sc], map);
+                foreach (Component sc in st.gameObject.components.Skip(1))
+                {
+                    CopyFields(sc, (Component)map[sc], map);
+                    if (sc is Animation animation) ((Animation)map[sc]).CopyClips(animation);
+                }
             }
             var root = (GameObject)map[source];
             root.name = source.name + "(Clone)";
