@@ -10,6 +10,8 @@ namespace UnityEngine
         public static readonly List<string> Logs = new List<string>();
         public static readonly List<string> OpenedUrls = new List<string>();
         public static readonly List<string> Drawn = new List<string>();
+        // The clips that sources played as one-shots, in order.
+        public static readonly List<AudioClip> Played = new List<AudioClip>();
         public static bool Quitted;
         public static bool Echo = true;
         // A host lays out a level's objects here when Application.LoadLevel completes.
@@ -25,6 +27,7 @@ namespace UnityEngine
             Logs.Clear();
             OpenedUrls.Clear();
             Drawn.Clear();
+            Played.Clear();
             Quitted = false;
             LevelLoaded = null;
             Time.time = Time.deltaTime = Time.realtimeSinceStartup = Time.levelStartTime = 0f;

@@ -138,8 +138,8 @@ namespace UnityEngine
         public bool isPlaying { get { return clip != null && (loop ? startedAt > float.NegativeInfinity : Time.realtimeSinceStartup - startedAt < clip.length); } }
         public void Play() { startedAt = Time.realtimeSinceStartup; }
         public void Play(ulong delay) { Play(); }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void PlayOneShot(AudioClip clip) { Host.Played.Add(clip); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { Host.Played.Add(clip); }
         public void Stop() { startedAt = float.NegativeInfinity; }
         public void Pause() { startedAt = float.NegativeInfinity; }
     }

@@ -18,6 +18,9 @@ static class Fresh
 		PlayerSession.config = new PlayerSession.ServerConfig();
 		PlayerSession.trial = new PlayerSession.TrialConfig();
 		DeviceUtils.dialogShowing = false;
+		// The billing answers go to the handlers of this start's AppStore only, as on a device.
+		foreach (var f in typeof(GoogleIABManager).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic))
+			if (typeof(System.Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(null, null);
 		Loader loader = Scene0.Build();
 		Host.RunUntil(() => Application.loadedLevel == 1);
 		return loader;

@@ -68,7 +68,7 @@ static class GameScene
 		s.animatedCharacter = Rider("Rider", typeof(Animation));
 		Clips(s.animatedCharacter.animation, "Driving", "LeanLeft", "LeanRight", "Busted", "ThrottleIntro", "Throttle", "Jumping", "Landing");
 		s.ragdollCharacter = Rider("Ragdoll", typeof(Rigidbody));
-		s.ragdollCharacter.transform.Find("Bip001").gameObject.AddComponent<riderCollision>();
+		s.ragdollCharacter.transform.Find("Bip001").gameObject.AddComponent<riderCollision>().impactSnd = new[] { new AudioClip { name = "impact" } };
 		s.characterMaterial = new Material();
 		GameObject helmet = Host.Prefab(new GameObject("Helmet", typeof(MeshRenderer), typeof(BoxCollider), typeof(AudioSource)));
 		helmet.AddComponent<Helmet>().helmetRenderer = helmet.renderer;
@@ -169,7 +169,7 @@ static class GameScene
 		gui.tag = "GuiCamera";
 		gui.orthographic = true;
 		gui.transform.position = new Vector3(0f, 100f, 0f);
-		Add<mouseDown>(gui.transform, "guiInteraction");
+		Add<mouseDown>(gui.gameObject, "guiInteraction");
 
 		// The HUD under the GUI camera.
 		Transform hud = gui.transform;
@@ -192,6 +192,7 @@ static class GameScene
 
 		Add<AudioSource>(r, "AudioSource2").tag = "AudioSource2";
 		Add<AudioSource>(r, "staticAudioSource").tag = "StaticAudioSource";
+		Add<AudioSource>(r, "music").gameObject.AddComponent<Music>();
 
 		WarningIcon warning = Add<WarningIcon>(r, "warningIcon");
 		warning.lanes = new GameObject[3];
@@ -272,7 +273,7 @@ static class GameScene
 	// ---- filling the references ----
 
 	// References the scene leaves empty.
-	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView" };
+	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView", "focus" };
 
 	static void Fill(Component c, int depth)
 	{
