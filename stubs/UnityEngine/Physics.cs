@@ -130,10 +130,16 @@ namespace UnityEngine
             return Active().Any(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.bounds.Intersects(capsule));
         }
 
-        // Sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider,
+        // Moves the bodies, then sends OnTriggerEnter/OnTriggerExit to both objects when a trigger starts or stops overlapping another collider,
         // and to the object of the rigidbody a collider belongs to when that is a parent.
         internal static void Step()
         {
+            // A body that is not kinematic moves with its velocity and falls under gravity; nothing stops it.
+            foreach (Rigidbody body in World.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody>().Where(r => !r.isKinematic && !r.destroyed).ToList())
+            {
+                if (body.useGravity) body.velocity += gravity * Time.fixedDeltaTime;
+                body.transform.position += body.velocity * Time.fixedDeltaTime;
+            }
             List<Collider> all = Active().ToList();
             var now = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < all.Count; i++)

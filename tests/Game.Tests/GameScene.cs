@@ -18,10 +18,11 @@ static class GameScene
 	public const string Bike = "default";
 
 	// Plays a run as the menu starts one: the chosen bike and game mode 0 are stored and level 2 is loaded behind
-	// the loading screen. bike changes the character's settings, scene the level's objects before they wake.
-	public static GlobalState Play(Action<BikeSettings> bike = null, Action<GlobalState> scene = null, string name = Bike)
+	// the loading screen. bike changes the character's settings, scene the level's objects before they wake; server
+	// starts the program with the game-server stand-in.
+	public static GlobalState Play(Action<BikeSettings> bike = null, Action<GlobalState> scene = null, string name = Bike, bool server = false)
 	{
-		Fresh.Start();
+		if (server) Fresh.StartSettled(); else Fresh.Start();
 		Host.Run(0.5f);
 		BikeSettings.Cleanup();
 		UnityEngine.Random.seed = 7;
@@ -187,6 +188,7 @@ static class GameScene
 		Text<BonusText>(hud, "scoreAddText");
 		Text<BonusText>(hud, "kudosText");
 		Text<AchievementUI>(hud, "achievementUI").gameObject.AddComponent<UIScrollingElement>();
+		Text<SubmittingScoreText>(hud, "scoreSubmitText").gameObject.AddComponent<UIScrollingElement>();
 		named["itemButtons"] = Add<Transform>(hud, "HelmetButton").gameObject;
 		Text<Gage>(Add<Transform>(r, "gageObject"), "gage");
 
@@ -273,7 +275,7 @@ static class GameScene
 	// ---- filling the references ----
 
 	// References the scene leaves empty.
-	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView", "focus" };
+	static readonly HashSet<string> Unset = new HashSet<string> { "transitionInMessageTarget", "scrollView", "focus", "endGameUINoCash" };
 
 	static void Fill(Component c, int depth)
 	{

@@ -151,4 +151,63 @@ public class RunEndTests
 		Assert.Equal(8, AppStore.GetLocalItem("FirstAid01"));
 		Assert.Empty(Host.Errors);
 	}
+
+	// A coin of the scenario, where the bike rides through it.
+	static GameObject Coin()
+	{
+		GameObject go = Host.Prefab(new GameObject("Coin", typeof(MeshRenderer)));
+		go.AddComponent<BoxCollider>().isTrigger = true;
+		go.AddComponent<GiftPickup>().pickupType = PickupType.Coin;
+		go.AddComponent<ScenarioObjectMover>().speed = 0f;
+		return go;
+	}
+
+	[Fact]
+	public void TheGameOverScreenStoresCoinsStatsAndTheTopTenSubmitsTheScoreOffersAnItemAndPlaysAgain()
+	{
+		GlobalState game = GameScene.Play(bike => GameScene.Survival(bike, GameScene.Scenario("Coin", (Coin(), Vector3.zero)), 100f), g => {
+			PlayerPrefs.SetInt("NumPlays", 2);
+			PlayerPrefs.SetString("Player Name", "Rider");
+			PlayerPrefs.SetString("PlayerName1", "Ann");
+			PlayerPrefs.SetInt("Score1", 100000);
+			g.playerObject.storeItemHandler.items = new[] { new StoreItem { itemId = "Mag01", itemName = "Magnet", itemPrice = 1, adText = "Get a magnet!" } };
+			// The game-over screen's play-again button, at the top of the HUD.
+			GameObject again = g.playerObject.regularPlayAgain;
+			again.transform.parent = g.playerObject.endGameUI.transform;
+			again.transform.position = g.guiInteraction.transform.TransformPoint(new Vector3(0f, 4f, 5f));
+			again.AddComponent<BoxCollider>();
+			again.AddComponent<PlayAgain>();
+		}, server: true);
+		playerScript player = game.playerObject;
+		int coins = AppStore.GetLocalItem("TotalCoins");
+		GameScene.Countdown(game);
+		Assert.True(Host.RunUntil(() => player.coinTotal == 1, 10f));
+		Crash(game);
+		Assert.True(Host.RunUntil(() => player.endGameUI.activeSelf, 5f));
+		Assert.Equal("New High Score!", player.endGameHighScoreText.text);
+		Assert.Equal(coins + 1, AppStore.GetLocalItem("TotalCoins"));
+
+		Assert.True(Host.RunUntil(() => DeviceUtils.IsAlertDialogShowing(), 5f));
+		Assert.Equal("Get a magnet!", EtceteraAndroid.lastDialog.message);
+		Fresh.Answer("No");
+		Assert.True(Host.RunUntil(() => PlayerPrefs.GetInt("TotalGamesPlayed") == 1 && PlayerPrefs.HasKey("HighestScoreSubmitted"), 20f));
+		int score = (int)player.score;
+		Assert.Equal(score, PlayerPrefs.GetInt("HighestScoreSubmitted"));
+		Assert.Equal(score, PlayerPrefs.GetInt("High Score"));
+		Assert.Equal(score, PlayerPrefs.GetInt("LastScore"));
+		Assert.Equal(100000, PlayerPrefs.GetInt("Score1"));
+		Assert.Equal(score, PlayerPrefs.GetInt("Score2"));
+		Assert.Equal("Rider", PlayerPrefs.GetString("PlayerName2"));
+		Assert.Equal(12, PlayerPrefs.GetInt("NextNumPlaysForPopup"));
+
+		Tap(game, player.regularPlayAgain.transform);
+		Assert.True(Host.RunUntil(() => player.isAlive && !player.endGameUI.activeSelf, 5f));
+		Assert.Equal(0f, player.score);
+		Assert.Empty(Host.Errors);
+
+		// The run's items go off the server again: the other server tests start a device that has none there.
+		PlayerPrefs.DeleteKey("LocalItems");
+		AppStore.BackupLocalItemsToServer(true);
+		Assert.True(Host.RunUntil(() => PlayerPrefs.GetString("LastItemsSubmitted", "?") == ""));
+	}
 }
