@@ -201,6 +201,8 @@ static class GameScene
 		for (int i = 0; i < 3; i++)
 			(warning.lanes[i] = Add<MeshRenderer>(warning.transform, "lane" + i).gameObject).transform.position = new Vector3(3f - 3f * i, 0f, -20f);
 		Add<trafficDirector>(r, "trafficDir");
+		// The cop's lights behind the bike: a cop bike that has been passed turns them on.
+		Text<CopLights>(Add<Transform>(r, "copFollowObject"), "copLights").transform.parent.tag = "CopFollowObject";
 		difficultyProgression diff = Add<difficultyProgression>(r, "diffProg");
 		diff.gameObject.AddComponent<AudioSource>();
 		diff.carEntries = new[] { Entry(Car("Sedan", CarName.Sedan)) };
