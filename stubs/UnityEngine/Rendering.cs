@@ -178,6 +178,8 @@ namespace UnityEngine
         public System.Collections.IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
 
         public void AddClip(AnimationClip clip, string name) { states[name] = new AnimationState { name = name, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default }; }
+        // An instantiated copy holds the same clips, each with its own state.
+        internal void CopyClips(Animation from) { foreach (AnimationState s in from.states.Values) AddClip(s.clip, s.name); }
         public bool IsPlaying(string name) { return this[name] != null && this[name].Playing; }
         public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string name)

@@ -234,6 +234,7 @@ namespace UnityEngine
                 dt.localRotation = st.localRotation;
                 dt.localScale = st.localScale;
                 foreach (Component sc in st.gameObject.components.Skip(1)) CopyFields(sc, (Component)map[sc], map);
+                foreach (Animation sa in st.gameObject.components.OfType<Animation>()) ((Animation)map[sa]).CopyClips(sa);
             }
             var root = (GameObject)map[source];
             root.name = source.name + "(Clone)";
