@@ -324,7 +324,10 @@ namespace UnityEngine
             }
             if (value.GetType().IsSerializable && !(value is Delegate) && value.GetType().Assembly != typeof(object).Assembly)
             {
-                object copy = Activator.CreateInstance(value.GetType(), true);
+                Type type = value.GetType();
+                // As the engine's serializer, it needs no parameterless constructor.
+                object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                    ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
                 map[value] = copy;
                 foreach (FieldInfo f in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                     if (!f.IsInitOnly) f.SetValue(copy, Remap(f.GetValue(value), map, depth + 1));

@@ -96,4 +96,125 @@ public class CharacterTests
 		Assert.Empty(Host.Errors);
 	}
 
+
+	// Survival runs the scenario at each distance.
+	static void Scenarios(BikeSettings bike, ScenarioDef scenario, params float[] distances)
+	{
+		GameScene.Survival(bike, scenario, distances[0]);
+		string[] names = bike.survivalModeSettings.scenarioSetups[0].scenarioNames;
+		bike.survivalModeSettings.scenarioSetups = distances.Select(d => new ScenarioSetup { scenarioNames = names, minStartDist = d, maxStartDist = d }).ToArray();
+	}
+
+	// A part of a prefab: a child object with the given components.
+	static T Part<T>(GameObject parent, string name, params System.Type[] more) where T : Component
+	{
+		GameObject go = new GameObject(name, more);
+		go.transform.parent = parent.transform;
+		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	// The Krypton meter: its arrow runs from the villain's end to the hero's, and either end transforms him.
+	static BonusMeter KryptonMeter()
+	{
+		GameObject go = Host.Prefab(new GameObject("KryptonMeter", typeof(MeshRenderer), typeof(TransitionFX)));
+		BonusMeter meter = go.AddComponent<BonusMeter>();
+		meter.style = BonusMeterStyle.Krypton;
+		meter.arrow = Part<Transform>(go, "Arrow", typeof(MeshRenderer));
+		meter.arrowMinPos = Part<Transform>(go, "ArrowMin");
+		meter.arrowMaxPos = Part<Transform>(go, "ArrowMax");
+		meter.heroIcon = Part<Transform>(go, "Hero");
+		meter.villainIcon = Part<Transform>(go, "Villain");
+		meter.heroFlash = Part<ParticleSystem>(go, "HeroFlash", typeof(AudioSource));
+		meter.villainFlash = Part<ParticleSystem>(go, "VillainFlash", typeof(AudioSource));
+		meter.screenDarken = Part<MeshRenderer>(go, "Darken");
+		return meter;
+	}
+
+	// Krypton: he slams cars aside and turns hero or villain.
+	static void Krypton(BikeSettings bike)
+	{
+		bike.storyModeSettings.canJump = true;
+		bike.storyModeSettings.jumpingCharacterType = JumpingCharacterType.Krypton;
+		GameScene.Clips(bike.animatedCharacter.animation, "FlyingIntro", "FlyingLoop", "FlyingLand");
+		bike.powEffect = Host.Prefab(new GameObject("Pow", typeof(MeshRenderer))).AddComponent<TransitionFX>();
+		bike.muhahaEffect = Host.Prefab(new GameObject("Muhaha", typeof(MeshRenderer))).AddComponent<TransitionFX>();
+		bike.glowEffect = Host.Prefab(new GameObject("Glow", typeof(MeshRenderer)));
+		bike.kryptonHeroTransformFX = bike.kryptonVillainTransformFX = Host.Prefab(new GameObject("Flash"));
+		bike.kryptonVillainMaterial = bike.kryptonGlowMaterialBlack = bike.kryptonGlowMaterialGreen = new Material();
+		bike.bonusMeter = KryptonMeter();
+	}
+
+	// The swipe area across the top of the HUD, where touches reach the HUD during a run.
+	static void SwipeArea(GlobalState game)
+	{
+		Transform area = game.playerObject.swipeHandler.transform;
+		area.parent = game.guiInteraction.transform;
+		area.localPosition = new Vector3(0f, 4f, 5f);
+		area.gameObject.AddComponent<BoxCollider>().size = new Vector3(40f, 3f, 1f);
+	}
+
+	static void Swipe(Vector2 by)
+	{
+		Vector2 from = new Vector2(480f, by.y > 0f ? 490f : 600f);
+		Host.Touch(0, from, TouchPhase.Began);
+		Host.Step();
+		Host.Touch(0, from + by / 2f, TouchPhase.Moved, by / 2f);
+		Host.Step();
+		Host.Touch(0, from + by, TouchPhase.Ended);
+		Host.Step();
+	}
+
+	// A car prefab for the scenarios, that the traffic never spawns on its own (drunk ones swerve); the traffic keeps
+	// to the right lane.
+	static GameObject SlamCar(GlobalState game, string name, bool drunk)
+	{
+		game.diffProg.carEntries[0].laneProbabilities = new[] { 0, 0, 50 };
+		GameObject go = GameScene.Car(name, CarName.Sedan);
+		carBehavior car = go.GetComponent<carBehavior>();
+		car.isDrunk = drunk;
+		car.drunkFX = Part<ParticleSystem>(go, "DrunkFX");
+		car.bottomGeo = Part<MeshRenderer>(go, "Bottom");
+		car.shadowObj = Part<MeshRenderer>(go, "Shadow");
+		game.diffProg.carEntries = game.diffProg.carEntries.Append(new CarDifficultyEntry { carObject = go, poolSize = 2, probability = 0 }).ToArray();
+		return go;
+	}
+
+	// Krypton on the centre lane slams each car of the scenario that comes past on the left lane, with a swipe to the
+	// left as it draws level, then steers back.
+	static void SlamPassingCars(GlobalState game, int count)
+	{
+		for (int n = 0; n < count; n++)
+		{
+			carBehavior car = null;
+			Assert.True(Host.RunUntil(() => (car = Object.FindObjectsOfType<carBehavior>().FirstOrDefault(c => c.isAlive && c.transform.position.x > 1f
+				&& c.transform.position.z > -4f && c.transform.position.z < 0f)) != null, 10f));
+			Swipe(new Vector2(-200f, 0f));
+			Assert.True(Host.RunUntil(() => !car.gameObject.activeSelf, 2f));
+			GameScene.SteerTo(game, 0f);
+		}
+	}
+
+	[Fact]
+	public void KryptonSlamsDrunkCarsUpTheBonusMeterIntoTheFlyingHeroOfACoinFrenzy()
+	{
+		GlobalState game = GameScene.Play(bike => {
+			Krypton(bike);
+			Scenarios(bike, GameScene.Scenario("Drunk", (new GameObject("Drunk"), new Vector3(3f, 0f, 0f))), 150f, 300f, 450f, 1e5f, 2e5f);
+			ScenarioDef frenzy = GameScene.Scenario("Frenzy", (RunEndTests.Coin(), new Vector3(-3f, 0f, 0f)));
+			bike.coinFrenzyScenarios._coinScenarios = new[] { frenzy };
+			bike.coinFrenzyScenarios._coinScenarioSetups = new[] { new ScenarioSetup { scenarioNames = new[] { "Frenzy" } } };
+		}, g => { SlamCar(g, "Drunk", true); SwipeArea(g); });
+		playerScript player = game.playerObject;
+		GameScene.Countdown(game);
+		SlamPassingCars(game, 3);
+		Assert.True(Host.RunUntil(() => player.isFlying, 3f));
+		Assert.True(game.trafficDir.inCoinFrenzy);
+		float score = 0f;
+		Assert.True(Host.RunUntil(() => { if (!player.isFlying) return true; score = player.score; return false; }, 20f));
+		Assert.InRange(player.score - score, 1000f, 1010f);
+		Assert.True(player.isAlive);
+		Assert.Empty(Host.Errors);
+	}
+
+	static object Get(object o, string f) { return o.GetType().GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(o); }
 }

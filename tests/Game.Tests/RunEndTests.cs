@@ -153,7 +153,7 @@ public class RunEndTests
 	}
 
 	// A coin of the scenario, where the bike rides through it.
-	static GameObject Coin()
+	internal static GameObject Coin()
 	{
 		GameObject go = Host.Prefab(new GameObject("Coin", typeof(MeshRenderer)));
 		go.AddComponent<BoxCollider>().isTrigger = true;
