@@ -216,5 +216,84 @@ public class CharacterTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// The villain's helicopter: it flies in over the road and fires missiles that leave craters where they land.
+	static Helicopter VillainHelicopter()
+	{
+		GameObject go = Host.Prefab(new GameObject("Helicopter", typeof(AudioSource)));
+		Helicopter helicopter = go.AddComponent<Helicopter>();
+		helicopter.audioSource = go.audio;
+		helicopter.helicopterStartSound = new AudioClip { length = 1f };
+		helicopter.helicopterObj = Part<Transform>(go, "Body", typeof(MeshRenderer)).gameObject;
+		helicopter.blades = Part<Transform>(helicopter.helicopterObj, "Blades");
+		helicopter.missileObj = Host.Prefab(new GameObject("Missile", typeof(ParticleSystem), typeof(MissileScript)));
+		helicopter.missileObj.tag = "Missile";
+		helicopter.roadStamp = Host.Prefab(new GameObject("Crater", typeof(AudioSource), typeof(BoxCollider)));
+		helicopter.difficultyLevels = new[] { new HelicopterDifficulty { timeBetweenShots = 2f, missileSpeed = 30f },
+			new HelicopterDifficulty { timeBetweenShots = 1f, missileSpeed = 40f } };
+		return helicopter;
+	}
+
+	[Fact]
+	public void KryptonSlamsSoberCarsDownTheBonusMeterIntoTheVillainWhomAHelicopterAttacks()
+	{
+		GlobalState game = GameScene.Play(bike => {
+			Krypton(bike);
+			bike.helicopter = VillainHelicopter();
+			Scenarios(bike, GameScene.Scenario("Sober", (new GameObject("Sober"), new Vector3(3f, 0f, 0f))), 150f, 300f, 450f, 600f, 750f, 1e5f);
+		}, g => { SlamCar(g, "Sober", false); SwipeArea(g); });
+		playerScript player = game.playerObject;
+		GameScene.Countdown(game);
+		SlamPassingCars(game, 5);
+		Helicopter helicopter = Object.FindObjectOfType<Helicopter>();
+		Assert.True(Host.RunUntil(() => helicopter.state == HelicopterState.Attack, 8f));
+		Assert.True(player.helicopterChase);
+		Assert.True(Host.RunUntil(() => Object.FindObjectsOfType<MissileScript>().Length > 0, 5f));
+		float score = 0f;
+		Assert.True(Host.RunUntil(() => { if (!player.helicopterChase) return true; score = player.score; return false; }, 30f));
+		Assert.Equal(HelicopterState.FlyAway, helicopter.state);
+		Assert.InRange(player.score - score, 1000f, 1010f);
+		Assert.True(player.isAlive);
+		Assert.Empty(Host.Errors);
+	}
+
+	// Agent Nikita: she carries a gun with two muzzle flashes and aims, shoots, punches or kicks.
+	static void Nikita(BikeSettings bike)
+	{
+		bike.character = CurrentCharacter.AgentNikita;
+		GameObject rider = bike.animatedCharacter;
+		GameObject gun = Part<MeshRenderer>(rider, "Gun").gameObject;
+		Part<MeshRenderer>(gun, "MuzzleFlash");
+		Part<MeshRenderer>(gun, "MuzzleFlash2");
+		HeadFinder hands = rider.GetComponent<HeadFinder>();
+		hands.leftHand = hands.rightHand = hands.headBone;
+		GameScene.Clips(rider.animation, "AimLeft", "AimRight", "AimLeftShoot", "AimRightShoot", "PunchRight", "KickLeft");
+	}
+
+	[Fact]
+	public void NikitaShootsTheEnemyBikeThatRidesUpBesideHerForPoints()
+	{
+		GlobalState game = GameScene.Play(Nikita, g => {
+			// The traffic is enemy bikes that come up from behind on the left lane.
+			GameObject enemy = SlamCar(g, "Enemy", false);
+			enemy.tag = "Enemy";
+			enemy.GetComponent<carBehavior>().carName = CarName.EnemyMoto;
+			enemy.GetComponent<carBehavior>().spawnOffset = 50f;
+			g.diffProg.carEntries[0].probability = 0;
+			g.diffProg.carEntries[1].probability = 100;
+			g.diffProg.carEntries[1].laneProbabilities = new[] { 50, 0, 0 };
+		});
+		playerScript player = game.playerObject;
+		GameScene.Countdown(game);
+		carBehavior enemyBike = null;
+		Assert.True(Host.RunUntil(() => (enemyBike = Object.FindObjectsOfType<carBehavior>().FirstOrDefault(c => c.carName == CarName.EnemyMoto)) != null, 10f));
+		float score = 0f;
+		Assert.True(Host.RunUntil(() => { if (!enemyBike.isAlive) return true; score = player.score; return false; }, 10f));
+		Assert.InRange(player.score - score, 250f, 260f);
+		Assert.True(Animating(player, "AimLeftShoot"));
+		Assert.Equal("Enemy 1 / 5\n + 250", game.bonusText.GetComponent<TextMesh>().text);
+		Assert.True(player.isAlive);
+		Assert.Empty(Host.Errors);
+	}
+
 	static object Get(object o, string f) { return o.GetType().GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(o); }
 }
