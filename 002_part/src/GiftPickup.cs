@@ -213,7 +213,7 @@ public class GiftPickup : MonoBehaviour
 			}
 			case PickupType.Pumpkin:
 			{
-				this.StartCoroutine(this.plyr.PickedUpPumpkin());
+				this.plyr.StartCoroutine(this.plyr.PickedUpPumpkin());
 				break;
 			}
 			case PickupType.BonusFrenzy:

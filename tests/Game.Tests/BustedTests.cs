@@ -81,19 +81,6 @@ public class BustedTests
 		Assert.Empty(Host.Errors);
 	}
 
-	// Holds a touch in the middle of the screen, where it lifts the front wheel.
-	static void Wheelie(float seconds)
-	{
-		Host.Touch(0, new Vector2(480f, 200f), TouchPhase.Began);
-		for (float t = 0f; t < seconds; t += 1f / 30f)
-		{
-			Host.Step();
-			Host.Touch(0, new Vector2(480f, 200f), TouchPhase.Stationary);
-		}
-		Host.Touch(0, new Vector2(480f, 200f), TouchPhase.Ended);
-		Host.Step();
-	}
-
 	[Fact]
 	public void AWheelieOutrunsTheCopAndTheEvasionCountsInTheStats()
 	{
@@ -102,11 +89,12 @@ public class BustedTests
 		GameScene.Countdown(game);
 		GameScene.SteerTo(game, 1.5f);
 		Assert.True(Host.RunUntil(() => player.copLights.gameObject.activeInHierarchy, 10f));
-		Wheelie(2f);
+		float until = Time.time + 2f;
+		CharacterTests.Hold(() => Time.time >= until);
 		Assert.Equal(0f, player.copLights.distancePercent);
 		Assert.Equal("Evaded the cops!", game.bonusText.GetComponent<TextMesh>().text);
 
-		Host.Tilt(new Vector3(-0.1f, 0f, 0f));
+		RunEndTests.Crash(game);
 		Assert.True(Host.RunUntil(() => PlayerPrefs.GetInt("EvadedCops") == 1, 20f));
 		Assert.True(PlayerPrefs.GetFloat("FastestEvadeTime") < 5f);
 		Assert.Empty(Host.Errors);

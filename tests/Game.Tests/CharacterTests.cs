@@ -33,7 +33,7 @@ public class CharacterTests
 	}
 
 	// Holds a touch in the middle of the screen, where it lifts the front wheel, until done.
-	static void Hold(System.Func<bool> done)
+	internal static void Hold(System.Func<bool> done)
 	{
 		Vector2 at = new Vector2(480f, 200f);
 		Host.Touch(0, at, TouchPhase.Began);
@@ -95,7 +95,6 @@ public class CharacterTests
 		Assert.Equal(0f, player.transform.position.y);
 		Assert.Empty(Host.Errors);
 	}
-
 
 	// Survival runs the scenario at each distance.
 	static void Scenarios(BikeSettings bike, ScenarioDef scenario, params float[] distances)
@@ -295,5 +294,83 @@ public class CharacterTests
 		Assert.Empty(Host.Errors);
 	}
 
-	static object Get(object o, string f) { return o.GetType().GetField(f, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance).GetValue(o); }
+	// A pumpkin on the road (the pickup sits in a holder that the road carries; the bike rides through pickups).
+	static GameObject Pumpkin()
+	{
+		GameObject holder = Host.Prefab(new GameObject("Pumpkin"));
+		holder.AddComponent<ScenarioObjectMover>().speed = 0f;
+		GiftPickup pumpkin = Part<GiftPickup>(holder, "Pickup", typeof(MeshRenderer), typeof(BoxCollider));
+		pumpkin.pickupType = PickupType.Pumpkin;
+		pumpkin.tag = "GiftTrigger";
+		pumpkin.collider.isTrigger = true;
+		return holder;
+	}
+
+	[Fact]
+	public void APumpkinTurnsTheRiderIntoTheWitchWhoseRunEndsInAHalloweenGameOver()
+	{
+		GlobalState game = GameScene.Play(bike => GameScene.Survival(bike, GameScene.Scenario("Halloween", (Pumpkin(), Vector3.zero)), 150f), g => {
+			g.playerObject.allowWitch = true;
+			g.playerObject.witchLaughSounds = new[] { new AudioClip() };
+			g.diffProg.carEntries[0].laneProbabilities = new[] { 50, 0, 50 };
+			Host.Resource("Prefabs/Bikes/WickedWitch", GameScene.Settings("WickedWitch", null));
+		});
+		playerScript player = game.playerObject;
+		GameScene.Countdown(game);
+		Assert.True(Host.RunUntil(() => player.witchIsActive, 10f));
+		Assert.Contains(player.thunderSound, Host.Played);
+		Assert.Equal("WickedWitch", BikeSettings.GetBikeSettings().name);
+		Assert.True(player.playerSpeed > 20f);
+
+		RunEndTests.Crash(game);
+		Assert.True(Host.RunUntil(() => player.endGameUI.activeSelf, 5f));
+		Assert.False(player.regularPlayAgain.activeSelf);
+		Assert.Contains(player.haloweenGameOverSound, Host.Played);
+		Assert.Empty(Host.Errors);
+	}
+
+	// Scary Harry: he poses on the bike, and the tour bus he rides beside cheers him with its pom-poms.
+	static void ScaryHarry(BikeSettings bike)
+	{
+		bike.character = CurrentCharacter.ScaryHarry;
+		bike.storyModeSettings.riderUsesWheelieAnimations = true;
+		bike.usesLeanAnimations = true;
+		AnimationClip[] clips = new[] { "PoseStart", "PoseLoop", "PoseEnd" }.Select(n => new AnimationClip { name = n, length = 0.5f }).ToArray();
+		bike.storyModeSettings.riderPoseAnimations = new[] { new WheeliePoseAnimationBundle { poseName = "Wave", poseSensitivity = 1f,
+			startAnimation = clips[0], loopAnimation = clips[1], endAnimation = clips[2] } };
+	}
+
+	static GameObject TourBus()
+	{
+		GameObject bus = GameScene.Car("TourBus", CarName.Bus);
+		Part<ParticleEmitter>(bus, "LoveParticles");
+		TourBus tour = bus.AddComponent<TourBus>();
+		tour.ohhYeahSounds = new[] { new AudioClip() };
+		tour.pomPomAnims = new[] { Part<Animation>(bus, "PomPom", typeof(MeshRenderer)) };
+		GameScene.Clips(tour.pomPomAnims[0], "Wave");
+		return bus;
+	}
+
+	[Fact]
+	public void ScaryHarryPosesBesideTheTourBusForAPomPomThatDoublesTheCoinsOfHisRun()
+	{
+		GlobalState game = GameScene.Play(bike => { ScaryHarry(bike); GameScene.Survival(bike, GameScene.Scenario("Coin", (RunEndTests.Coin(), Vector3.zero)), 60f); }, g => {
+			// The traffic is the tour bus on the left lane.
+			g.diffProg.carEntries = g.diffProg.carEntries.Append(GameScene.Entry(TourBus(), 50, 0, 0)).ToArray();
+			g.diffProg.carEntries[0].probability = 0;
+		});
+		playerScript player = game.playerObject;
+		GameScene.Countdown(game);
+		Assert.True(Host.RunUntil(() => player.coinTotal == 1, 10f));
+		Assert.True(Host.RunUntil(() => game.trafficDir.trickZoneActive && game.playerObject.warningIcon.lanesAreActive, 10f));
+		Hold(() => player.bikeState.poseMultiplier == 1);
+		Assert.True(player.isAlive);
+		Assert.Equal("x1", player.bikeState.curMeterMultiplierText.text);
+		Assert.True(player.bikeState.curTourBus.throwPomPom);
+
+		RunEndTests.Crash(game);
+		Assert.True(Host.RunUntil(() => player.endGameUI.activeSelf, 5f));
+		Assert.Equal(2, AppStore.GetLocalItem("TotalCoins"));
+		Assert.Empty(Host.Errors);
+	}
 }

@@ -60,7 +60,7 @@ static class GameScene
 
 	// The character's bike settings with the models they name: a bike with its collider, the animated rider and
 	// the ragdoll with their head bones, a helmet, and a sound for every engine clip.
-	static GameObject Settings(string name, Action<BikeSettings> setup)
+	public static GameObject Settings(string name, Action<BikeSettings> setup)
 	{
 		GameObject go = Host.Prefab(new GameObject(name));
 		BikeSettings s = go.AddComponent<BikeSettings>();

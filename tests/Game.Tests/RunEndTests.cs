@@ -63,7 +63,7 @@ public class RunEndTests
 	}
 
 	// Tilts the bike into the wall on the left (+x) until it crashes.
-	static void Crash(GlobalState game)
+	internal static void Crash(GlobalState game)
 	{
 		Host.Tilt(new Vector3(-0.1f, 0f, 0f));
 		Assert.True(Host.RunUntil(() => !game.playerObject.isAlive, 10f));
@@ -156,6 +156,7 @@ public class RunEndTests
 	internal static GameObject Coin()
 	{
 		GameObject go = Host.Prefab(new GameObject("Coin", typeof(MeshRenderer)));
+		go.tag = "GiftTrigger";
 		go.AddComponent<BoxCollider>().isTrigger = true;
 		go.AddComponent<GiftPickup>().pickupType = PickupType.Coin;
 		go.AddComponent<ScenarioObjectMover>().speed = 0f;
