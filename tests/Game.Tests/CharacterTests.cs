@@ -179,17 +179,17 @@ public class CharacterTests
 	}
 
 	// Krypton on the centre lane slams each car of the scenario that comes past on the left lane, with a swipe to the
-	// left as it draws level, then steers back.
+	// left as it draws level (the slam takes him onto the left lane, and he steers back before the next one).
 	static void SlamPassingCars(GlobalState game, int count)
 	{
 		for (int n = 0; n < count; n++)
 		{
+			GameScene.SteerTo(game, 0f);
 			carBehavior car = null;
 			Assert.True(Host.RunUntil(() => (car = Object.FindObjectsOfType<carBehavior>().FirstOrDefault(c => c.isAlive && c.transform.position.x > 1f
 				&& c.transform.position.z > -4f && c.transform.position.z < 0f)) != null, 10f));
 			Swipe(new Vector2(-200f, 0f));
 			Assert.True(Host.RunUntil(() => !car.gameObject.activeSelf, 2f));
-			GameScene.SteerTo(game, 0f);
 		}
 	}
 
@@ -202,7 +202,11 @@ public class CharacterTests
 			ScenarioDef frenzy = GameScene.Scenario("Frenzy", (RunEndTests.Coin(), new Vector3(-3f, 0f, 0f)));
 			bike.coinFrenzyScenarios._coinScenarios = new[] { frenzy };
 			bike.coinFrenzyScenarios._coinScenarioSetups = new[] { new ScenarioSetup { scenarioNames = new[] { "Frenzy" } } };
-		}, g => { SlamCar(g, "Drunk", true); SwipeArea(g); });
+		}, g => {
+			SlamCar(g, "Drunk", true);
+			SwipeArea(g);
+			g.diffProg.carEntries[0].canSpawnDuringFrenzy = false;
+		});
 		playerScript player = game.playerObject;
 		GameScene.Countdown(game);
 		SlamPassingCars(game, 3);
