@@ -102,7 +102,7 @@ public class RunEndTests
 		GlobalState game = GameScene.Play(scene: g => AppStore.StoreLocalItem("UpHelm5", 1));
 		playerScript player = game.playerObject;
 		GameScene.Countdown(game);
-		Random.seed = 1;
+		Random.seed = 1; // the crash's roll falls under the upgrade's 50 % chance
 		Crash(game);
 		Assert.True(Host.RunUntil(() => player.isAlive, 5f));
 		Assert.True(player.survivedUI.activeSelf);
