@@ -135,8 +135,8 @@ namespace UnityEngine
         // a collider belongs to when that is a parent.
         internal static void Step()
         {
-            // A body that is not kinematic flies with its velocity, gravity pulling it.
-            foreach (Rigidbody body in World.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<Rigidbody>()).Where(r => r != null && !r.isKinematic))
+            // A body that is not kinematic moves with its velocity and falls under gravity; nothing stops it.
+            foreach (Rigidbody body in World.SceneObjects().Where(g => g.activeInHierarchy).SelectMany(g => g.components).OfType<Rigidbody>().Where(r => !r.isKinematic && !r.destroyed).ToList())
             {
                 if (body.useGravity) body.velocity += gravity * Time.fixedDeltaTime;
                 body.transform.position += body.velocity * Time.fixedDeltaTime;

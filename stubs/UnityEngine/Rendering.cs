@@ -138,8 +138,8 @@ namespace UnityEngine
         public bool isPlaying { get { return clip != null && (loop ? startedAt > float.NegativeInfinity : Time.realtimeSinceStartup - startedAt < clip.length); } }
         public void Play() { startedAt = Time.realtimeSinceStartup; }
         public void Play(ulong delay) { Play(); }
-        public void PlayOneShot(AudioClip clip) { }
-        public void PlayOneShot(AudioClip clip, float volumeScale) { }
+        public void PlayOneShot(AudioClip clip) { Host.Played.Add(clip); }
+        public void PlayOneShot(AudioClip clip, float volumeScale) { Host.Played.Add(clip); }
         public void Stop() { startedAt = float.NegativeInfinity; }
         public void Pause() { startedAt = float.NegativeInfinity; }
     }
@@ -189,6 +189,7 @@ namespace UnityEngine
         }
 
         public void AddClip(AnimationClip clip, string name) { states[name] = new AnimationState { name = name, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default }; }
+        // An instantiated copy holds the same clips, each with its own state.
         public bool IsPlaying(string name) { return this[name] != null && this[name].Playing; }
         public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string name)

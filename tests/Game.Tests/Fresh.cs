@@ -24,6 +24,8 @@ static class Fresh
 		PlayerSession.config = new PlayerSession.ServerConfig();
 		PlayerSession.trial = new PlayerSession.TrialConfig();
 		DeviceUtils.dialogShowing = false;
+		BikeSettings.currentInstance = null;
+		BikeSettings.tempBikeSettings = string.Empty;
 		Loader loader = Scene0.Build();
 		Host.RunUntil(() => Application.loadedLevel == 1);
 		return loader;

@@ -18,10 +18,11 @@ static class GameScene
 	public const string Bike = "default";
 
 	// Plays a run as the menu starts one: the chosen bike and game mode 0 are stored and level 2 is loaded behind
-	// the loading screen. bike changes the character's settings, scene the level's objects before they wake.
-	public static GlobalState Play(Action<BikeSettings> bike = null, Action<GlobalState> scene = null, string name = Bike)
+	// the loading screen. bike changes the character's settings, scene the level's objects before they wake; server
+	// starts the program with the game-server stand-in.
+	public static GlobalState Play(Action<BikeSettings> bike = null, Action<GlobalState> scene = null, string name = Bike, bool server = false)
 	{
-		Fresh.Start();
+		if (server) Fresh.StartSettled(); else Fresh.Start();
 		Host.Run(0.5f);
 		BikeSettings.Cleanup();
 		UnityEngine.Random.seed = 7;
@@ -358,6 +359,7 @@ static class GameScene
 		Text<BonusText>(hud, "scoreAddText");
 		Text<BonusText>(hud, "kudosText");
 		Text<AchievementUI>(hud, "achievementUI").gameObject.AddComponent<UIScrollingElement>();
+		Text<SubmittingScoreText>(hud, "scoreSubmitText").gameObject.AddComponent<UIScrollingElement>();
 		named["itemButtons"] = Add<Transform>(hud, "HelmetButton").gameObject;
 		Text<Gage>(Add<Transform>(r, "gageObject"), "gage");
 
@@ -370,6 +372,8 @@ static class GameScene
 		for (int i = 0; i < 3; i++)
 			(warning.lanes[i] = Add<MeshRenderer>(warning.transform, "lane" + i).gameObject).transform.position = new Vector3(3f - 3f * i, 0f, -20f);
 		Add<trafficDirector>(r, "trafficDir");
+		// The cop's lights behind the bike: a cop bike that has been passed turns them on.
+		Text<CopLights>(Add<Transform>(r, "copFollowObject"), "copLights").transform.parent.tag = "CopFollowObject";
 		difficultyProgression diff = Add<difficultyProgression>(r, "diffProg");
 		diff.gameObject.AddComponent<AudioSource>();
 		diff.carEntries = new[] { Entry(Car("Sedan", CarName.Sedan)) };
