@@ -135,7 +135,6 @@ namespace UnityEngine
         }
 
         public float GetDistanceToPoint(Vector3 point) => Vector3.Dot(m_normal, point) + m_distance;
-        public bool GetSide(Vector3 point) => GetDistanceToPoint(point) > 0f;
 
         // enter is the distance along the ray to the plane; false when parallel or behind.
         public bool Raycast(Ray ray, out float enter)

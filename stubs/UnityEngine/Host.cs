@@ -93,7 +93,6 @@ namespace UnityEngine
         public static void Key(KeyCode key) { Input.nextKeys.Add(key.ToString()); }
         public static void Button(string name) { Input.nextKeys.Add(name); }
         public static void Tilt(Vector3 acceleration) { Input.acceleration = acceleration; }
-        public static void ScreenSize(int width, int height) { Screen.width = width; Screen.height = height; }
 
         // Registers an asset under a Resources path; a GameObject becomes a prefab that lives outside the scene.
         public static T Resource<T>(string path, T asset) where T : Object
@@ -115,7 +114,6 @@ namespace UnityEngine
             TouchScreenKeyboard.current.done = done;
             if (done) TouchScreenKeyboard.current.active = false;
         }
-        public static void SendToAll(string message, object arg = null) { World.Broadcast(message, arg); }
         public static IEnumerable<string> Errors { get { return Logs.Where(l => l.StartsWith("Error")); } }
 
         internal static void OnLevelLoaded(int level) { LevelLoaded?.Invoke(level); }

@@ -21,16 +21,13 @@ namespace UnityEngine
         internal static List<Touch> current = new List<Touch>(), next = new List<Touch>();
         internal static HashSet<string> keys = new HashSet<string>(), nextKeys = new HashSet<string>();
         public static Vector3 acceleration { get; internal set; }
-        public static bool multiTouchEnabled { get; set; } = true;
 
         public static Touch[] touches { get { return current.ToArray(); } }
         public static int touchCount { get { return current.Count; } }
         public static Touch GetTouch(int index) { return current[index]; }
         public static bool GetKey(KeyCode key) { return keys.Contains(key.ToString()); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key.ToString()); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetButtonDown(string button) { return keys.Contains(button); }
-        public static bool GetButton(string button) { return keys.Contains(button); }
 
         internal static void BeginFrame()
         {

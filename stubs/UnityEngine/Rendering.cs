@@ -54,8 +54,6 @@ namespace UnityEngine
         bool on = true;
         public bool enabled { get { return on; } set { on = value; } }
         public bool isVisible { get { return on && gameObject.activeInHierarchy; } }
-        public bool castShadows { get; set; }
-        public bool receiveShadows { get; set; }
         public Material sharedMaterial { get { return shared; } set { shared = value; own = null; } }
         public Material material
         {
@@ -132,8 +130,6 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
-        public bool playOnAwake { get; set; } = true;
         public float time { get; set; }
         public bool isPlaying { get { return clip != null && (loop ? startedAt > float.NegativeInfinity : Time.realtimeSinceStartup - startedAt < clip.length); } }
         public void Play() { startedAt = Time.realtimeSinceStartup; }
@@ -163,7 +159,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; }
         public AnimationBlendMode blendMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
-        public float normalizedTime { get { return length > 0f ? time / length : 1f; } set { time = value * length; } }
         internal bool Playing { get { return startedAt > float.NegativeInfinity && (wrapMode == WrapMode.Loop || wrapMode == WrapMode.ClampForever || Time.time - startedAt < length); } }
     }
 
@@ -172,7 +167,6 @@ namespace UnityEngine
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         public AnimationClip clip { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool playAutomatically { get; set; } = true;
         public AnimationState this[string name] { get { return states.TryGetValue(name, out AnimationState s) ? s : null; } }
         public bool isPlaying { get { return states.Values.Any(s => s.Playing); } }
         public System.Collections.IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
@@ -227,9 +221,6 @@ namespace UnityEngine
     {
         public bool emit { get; set; }
         public bool enabled { get; set; } = true;
-        public float minEmission { get; set; }
-        public float maxEmission { get; set; }
         public void Emit() { }
-        public void ClearParticles() { }
     }
 }

@@ -14,7 +14,7 @@ namespace UnityEngine
         public void AddField(string fieldName, int value) { AddField(fieldName, value.ToString()); }
     }
 
-    public class WWW : IDisposable
+    public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(20) };
         readonly Task<(string text, string error)> request;
@@ -32,7 +32,6 @@ namespace UnityEngine
         public string text { get { return isDone ? request.Result.text : ""; } }
         public string error { get { return isDone ? request.Result.error : null; } }
         public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
-        public void Dispose() { }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
 
