@@ -825,6 +825,11 @@ public class trafficDirector : MonoBehaviour
           }
         }
     
+	    if (curGameMode == (int) GameMode.STORY) {
+	      if (CheckEndLevel()) {
+		    return;
+		  }
+	    }
 	    if (coinFrenzy) {
 	      inCoinFrenzy = true;
 	      if ((playerObject.distanceTraveled + 75) > curScenarioSetup.startDist) {
@@ -837,11 +842,6 @@ public class trafficDirector : MonoBehaviour
 	      scenarioNumber++;
 	    }
 	  
-	    if (curGameMode == (int) GameMode.STORY) {
-	      if (CheckEndLevel()) {
-		    return;
-		  }
-	    }
 	    if (scenarioSetups.Length == 0) {
 	      return;
 	    }

@@ -17,10 +17,10 @@ static class GameScene
 {
 	public const string Bike = "default";
 
-	// Plays a run as the menu starts one: the chosen bike and game mode 0 are stored and level 2 is loaded behind
-	// the loading screen. bike changes the character's settings, scene the level's objects before they wake; server
-	// starts the program with the game-server stand-in.
-	public static GlobalState Play(Action<BikeSettings> bike = null, Action<GlobalState> scene = null, string name = Bike, bool server = false)
+	// Plays a run as the menu starts one: the chosen bike and game mode 0 (or 1 and the story level, as the story map
+	// starts one) are stored and level 2 is loaded behind the loading screen. bike changes the character's settings,
+	// scene the level's objects before they wake; server starts the program with the game-server stand-in.
+	public static GlobalState Play(Action<BikeSettings> bike = null, Action<GlobalState> scene = null, string name = Bike, bool server = false, int story = -1)
 	{
 		if (server) Fresh.StartSettled(); else Fresh.Start();
 		Host.Run(0.5f);
@@ -29,7 +29,8 @@ static class GameScene
 		Host.Resource("Prefabs/Bikes/" + name, BikePrefab(name, bike));
 		Host.LevelLoaded += level => { if (level == 2) Build(scene); };
 		PlayerPrefs.SetString("CurActiveBikePrefab", name);
-		PlayerPrefs.SetInt("GameMode", 0);
+		PlayerPrefs.SetInt("GameMode", story < 0 ? 0 : 1);
+		if (story >= 0) PlayerPrefs.SetInt("CurrentLevel", story);
 		Loader.LoadLevel(2, true);
 		if (!Until(() => Application.loadedLevel == 2 && !GlobalState.GetInstance().isPaused, 10f))
 			throw new InvalidOperationException("level 2 did not load: " + string.Join("\n", Host.Errors));
@@ -301,6 +302,17 @@ static class GameScene
 			scenarioNames = new[] { scenario.scenarioPrefab.name }, minStartDist = d, maxStartDist = d, startBuffer = 0f }).ToArray();
 	}
 
+	// Story mode: two levels alike on the open road, without random cars, each running the scenario once at each
+	// distance before the finish line; a score of award1 earns two stars, of award2 three.
+	public static void Story(BikeSettings bike, ScenarioDef scenario, float award1, float award2, params float[] distances)
+	{
+		bike.storyModeSettings.storyIndexes = new[] { 0, 1 };
+		bike.storyModeSettings.storyLevelSettings = new[] { 0, 1 }.Select(i => new StoryLevelSettings {
+			difficultyLevels = new[] { new DifficultyLevel("Level " + i, new Vector2(60, 90), 30, 1, 1, 0, 0) { noRandomCars = true } },
+			usesScenarios = true, scenarios = new[] { scenario }, roadSequence = Sequence(Strip()), award1Value = award1, award2Value = award2,
+			scenarioSetups = distances.Select(d => new ScenarioSetup { scenarioNames = new[] { scenario.scenarioPrefab.name }, minStartDist = d, maxStartDist = d }).ToArray() }).ToArray();
+	}
+
 	public static CarDifficultyEntry Entry(GameObject prefab, params int[] lanes)
 	{
 		return new CarDifficultyEntry { carObject = prefab, poolSize = 6, laneProbabilities = lanes.Length == 3 ? lanes : new[] { 50, 50, 50 } };
@@ -361,6 +373,9 @@ static class GameScene
 		Text<AchievementUI>(hud, "achievementUI").gameObject.AddComponent<UIScrollingElement>();
 		Text<SubmittingScoreText>(hud, "scoreSubmitText").gameObject.AddComponent<UIScrollingElement>();
 		named["itemButtons"] = Add<Transform>(hud, "HelmetButton").gameObject;
+		// A story level's end screen: its award shows a coin for each star won.
+		LevelEndAward award = Add<LevelEndAward>(Add<Transform>(hud, "levelPassedUI"), "levelEndAward");
+		for (int i = 0; i < 3; i++) Add<MeshRenderer>(award.transform, "BonusObj" + i);
 		Text<Gage>(Add<Transform>(r, "gageObject"), "gage");
 
 		Add<Music>(r, "music").gameObject.AddComponent<AudioSource>();
@@ -371,7 +386,10 @@ static class GameScene
 		warning.lanes = new GameObject[3];
 		for (int i = 0; i < 3; i++)
 			(warning.lanes[i] = Add<MeshRenderer>(warning.transform, "lane" + i).gameObject).transform.position = new Vector3(3f - 3f * i, 0f, -20f);
-		Add<trafficDirector>(r, "trafficDir");
+		trafficDirector traffic = Add<trafficDirector>(r, "trafficDir");
+		// The banner a story level ends at, some way after its last scenario.
+		traffic.finishLine = Scenario("FinishLine", (new GameObject("FinishLine", typeof(MeshRenderer)), Vector3.zero));
+		traffic.finishLineBuffer = 30f;
 		// The cop's lights behind the bike: a cop bike that has been passed turns them on.
 		Text<CopLights>(Add<Transform>(r, "copFollowObject"), "copLights").transform.parent.tag = "CopFollowObject";
 		difficultyProgression diff = Add<difficultyProgression>(r, "diffProg");
@@ -381,8 +399,7 @@ static class GameScene
 		road.stripLength = 100f;
 		road.tunnelPrefab = Host.Prefab(new GameObject("Tunnel"));
 		road.tunnelPrefab.AddComponent<RoadStrip>().isTunnel = true;
-		GameObject strip = Host.Prefab(new GameObject("Strip"));
-		strip.AddComponent<RoadStrip>();
+		GameObject strip = Strip();
 		// The open road and the traffic stretch, each a short strip before a tunnel.
 		road.sequences = new[] { Sequence(strip), Sequence(strip) };
 
@@ -400,6 +417,13 @@ static class GameScene
 		foreach (Component c in laidOut.ToList()) Fill(c, 0);
 		scene?.Invoke(game);
 		root.SetActive(true);
+	}
+
+	static GameObject Strip()
+	{
+		GameObject strip = Host.Prefab(new GameObject("Strip"));
+		strip.AddComponent<RoadStrip>();
+		return strip;
 	}
 
 	static RoadSequence Sequence(GameObject strip)
