@@ -403,8 +403,9 @@ public class difficultyProgression : MonoBehaviour
 		difficultyLevel = -1;
 		var difficultyToUse = startingDifficulty;
 		
-		if(bikeSettings.survivalModeSettings.overrideStartingDifficulty)
-			difficultyToUse = (int)bikeSettings.survivalModeSettings.startingDifficulty;
+		var levelSettings = curGameMode == 0 ? bikeSettings.survivalModeSettings : curStoryLevel;
+		if(levelSettings.overrideStartingDifficulty)
+			difficultyToUse = (int)levelSettings.startingDifficulty;
 
 		SetDifficultyLevel( difficultyToUse, true);
 		musicPitch = 1;

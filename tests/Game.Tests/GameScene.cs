@@ -302,13 +302,15 @@ static class GameScene
 			scenarioNames = new[] { scenario.scenarioPrefab.name }, minStartDist = d, maxStartDist = d, startBuffer = 0f }).ToArray();
 	}
 
-	// Story mode: two levels alike on the open road, without random cars, each running the scenario once at each
-	// distance before the finish line; a score of award1 earns two stars, of award2 three.
+	// Story mode: two levels alike on the open road, without random cars, each starting from the faster of its two
+	// difficulty levels and running the scenario once at each distance before the finish line; a score of award1
+	// earns two stars, of award2 three.
 	public static void Story(BikeSettings bike, ScenarioDef scenario, float award1, float award2, params float[] distances)
 	{
 		bike.storyModeSettings.storyIndexes = new[] { 0, 1 };
 		bike.storyModeSettings.storyLevelSettings = new[] { 0, 1 }.Select(i => new StoryLevelSettings {
-			difficultyLevels = new[] { new DifficultyLevel("Level " + i, new Vector2(60, 90), 30, 1, 1, 0, 0) { noRandomCars = true } },
+			difficultyLevels = new[] { 20f, 30f }.Select(speed => new DifficultyLevel("Level " + i, new Vector2(60, 90), speed, 1, 1, 0, 0) { noRandomCars = true }).ToArray(),
+			overrideStartingDifficulty = true, startingDifficulty = 1,
 			usesScenarios = true, scenarios = new[] { scenario }, roadSequence = Sequence(Strip()), award1Value = award1, award2Value = award2,
 			scenarioSetups = distances.Select(d => new ScenarioSetup { scenarioNames = new[] { scenario.scenarioPrefab.name }, minStartDist = d, maxStartDist = d }).ToArray() }).ToArray();
 	}

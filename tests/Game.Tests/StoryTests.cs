@@ -13,6 +13,7 @@ public class StoryTests
 			2f, 3f, 200f, 400f), story: 0);
 		playerScript player = game.playerObject;
 		GameScene.Countdown(game);
+		Assert.Equal(1, game.diffProg.difficultyLevel);
 		Assert.True(GameScene.Until(() => player.levelPassedUI.activeSelf, 60f));
 		Assert.Equal(2, player.carsPassed);
 		Assert.Equal(2, PlayerPrefs.GetInt("AwardsEarned" + GameScene.Bike + 0));
