@@ -26,7 +26,11 @@ public static class Scene0
 		appStore.myProductHandler = appStoreObj.AddComponent<LaneSplitterPurchases>();
 		appStoreObj.SetActive(true);
 
-		new GameObject("PlayerSession").AddComponent<PlayerSession>();
+		GameObject session = new GameObject("PlayerSession");
+		session.AddComponent<PlayerSession>();
+		// The paid bikes that the server's daily trial may offer; kept across levels, as level 2 reads it.
+		session.AddComponent<DailyTrial>().characters = new DailyTrial.CharacterTrial[] {
+			Trial("Scooter", "Scooter"), Trial("Dirt Bike", "Dirtbike"), Trial("Cafe Racer", "CafeRacer"), Trial("Pocket Bike", "PocketBike") };
 
 		GameObject loaderObj = Inactive("Loader");
 		Loader loader = loaderObj.AddComponent<Loader>();
@@ -42,6 +46,11 @@ public static class Scene0
 		loader.progressPos.parent = loader.loadingObj.transform;
 		loaderObj.SetActive(true);
 		return loader;
+	}
+
+	static DailyTrial.CharacterTrial Trial(string name, string prefab)
+	{
+		return new DailyTrial.CharacterTrial { name = name, prefab = prefab, material = new Material() };
 	}
 
 	static GameObject Inactive(string name)

@@ -26,8 +26,7 @@ static class GameScene
 		Host.Run(0.5f);
 		BikeSettings.Cleanup();
 		UnityEngine.Random.seed = 7;
-		Host.Resource("Prefabs/Bikes/" + name, BikePrefab(name, bike));
-		Host.LevelLoaded += level => { if (level == 2) Build(scene); };
+		LayOut(name, bike, scene);
 		PlayerPrefs.SetString("CurActiveBikePrefab", name);
 		PlayerPrefs.SetInt("GameMode", story < 0 ? 0 : 1);
 		if (story >= 0) PlayerPrefs.SetInt("CurrentLevel", story);
@@ -35,6 +34,13 @@ static class GameScene
 		if (!Until(() => Application.loadedLevel == 2 && !GlobalState.GetInstance().isPaused, 10f))
 			throw new InvalidOperationException("level 2 did not load: " + string.Join("\n", Host.Errors));
 		return GlobalState.GetInstance();
+	}
+
+	// Lays out level 2 with the character's bike settings whenever the level is loaded.
+	public static void LayOut(string name, Action<BikeSettings> bike = null, Action<GlobalState> scene = null)
+	{
+		Host.Resource("Prefabs/Bikes/" + name, BikePrefab(name, bike));
+		Host.LevelLoaded += level => { if (level == 2) Build(scene); };
 	}
 
 	// Runs frames until done() holds or the seconds of game time pass; tells whether it holds.

@@ -54,15 +54,21 @@ static class MenuScene
 		MenuBackground(m, carCamera.GetComponent<Camera>());
 		MenuTraffic(m);
 		Part("SellBack", m, 0, 20, 0).AddComponent<SellBackItems>();
-		Part("DailyTrial", m, 0, 20, 0).AddComponent<DailyTrial>().characters = new[] {
-			new DailyTrial.CharacterTrial { name = "Cafe Racer", prefab = "CafeRacer", material = new Material() } };
 
 		charSelectPrefab = CharSelect();
-		Button<playTextMenu>("PlayText", m, -6.5f, 4, p => Play(p, ButtonType.Play));
+		playTextMenu play = Button<playTextMenu>("PlayText", m, -6.5f, 4, p => Play(p, ButtonType.Play));
 		Button<playTextMenu>("StoreText", m, -5, 4, p => Play(p, ButtonType.Store));
 		Options(m);
 		Stats(m);
 		Garage(m);
+		Button<FreeTrialButton>("FreeTrial", m, -0.5f, 1, b => {
+			b.visuals = Part("Visuals", b.transform, 0, 0, 0).AddComponent<TransitionFX>();
+			b.charIconObj = Part("Icon", b.transform, 0, 0, 0, typeof(MeshRenderer));
+			b.trialText = b.GetComponent<TextMesh>();
+			b.timeRemainingText = Part("TimeLeft", b.transform, 0, 0, 0, typeof(TextMesh)).GetComponent<TextMesh>();
+			b.waypointFollower = camera.GetComponent<Waypoints>();
+			b.playDelegate = play.gameObject;
+		});
 		Button<ConnectFacebook>("FacebookConnect", m, -2, 4);
 		Button<StoreFBConnectButton>("StoreFacebookConnect", m, -0.5f, 4);
 		menu.SetActive(true);

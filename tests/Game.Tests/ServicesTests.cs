@@ -46,29 +46,54 @@ public class ServicesTests
 	}
 
 	[Fact]
-	public void TheServersDailyTrialOffersItsBikeUntilItsPlaysAreUsed()
+	public void TheServersDailyTrialRidesItsPaidBikeUntilItsPlaysAreUsedThenSellsIt()
 	{
-		Fresh.StartSettled();
-		Assert.True(Host.RunUntil(() => PlayerSession.trial.prefab == "caferacer"));
-		SceneObjects.Make<DailyTrial>("DailyTrial", t => t.characters = new[] {
-			new DailyTrial.CharacterTrial { name = "Cafe Racer", prefab = "CafeRacer", material = new Material() } });
-		GameObject play = new GameObject("Play");
-		FreeTrialButton button = SceneObjects.Make<FreeTrialButton>("FreeTrial", b => {
-			b.visuals = new GameObject("Visuals").AddComponent<TransitionFX>();
-			b.charIconObj = new GameObject("Icon", typeof(MeshRenderer));
-			b.waypointFollower = SceneObjects.Make<Waypoints>("UI");
-			b.playDelegate = play;
+		MenuScene.Start(true);
+		GameScene.LayOut("CafeRacer", scene: g => {
+			GameObject again = g.playerObject.regularPlayAgain;
+			again.transform.parent = g.playerObject.endGameUI.transform;
+			again.transform.position = g.guiInteraction.transform.TransformPoint(new Vector3(0f, 4f, 5f));
+			again.AddComponent<BoxCollider>();
+			again.AddComponent<PlayAgain>();
 		});
-		Host.Step();
-		Assert.Equal("try Cafe Racer! ", button.trialText.text);
-		Assert.StartsWith("Time Left: ", button.timeRemainingText.text);
+		Assert.True(Host.RunUntil(() => MenuScene.Find<TextMesh>("FreeTrial").text == "try Cafe Racer! "));
+		Assert.StartsWith("Time Left: ", MenuScene.Find<TextMesh>("TimeLeft").text);
+		MenuScene.Tap("FreeTrial");
+		Host.Run(0.5f);
+		Assert.Equal("Plays Left : 2", CharSelectScreen.GetInstance().iconSelector.playsRemaining.text);
+		MenuScene.Tap("Ride");
+		Assert.True(GameScene.Until(() => Application.loadedLevel == 2 && !GlobalState.GetInstance().isPaused, 10f));
+		GlobalState game = GlobalState.GetInstance();
+		string today = DailyTrial.GetCurrentDay() + ".";
+		GameScene.Countdown(game);
+		Assert.Equal("CafeRacer", BikeSettings.GetBikeSettings().name);
+		Assert.Equal(today + "1", PlayerPrefs.GetString("PTK"));
 
-		button.OnFingerUp();
-		Assert.Equal("CafeRacer", PlayerPrefs.GetString("CurActiveBikePrefab"));
-		DailyTrial.OnTrialPlay();
-		Assert.True(DailyTrial.IsTrialAllowed("caferacer"));
-		DailyTrial.OnTrialPlay();
-		Assert.False(DailyTrial.IsTrialAllowed("caferacer"));
+		RunEndTests.Crash(game);
+		Assert.True(Host.RunUntil(() => game.playerObject.endGameUI.activeSelf, 5f));
+		GameScene.Tap(game, game.playerObject.regularPlayAgain.transform);
+		Assert.True(Host.RunUntil(() => game.playerObject.isAlive && !game.playerObject.endGameUI.activeSelf, 5f));
+		Assert.Equal(today + "2", PlayerPrefs.GetString("PTK"));
+
+		GameScene.Countdown(game);
+		RunEndTests.Crash(game);
+		Assert.True(Host.RunUntil(() => game.playerObject.endGameUI.activeSelf, 5f));
+		GameScene.Tap(game, game.askQuitButton);
+		Fresh.Answer("Yes");
+		Assert.True(Host.RunUntil(() => Application.loadedLevel == 1 && GameObject.Find("PlayText") != null, 10f));
+		MenuScene.Tap("PlayText");
+		Host.Run(0.5f);
+		MenuScene.Tap("NextHero");
+		Host.Run(1.5f);
+		CharIconSelector carousel = CharSelectScreen.GetInstance().iconSelector;
+		Assert.Equal("Cafe Racer", carousel.charName.text);
+		Assert.False(carousel.dailyTrial.activeSelf);
+		Assert.True(carousel.upgradeNow.activeSelf);
+		MenuScene.Tap("Ride");
+		Host.Run(0.5f);
+		Assert.Equal(7, CharSelectScreen.GetInstance().uiWaypoints.curWaypoint);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
