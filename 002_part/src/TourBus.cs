@@ -37,6 +37,8 @@ public class TourBus : MonoBehaviour
 		restartCheer = false;
 		throwPomPom = false;
 		player.bikeState.ResetPomPomBonus();
+		foreach (Animation pom in pomPomAnims)
+			pom.gameObject.SetActive(true);
 		Music.GetInstance().StartMusic(music, false, false, 1);
 	}
 	

@@ -802,6 +802,7 @@ public class trafficDirector : MonoBehaviour
 	}    
 
 	public virtual void LoopbackScenarios(float dist) {
+	  if (!curStoryLevel.usesScenarios) { return; }
 	  for (int i = 0; i < scenarioSetups.Length; i++) {
 	    if (scenarioSetups[i].startDist >= dist) {	     
 	      scenarioNumber = i;
@@ -815,16 +816,16 @@ public class trafficDirector : MonoBehaviour
 	  if (!curStoryLevel.usesScenarios) { return; }
 	  scenarioActive = false;
 	  
+	  if (inCoinFrenzy) {
+	    inCoinFrenzy = false;
+	    if (scenarioNumber > 0) {
+	      scenarioNumber--;
+        }
+      }
+	  
 	  if (curGameMode == (int)GameMode.SURVIVAL && scenarioNumber >= scenarioSetups.Length && !coinFrenzy) {
 	    scenarioState = ScenarioStates.Hold;
 	  } else {
-	    if (inCoinFrenzy) {
-	      inCoinFrenzy = false;
-	      if (scenarioNumber > 0) {
-	        scenarioNumber--;
-          }
-        }
-    
 	    if (curGameMode == (int) GameMode.STORY) {
 	      if (CheckEndLevel()) {
 		    return;

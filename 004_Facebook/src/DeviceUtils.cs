@@ -69,6 +69,7 @@ public class DeviceUtils
 
     static void alertCancelledEvent()
     {
+        dialogResult = false;
         dialogShowing = false;
     }
 

@@ -90,7 +90,7 @@ public class BustedTests
 		GameScene.SteerTo(game, 1.5f);
 		Assert.True(Host.RunUntil(() => player.copLights.gameObject.activeInHierarchy, 10f));
 		float until = Time.time + 2f;
-		CharacterTests.Hold(() => Time.time >= until);
+		GameScene.Hold(20f, () => Time.time >= until);
 		Assert.Equal(0f, player.copLights.distancePercent);
 		Assert.Equal("Evaded the cops!", game.bonusText.GetComponent<TextMesh>().text);
 

@@ -32,20 +32,6 @@ public class CharacterTests
 		GameScene.Clips(bike.animatedCharacter.animation, JumpClips);
 	}
 
-	// Holds a touch in the middle of the screen, where it lifts the front wheel, until done.
-	internal static void Hold(System.Func<bool> done)
-	{
-		Vector2 at = new Vector2(480f, 200f);
-		Host.Touch(0, at, TouchPhase.Began);
-		for (int i = 0; i < 600 && !done(); i++)
-		{
-			Host.Step();
-			Host.Touch(0, at, TouchPhase.Stationary);
-		}
-		Host.Touch(0, at, TouchPhase.Ended);
-		Host.Step();
-	}
-
 	static bool Animating(playerScript player, string clip)
 	{
 		return player.GetComponentsInChildren<Animation>().Any(a => a.IsPlaying(clip));
@@ -58,7 +44,8 @@ public class CharacterTests
 		playerScript player = game.playerObject;
 		GameScene.Countdown(game);
 		GameScene.SteerTo(game, 1.5f);
-		Hold(() => player.inJump);
+		GameScene.Hold(20f, () => player.inJump);
+		Host.Step();
 		Assert.True(Animating(player, "JumpingBackflip"));
 		Assert.True(Host.RunUntil(() => !player.inJump, 5f));
 		Assert.True(Animating(player, "LandingBackflip"));
@@ -87,7 +74,7 @@ public class CharacterTests
 		GameScene.Countdown(game);
 		carBehavior car = null;
 		Assert.True(Host.RunUntil(() => (car = Object.FindObjectsOfType<carBehavior>().FirstOrDefault(c => Mathf.Abs(c.transform.position.x) < 1f && c.transform.position.z > -30f)) != null, 10f));
-		Hold(() => car.transform.position.z > 5f);
+		GameScene.Hold(20f, () => car.transform.position.z > 5f);
 		Assert.True(player.isAlive);
 		Assert.True(player.transform.position.y > 3f);
 		Assert.Contains(Object.FindObjectsOfType<TextMesh>(), t => t.text.StartsWith("Car +"));
@@ -333,48 +320,31 @@ public class CharacterTests
 		Assert.Empty(Host.Errors);
 	}
 
-	// Scary Harry: he poses on the bike, and the tour bus he rides beside cheers him with its pom-poms.
-	static void ScaryHarry(BikeSettings bike)
-	{
-		bike.character = CurrentCharacter.ScaryHarry;
-		bike.storyModeSettings.riderUsesWheelieAnimations = true;
-		bike.usesLeanAnimations = true;
-		AnimationClip[] clips = new[] { "PoseStart", "PoseLoop", "PoseEnd" }.Select(n => new AnimationClip { name = n, length = 0.5f }).ToArray();
-		bike.storyModeSettings.riderPoseAnimations = new[] { new WheeliePoseAnimationBundle { poseName = "Wave", poseSensitivity = 1f,
-			startAnimation = clips[0], loopAnimation = clips[1], endAnimation = clips[2] } };
-	}
-
-	static GameObject TourBus()
-	{
-		GameObject bus = GameScene.Car("TourBus", CarName.Bus);
-		Part<ParticleEmitter>(bus, "LoveParticles");
-		TourBus tour = bus.AddComponent<TourBus>();
-		tour.ohhYeahSounds = new[] { new AudioClip() };
-		tour.pomPomAnims = new[] { Part<Animation>(bus, "PomPom", typeof(MeshRenderer)) };
-		GameScene.Clips(tour.pomPomAnims[0], "Wave");
-		return bus;
-	}
-
 	[Fact]
-	public void ScaryHarryPosesBesideTheTourBusForAPomPomThatDoublesTheCoinsOfHisRun()
+	public void ScaryHarryPosesBesideTheTourBusForPomPomsThatMultiplyTheCoinsOfHisRun()
 	{
-		GlobalState game = GameScene.Play(bike => { ScaryHarry(bike); GameScene.Survival(bike, GameScene.Scenario("Coin", (RunEndTests.Coin(), Vector3.zero)), 60f); }, g => {
-			// The traffic is the tour bus on the left lane.
-			g.diffProg.carEntries = g.diffProg.carEntries.Append(GameScene.Entry(TourBus(), 50, 0, 0)).ToArray();
+		GlobalState game = GameScene.Play(bike => { GameScene.ScaryHarry(bike); GameScene.Survival(bike, GameScene.Scenario("Coin", (RunEndTests.Coin(), Vector3.zero)), 60f); }, g => {
+			// The traffic is the tour bus on the left lane, one bus used again and again.
+			g.diffProg.carEntries = g.diffProg.carEntries.Append(GameScene.Entry(GameScene.TourBus(), 50, 0, 0)).ToArray();
 			g.diffProg.carEntries[0].probability = 0;
+			g.diffProg.carEntries[1].poolSize = 1;
 		});
 		playerScript player = game.playerObject;
 		GameScene.Countdown(game);
 		Assert.True(Host.RunUntil(() => player.coinTotal == 1, 10f));
-		Assert.True(Host.RunUntil(() => game.trafficDir.trickZoneActive && game.playerObject.warningIcon.lanesAreActive, 10f));
-		Hold(() => player.bikeState.poseMultiplier == 1);
-		Assert.True(player.isAlive);
-		Assert.Equal("x1", player.bikeState.curMeterMultiplierText.text);
-		Assert.True(player.bikeState.curTourBus.throwPomPom);
+		for (int pose = 1; pose <= 2; pose++)
+		{
+			Assert.True(Host.RunUntil(() => game.trafficDir.trickZoneActive && game.playerObject.warningIcon.lanesAreActive, 20f));
+			GameScene.Hold(20f, () => player.bikeState.poseMultiplier == pose);
+			Assert.True(player.isAlive);
+			Assert.Equal("x" + pose, player.bikeState.curMeterMultiplierText.text);
+			Assert.True(player.bikeState.curTourBus.throwPomPom);
+			Assert.True(Host.RunUntil(() => !game.trafficDir.trickZoneActive, 20f));
+		}
 
 		RunEndTests.Crash(game);
 		Assert.True(Host.RunUntil(() => player.endGameUI.activeSelf, 5f));
-		Assert.Equal(2, AppStore.GetLocalItem("TotalCoins"));
+		Assert.Equal(3, AppStore.GetLocalItem("TotalCoins"));   // the coin, times one more than the poses' multiplier
 		Assert.Empty(Host.Errors);
 	}
 }

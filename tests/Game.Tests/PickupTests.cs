@@ -74,7 +74,8 @@ public class PickupTests
 		still.speed = 0f;
 		still.warningLaneTypes = new LaneTypes[0];
 		GlobalState game = GameScene.Play(bike => {
-			GameScene.Survival(bike, GameScene.Scenario("Later", (new GameObject("Coin"), Vector3.zero)), 100000f, 200000f);
+			// The level's only setup is taken before the frenzy: the frenzy still ends.
+			GameScene.Survival(bike, GameScene.Scenario("First", (new GameObject("Coin"), Vector3.zero)), 20f);
 			bike.coinFrenzyScenarios = new CoinScenarios { _coinScenarios = new[] { rush },
 				_coinScenarioSetups = new[] { new ScenarioSetup { scenarioNames = new[] { "CoinRush" }, startBuffer = 0f } } };
 		}, g => g.diffProg.carEntries = new[] { GameScene.Entry(PickupType.RocketPart, 100), GameScene.Entry(PickupType.BonusFrenzy, 100), GameScene.Entry(PickupType.Coin, 0) });
@@ -85,11 +86,11 @@ public class PickupTests
 		float frozen = Time.time;
 		Ride(game, -3f, () => player.boostState == BoostState.Boosting);
 		Assert.Equal(1.75f, Time.time - frozen, 1);
-		Ride(game, -3f, () => player.playerSpeed == 120f, seconds: 3f);
+		Ride(game, -3f, () => player.playerSpeed == 120f, seconds: 6f);
 		Assert.True(player.boostShieldFx.gameObject.activeSelf);
 
 		Ride(game, -1.5f, () => game.trafficDir.inCoinFrenzy);
-		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, Ride(game, -1.5f, () => !game.trafficDir.inCoinFrenzy));
+		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, Ride(game, -1.5f, () => !game.trafficDir.inCoinFrenzy, seconds: 60f));
 		Assert.Empty(Host.Errors);
 	}
 

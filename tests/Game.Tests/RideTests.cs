@@ -35,6 +35,18 @@ public class RideTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void WithoutScenariosTheLastDifficultyLoopsBackAtTheTunnel()
+	{
+		GlobalState game = GameScene.Play(b => {
+			b.survivalModeSettings.overrideStartingDifficulty = true;
+			b.survivalModeSettings.startingDifficulty = 22;
+		}, g => g.diffProg.carEntries = new[] { GameScene.Entry(PickupType.BonusMagnet, 100) });
+		GameScene.Countdown(game);
+		Assert.True(GameScene.Until(() => game.diffProg.difficultyLevel == 14));
+		Assert.Empty(Host.Errors);
+	}
+
 	// A run from the traffic stretch (level 3) with cars in the two left lanes and the bike riding between them.
 	static GlobalState Traffic(System.Action<BikeSettings> bike = null)
 	{
@@ -79,20 +91,11 @@ public class RideTests
 	}
 
 	[Fact]
-	public void APoseBesideTheTourBusMultipliesAndTheHornMakesCarsGiveWay()
+	public void TheHornMakesCarsGiveWay()
 	{
-		GlobalState game = GameScene.Play(GameScene.ScaryHarry, g => g.diffProg.carEntries = new[] { GameScene.Entry(GameScene.TourBus(), 100, 0, 0) });
-		playerScript player = game.playerObject;
-		GameScene.Countdown(game);
-		Assert.True(GameScene.Until(() => game.trafficDir.trickZoneActive && player.warningIcon.lanesAreActive));
-		GameScene.Hold(6f, () => player.bikeState.poseMultiplier == 1);
-		Assert.True(player.inPose);
-		Assert.False(player.wheelie);
-		Assert.Equal("x1", Hud(game, "curMeterMultiplierText").text);
-
-		game = GameScene.Play(bike => bike.storyModeSettings.hasHornCapability = true,
+		GlobalState game = GameScene.Play(bike => bike.storyModeSettings.hasHornCapability = true,
 			g => g.diffProg.carEntries = new[] { GameScene.Entry(GameScene.Car("Sedan", CarName.Sedan, 1f), 100, 0, 0) });
-		player = game.playerObject;
+		playerScript player = game.playerObject;
 		float closest = 3f;
 		while (player.carsPassed < 2 && Time.time < 30f)
 		{

@@ -84,5 +84,9 @@ public class ServerJobsTests
 		Host.Run(0.1f);
 		Assert.False(FAADNetwork.optedIn);
 		Assert.Equal("Free offer opt in", optOut.GetComponent<TextMesh>().text);
+		optOut.SendMessage("OnFingerUp");
+		EtceteraAndroidManager.instance.alertCancelled();   // Back dismisses the dialog: no answer
+		Host.Run(0.1f);
+		Assert.False(FAADNetwork.optedIn);
 	}
 }
