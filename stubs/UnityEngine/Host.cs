@@ -62,6 +62,7 @@ namespace UnityEngine
             Coroutines.Resume();
             Invokes.Run();
             World.Broadcast("LateUpdate");
+            World.VisibilityChanged();
             World.WillRender();
             Drawn.Clear();
             World.Broadcast("OnGUI");

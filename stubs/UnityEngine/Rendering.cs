@@ -52,6 +52,7 @@ namespace UnityEngine
     {
         Material shared, own;
         bool on = true;
+        [System.NonSerialized] internal bool wasVisible;   // a copy becomes visible anew
         public bool enabled { get { return on; } set { on = value; } }
         public bool isVisible { get { return on && gameObject.activeInHierarchy; } }
         public Material sharedMaterial { get { return shared; } set { shared = value; own = null; } }

@@ -136,6 +136,19 @@ namespace UnityEngine
                 if (IsLive(mb) && mb.started && mb.renderer != null && mb.renderer.isVisible) Messages.Run(mb, "OnWillRenderObject");
         }
 
+        // A renderer that starts or stops being visible tells the scripts on its object.
+        internal static void VisibilityChanged()
+        {
+            foreach (GameObject go in SceneObjects())
+                foreach (Renderer r in go.components.OfType<Renderer>().ToList())
+                    if (r.wasVisible != r.isVisible)
+                    {
+                        r.wasVisible = r.isVisible;
+                        foreach (MonoBehaviour mb in go.components.OfType<MonoBehaviour>().ToList())
+                            if (IsLive(mb)) Messages.Run(mb, r.wasVisible ? "OnBecameVisible" : "OnBecameInvisible");
+                    }
+        }
+
         // ---- messages sent by name ----
         internal static void Send(IList<GameObject> targets, string method, object value, SendMessageOptions options)
         {
@@ -260,7 +273,7 @@ namespace UnityEngine
                 if (t == typeof(MonoBehaviour)) continue;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    bool serialized = engine || t == typeof(Behaviour) || (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField));
+                    bool serialized = (engine && !f.IsNotSerialized) || t == typeof(Behaviour) || (f.IsPublic && !f.IsNotSerialized) || f.IsDefined(typeof(SerializeField));
                     if (serialized && !f.IsInitOnly && !f.IsLiteral) list.Add(f);
                 }
             }

@@ -70,6 +70,12 @@ static class MenuScene
 			b.playDelegate = play.gameObject;
 		});
 		Button<ConnectFacebook>("FacebookConnect", m, -2, 4);
+		// The back key's handler, with the achievements button and the friends tabs that it trims on this platform.
+		AndroidMenuFixups fixups = Part("AndroidMenuFixups", m, 0, 20, 0).AddComponent<AndroidMenuFixups>();
+		fixups.achievementsButton = Part("Achievements", m, 0, 20, 0);
+		Transform friends = Part("FriendsTabs", m, 0, 20, 0).transform;
+		fixups.friendsRBController = friends.gameObject.AddComponent<RadioButtonController>();
+		fixups.friendsRBController.buttons = new[] { Button<Button>("GameCenterFriends", friends, 0, 0), Button<Button>("FacebookFriends", friends, 1.5f, 0) };
 		Button<StoreFBConnectButton>("StoreFacebookConnect", m, -0.5f, 4);
 		menu.SetActive(true);
 	}
@@ -117,6 +123,7 @@ static class MenuScene
 			b.charSelectScreen = screen; b.charSelector = carousel; b.storeItemHandler = store;
 		});
 		screen.backButton = Back("Back", r, 3, screen, bgScroller, selectScroller, waypoints);
+		screen.backButton.gameObject.AddComponent<Button>().isBackButton = true;
 		screen.storeBackButton = Back("StoreBack", r, 4.5f, screen, bgScroller, selectScroller, waypoints);
 		return screen;
 	}

@@ -76,6 +76,31 @@ public class MenuTests
 		Assert.Empty(Host.Errors);
 	}
 
+	[Fact]
+	public void TheBackKeyLeavesASubScreenByItsBackButtonAndOnTheMainMenuAsksToQuit()
+	{
+		MenuScene.Start();
+		Host.Key(KeyCode.Escape);
+		Host.Step();
+		Assert.Equal("Are you sure you want to quit?", EtceteraAndroid.lastDialog.message);
+		Fresh.Answer("No");
+		Host.Step();
+		Assert.False(Host.Quitted);
+
+		MenuScene.Tap("PlayText");
+		Host.Run(0.5f);
+		Host.Key(KeyCode.Escape);
+		Host.Step();
+		Assert.False(DeviceUtils.IsAlertDialogShowing());
+		Assert.True(Host.RunUntil(() => Object.FindObjectOfType<CharSelectScreen>() == null, 5f));
+		Host.Key(KeyCode.Escape);
+		Host.Step();
+		Fresh.Answer("Yes");
+		Host.Step();
+		Assert.True(Host.Quitted);
+		Assert.Empty(Host.Errors);
+	}
+
 	static void Open(string itemId)
 	{
 		MenuScene.Tap(MenuScene.Row(itemId).GetComponentInChildren<ItemOpen>());
