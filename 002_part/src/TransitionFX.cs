@@ -55,7 +55,7 @@ public partial class TransitionFX : MonoBehaviour {
 
 		if (objects != null) {
 			foreach (TransitionObject to in objects) {
-				if (to.localTransform != transform)
+				if (to.localTransform != this)
 					Destroy(to.localTransform.gameObject);
 				
 				if (to.globalTransform != to.localTransform)

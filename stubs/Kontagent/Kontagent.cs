@@ -1,5 +1,4 @@
-using System;
-
+// Stand-in for the Kontagent analytics SDK: an objective reported is logged and sent nowhere.
 using UnityEngine;
 
 public static class Kontagent

@@ -1,6 +1,0 @@
-using System;
-
-public static class FAADNetwork
-{
-    public static bool optedIn { get; set; } = true;
-}
