@@ -186,7 +186,7 @@ public class CharacterTests
 		GlobalState game = GameScene.Play(bike => {
 			Krypton(bike);
 			Scenarios(bike, GameScene.Scenario("Drunk", (new GameObject("Drunk"), new Vector3(3f, 0f, 0f))), 150f, 300f, 450f, 1e5f, 2e5f);
-			ScenarioDef frenzy = GameScene.Scenario("Frenzy", (RunEndTests.Coin(), new Vector3(-3f, 0f, 0f)));
+			ScenarioDef frenzy = GameScene.Scenario("Frenzy", (GameScene.Coin(), new Vector3(-3f, 0f, 0f)));
 			bike.coinFrenzyScenarios._coinScenarios = new[] { frenzy };
 			bike.coinFrenzyScenarios._coinScenarioSetups = new[] { new ScenarioSetup { scenarioNames = new[] { "Frenzy" } } };
 		}, g => {
@@ -323,7 +323,7 @@ public class CharacterTests
 	[Fact]
 	public void ScaryHarryPosesBesideTheTourBusForPomPomsThatMultiplyTheCoinsOfHisRun()
 	{
-		GlobalState game = GameScene.Play(bike => { GameScene.ScaryHarry(bike); GameScene.Survival(bike, GameScene.Scenario("Coin", (RunEndTests.Coin(), Vector3.zero)), 60f); }, g => {
+		GlobalState game = GameScene.Play(bike => { GameScene.ScaryHarry(bike); GameScene.Survival(bike, GameScene.Scenario("Coin", (GameScene.Coin(), Vector3.zero)), 60f); }, g => {
 			// The traffic is the tour bus on the left lane, one bus used again and again.
 			g.diffProg.carEntries = g.diffProg.carEntries.Append(GameScene.Entry(GameScene.TourBus(), 50, 0, 0)).ToArray();
 			g.diffProg.carEntries[0].probability = 0;

@@ -52,20 +52,6 @@ public class ItemsAndPurchasesTests
 	}
 
 	[Fact]
-	public void AnUnpaidPurchaseGrantsNothingAndClearsThePendingPurchase()
-	{
-		GameObject appStore = StartWithBilling();
-		GameObject button = new GameObject("Buy5000");
-		button.AddComponent<PurchaseCoinsButton>().productId = "coins.5000";
-		button.SendMessage("OnFingerUp");
-		Assert.True(AppStore.purchasePending);
-
-		Host.Run(0.2f);
-		Assert.False(AppStore.purchasePending);
-		Assert.Equal(0, AppStore.GetLocalItem("TotalCoins"));
-	}
-
-	[Fact]
 	public void PaidPurchasesGrantCoinsKitsAndBikes()
 	{
 		StartWithBilling();

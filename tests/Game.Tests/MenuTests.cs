@@ -35,10 +35,13 @@ public class MenuTests
 	}
 
 	[Fact]
-	public void TheMenuShowsTheServersPendingAlert()
+	public void TheMenuShowsTheServersPendingAlertAndYesOpensItsUrl()
 	{
 		MenuScene.Start(true);
 		Assert.True(Host.RunUntil(() => Host.Logs.Any(l => l.Contains("dialog: New bikes"))));
+		Fresh.Answer("Yes");
+		Host.Run(0.1f);
+		Assert.Contains("http://news.example/new", Host.OpenedUrls);
 	}
 
 	[Fact]

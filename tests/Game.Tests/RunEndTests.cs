@@ -52,16 +52,6 @@ public class RunEndTests
 		return game.GetComponentsInChildren<T>(true).First(c => c.name == name);
 	}
 
-	// A tap on a HUD object, as the GUI camera's touch handler takes it.
-	static void Tap(GlobalState game, Component button)
-	{
-		Vector2 at = game.guiInteraction.GetComponent<Camera>().WorldToScreenPoint(button.transform.position);
-		Host.Touch(0, at, TouchPhase.Began);
-		Host.Step();
-		Host.Touch(0, at, TouchPhase.Ended);
-		Host.Step();
-	}
-
 	// Tilts the bike into the wall on the left (+x) until it crashes.
 	internal static void Crash(GlobalState game)
 	{
@@ -78,7 +68,7 @@ public class RunEndTests
 			g => { AppStore.StoreLocalItem("Helm01", 1); HelmetButton(g); });
 		playerScript player = game.playerObject;
 		GameScene.Countdown(game);
-		Tap(game, player.itemButtons[0].transform);
+		GameScene.Tap(game, player.itemButtons[0].transform);
 		Assert.Equal(0, AppStore.GetLocalItem("Helm01"));
 
 		Assert.True(Host.RunUntil(() => !player.isAlive, 20f));
@@ -123,7 +113,7 @@ public class RunEndTests
 		Crash(game);
 		Assert.True(Host.RunUntil(() => screen.gameObject.activeSelf, 5f));
 		Assert.Equal("1 kit", screen.kitsNeeded.text);
-		Tap(game, Find<FirstAidKitButton>(game, "UseKits"));
+		GameScene.Tap(game, Find<FirstAidKitButton>(game, "UseKits"));
 		Host.Step();
 		Assert.Equal(0, AppStore.GetLocalItem("FirstAid01"));
 		Assert.True(Host.RunUntil(() => player.isAlive, 5f));
@@ -132,7 +122,7 @@ public class RunEndTests
 		Crash(game);
 		Assert.True(Host.RunUntil(() => screen.gameObject.activeSelf, 5f));
 		Assert.Equal("2 kits", screen.kitsNeeded.text);
-		Tap(game, Find<FirstAidKitButton>(game, "UseKits"));
+		GameScene.Tap(game, Find<FirstAidKitButton>(game, "UseKits"));
 		Host.Step();
 		Assert.True(AppStore.purchasePending);
 		GoogleIABManager.instance.purchaseSucceeded("{\"productId\":\"firstaid.10\"}");
@@ -140,33 +130,22 @@ public class RunEndTests
 		Host.Step();
 		Assert.Equal(8, AppStore.GetLocalItem("FirstAid01"));
 		Assert.True(game.pausePurchaseMenu.activeSelf);
-		Tap(game, Find<ResumeButton>(game, "Resume"));
+		GameScene.Tap(game, Find<ResumeButton>(game, "Resume"));
 		Assert.True(Host.RunUntil(() => player.isAlive, 5f));
 
 		Crash(game);
 		Assert.True(Host.RunUntil(() => screen.gameObject.activeSelf, 5f));
 		Assert.Equal("4 kits", screen.kitsNeeded.text);
-		Tap(game, Find<FirstAidKitButton>(game, "Decline"));
+		GameScene.Tap(game, Find<FirstAidKitButton>(game, "Decline"));
 		Assert.True(Host.RunUntil(() => player.endGameUI.activeSelf, 5f));
 		Assert.Equal(8, AppStore.GetLocalItem("FirstAid01"));
 		Assert.Empty(Host.Errors);
 	}
 
-	// A coin of the scenario, where the bike rides through it.
-	internal static GameObject Coin()
-	{
-		GameObject go = Host.Prefab(new GameObject("Coin", typeof(MeshRenderer)));
-		go.tag = "GiftTrigger";
-		go.AddComponent<BoxCollider>().isTrigger = true;
-		go.AddComponent<GiftPickup>().pickupType = PickupType.Coin;
-		go.AddComponent<ScenarioObjectMover>().speed = 0f;
-		return go;
-	}
-
 	[Fact]
 	public void TheGameOverScreenStoresCoinsStatsAndTheTopTenSubmitsTheScoreOffersAnItemAndPlaysAgain()
 	{
-		GlobalState game = GameScene.Play(bike => GameScene.Survival(bike, GameScene.Scenario("Coin", (Coin(), Vector3.zero)), 100f), g => {
+		GlobalState game = GameScene.Play(bike => GameScene.Survival(bike, GameScene.Scenario("Coin", (GameScene.Coin(), Vector3.zero)), 100f), g => {
 			PlayerPrefs.SetInt("NumPlays", 2);
 			PlayerPrefs.SetString("Player Name", "Rider");
 			PlayerPrefs.SetString("PlayerName1", "Ann");
@@ -201,7 +180,7 @@ public class RunEndTests
 		Assert.Equal("Rider", PlayerPrefs.GetString("PlayerName2"));
 		Assert.Equal(12, PlayerPrefs.GetInt("NextNumPlaysForPopup"));
 
-		Tap(game, player.regularPlayAgain.transform);
+		GameScene.Tap(game, player.regularPlayAgain.transform);
 		Assert.True(Host.RunUntil(() => player.isAlive && !player.endGameUI.activeSelf, 5f));
 		Assert.Equal(0f, player.score);
 		Assert.Empty(Host.Errors);

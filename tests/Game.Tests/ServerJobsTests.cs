@@ -19,7 +19,7 @@ public class ServerJobsTests
 	}
 
 	[Fact]
-	public void TheSessionConfigIsCachedAndTheServersAlertOpensItsUrl()
+	public void TheSessionConfigIsCached()
 	{
 		Fresh.Start(true);
 		Assert.True(Host.RunUntil(() => PlayerPrefs.HasKey("SVRV")));
@@ -29,13 +29,6 @@ public class ServerJobsTests
 		PlayerSession.config = new PlayerSession.ServerConfig();
 		new GameObject("SecondSession").AddComponent<PlayerSession>();
 		Assert.Equal(AdNetwork.UnityAds, PlayerSession.config.gameOver);
-
-		MonoBehaviour menu = new GameObject("Menu").AddComponent<MonoBehaviour>();
-		menu.StartCoroutine(PlayerSession.ShowPendingAlert());
-		Assert.Equal("New bikes", EtceteraAndroid.lastDialog.title);
-		Fresh.Answer("Yes");
-		Host.Run(0.1f);
-		Assert.Contains("http://news.example/new", Host.OpenedUrls);
 	}
 
 	static RedeemCoupon Redeem(string code)

@@ -1,14 +1,18 @@
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.Advertisements;
 using Xunit;
 
 public class ServicesTests
 {
+	// The saved days as an earlier session leaves them (the last day a bonus was taken and the days in a row, with
+	// their hash), read by the daily bonus that starts next.
 	internal static void SetBonusDays(int lastDayPlayed, int daysInRow)
 	{
-		typeof(DailyBonus).GetField("lastDayPlayed", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, lastDayPlayed);
-		typeof(DailyBonus).GetField("daysPlayedInRow", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, daysInRow);
+		string days = lastDayPlayed + "." + daysInRow;
+		PlayerPrefs.SetString("KBD", days);
+		PlayerPrefs.SetInt("KBDH", StringHash.Of(days) ^ 137214292);
+		SceneObjects.Make<DailyBonus>("DailyBonus");
+		Host.Step();
 	}
 
 	[Fact]
