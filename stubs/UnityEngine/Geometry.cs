@@ -21,15 +21,6 @@ namespace UnityEngine
         public float xMax { get => m_x + m_w; set => m_w = value - m_x; }
         public float yMax { get => m_y + m_h; set => m_h = value - m_y; }
 
-        public Vector2 center
-        {
-            get => new Vector2(m_x + m_w * 0.5f, m_y + m_h * 0.5f);
-            set { m_x = value.x - m_w * 0.5f; m_y = value.y - m_h * 0.5f; }
-        }
-
-        public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-        public bool Contains(Vector3 p) => Contains((Vector2)p);
-
         public static bool operator ==(Rect a, Rect b) => a.Equals(b);
         public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 
@@ -66,21 +57,12 @@ namespace UnityEngine
         }
 
         public void Expand(float amount) => m_extents += new Vector3(amount, amount, amount) * 0.5f;
-        public void Expand(Vector3 amount) => m_extents += amount * 0.5f;
-
-        public bool Contains(Vector3 p)
-        {
-            Vector3 lo = min, hi = max;
-            return p.x >= lo.x && p.x <= hi.x && p.y >= lo.y && p.y <= hi.y && p.z >= lo.z && p.z <= hi.z;
-        }
 
         public bool Intersects(Bounds b)
         {
             Vector3 lo = min, hi = max, blo = b.min, bhi = b.max;
             return lo.x <= bhi.x && hi.x >= blo.x && lo.y <= bhi.y && hi.y >= blo.y && lo.z <= bhi.z && hi.z >= blo.z;
         }
-
-        public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
 
         // Slab method. distance is where the ray enters the box; it is negative when the ray
         // starts inside.
@@ -119,15 +101,6 @@ namespace UnityEngine
             m_distance = -Vector3.Dot(m_normal, inPoint);
         }
 
-        public Plane(Vector3 inNormal, float d)
-        {
-            m_normal = inNormal.normalized;
-            m_distance = d;
-        }
-
-        public Vector3 normal { get => m_normal; set => m_normal = value; }
-        public float distance { get => m_distance; set => m_distance = value; }
-
         public void SetNormalAndPosition(Vector3 inNormal, Vector3 inPoint)
         {
             m_normal = inNormal.normalized;
@@ -164,7 +137,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
 

@@ -4,9 +4,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum RigidbodyInterpolation { None, Interpolate, Extrapolate }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum ForceMode { Force, Acceleration, Impulse }
+    public enum RigidbodyInterpolation { None, Interpolate }
+    public enum CameraClearFlags { Skybox = 1 }
 
     public struct LayerMask
     {
@@ -37,17 +37,6 @@ namespace UnityEngine
         protected override Vector3 LocalSize { get { return size; } }
     }
 
-    public class SphereCollider : Collider
-    {
-        public Vector3 center { get; set; }
-        public float radius { get; set; } = 0.5f;
-        protected override Vector3 LocalCenter { get { return center; } }
-        protected override Vector3 LocalSize { get { return Vector3.one * radius * 2f; } }
-    }
-
-    public class CapsuleCollider : Collider { }
-    public class MeshCollider : Collider { }
-
     public class Rigidbody : Component
     {
         public Vector3 velocity { get; set; }
@@ -72,9 +61,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider { get; internal set; }
-        public GameObject gameObject { get { return collider.gameObject; } }
-        public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
     }
 
     public static class Physics
@@ -113,11 +99,6 @@ namespace UnityEngine
                 }
             }
             return found;
-        }
-        public static bool Raycast(Ray ray, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray, out _, distance, layerMask); }
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return Raycast(new Ray(origin, direction), out hit, distance, layerMask);
         }
 
         public static bool CheckCapsule(Vector3 start, Vector3 end, float radius, int layerMask = DefaultRaycastLayers)

@@ -4,12 +4,11 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { ARGB32 = 5, RGB24 = 3, RGBA32 = 4 }
+    public enum TextureFormat { RGB24 = 3 }
     public enum TextureWrapMode { Repeat, Clamp }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-    public enum TextAlignment { Left, Center, Right }
-    public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
+    public enum FilterMode { Point, Bilinear }
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight }
+    public enum WrapMode { Default = 0, Once = 1, Loop = 2, ClampForever = 8 }
     public enum AnimationBlendMode { Blend, Additive }
 
     public class Texture : Object
@@ -28,8 +27,6 @@ namespace UnityEngine
         public bool LoadImage(byte[] bytes) { data = bytes; return true; }
     }
 
-    public class Shader : Object { }
-
     public class Material : Object
     {
         readonly Dictionary<string, object> properties = new Dictionary<string, object>();
@@ -41,8 +38,6 @@ namespace UnityEngine
         public Vector2 mainTextureScale { get { return Get("_MainTex.scale", Vector2.one); } set { properties["_MainTex.scale"] = value; } }
         public void SetColor(string property, Color value) { properties[property] = value; }
         public Color GetColor(string property) { return Get(property, Color.white); }
-        public void SetFloat(string property, float value) { properties[property] = value; }
-        public float GetFloat(string property) { return Get(property, 0f); }
         public void SetTextureOffset(string property, Vector2 offset) { properties[property + ".offset"] = offset; }
         public Vector2 GetTextureOffset(string property) { return Get(property + ".offset", Vector2.zero); }
         T Get<T>(string key, T fallback = default) { return properties.TryGetValue(key, out object v) && v is T t ? t : fallback; }
@@ -61,15 +56,13 @@ namespace UnityEngine
             get { return own ?? (own = shared == null ? new Material() : new Material(shared)); }
             set { shared = own = value; }
         }
-        public Material[] materials { get { return new[] { material }; } set { material = value.FirstOrDefault(); } }
         public Bounds bounds { get { return Physics.WorldBounds(transform, Vector3.zero, Vector3.one); } }
     }
 
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }
-    public class TrailRenderer : Renderer { public float time { get; set; } }
-    public class Projector : Behaviour { public Material material { get; set; } }
-    public class Light : Behaviour { public Color color { get; set; } public float intensity { get; set; } = 1f; }
+    public class TrailRenderer : Renderer { }
+    public class Projector : Behaviour { }
 
     public class Font : Object
     {
@@ -82,40 +75,30 @@ namespace UnityEngine
         public Color color { get; set; } = Color.white;
         public Font font { get; set; }
         public float characterSize { get; set; } = 1f;
-        public int fontSize { get; set; }
         public TextAnchor anchor { get; set; }
-        public TextAlignment alignment { get; set; }
     }
 
     public class GUIElement : Behaviour { }
     public class GUIText : GUIElement
     {
         public string text { get; set; } = "";
-        public Color color { get; set; } = Color.white;
         public Font font { get; set; }
         public Material material { get; set; } = new Material();
-        public Vector2 pixelOffset { get; set; }
-        public TextAnchor anchor { get; set; }
     }
     public class GUITexture : GUIElement
     {
-        public Color color { get; set; } = new Color(0.5f, 0.5f, 0.5f, 0.5f);
-        public Texture texture { get; set; }
         public Rect pixelInset { get; set; }
     }
 
     public class GUIStyleState { public Color textColor; }
-    public class GUIStyle { public Font font; public int fontSize; public TextAnchor alignment; public GUIStyleState normal = new GUIStyleState(); }
-    public class GUISkin : Object { public GUIStyle label = new GUIStyle(); public GUIStyle button = new GUIStyle(); public Font font; }
+    public class GUIStyle { public Font font; public TextAnchor alignment; public GUIStyleState normal = new GUIStyleState(); }
+    public class GUISkin : Object { }
 
     public static class GUI
     {
         public static GUISkin skin { get; set; } = new GUISkin();
-        public static void Label(Rect position, string text) { Host.Drawn.Add(text); }
         public static void Label(Rect position, string text, GUIStyle style) { Host.Drawn.Add(text); }
-        public static bool Button(Rect position, string text) { Host.Drawn.Add(text); return false; }
         public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
-        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, GUIStyle horizontal, GUIStyle vertical) { return scrollPosition; }
         public static void EndScrollView() { }
     }
 
@@ -131,10 +114,8 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public float time { get; set; }
         public bool isPlaying { get { return clip != null && (loop ? startedAt > float.NegativeInfinity : Time.realtimeSinceStartup - startedAt < clip.length); } }
         public void Play() { startedAt = Time.realtimeSinceStartup; }
-        public void Play(ulong delay) { Play(); }
         public void PlayOneShot(AudioClip clip) { Host.Played.Add(clip); }
         public void PlayOneShot(AudioClip clip, float volumeScale) { Host.Played.Add(clip); }
         public void Stop() { startedAt = float.NegativeInfinity; }
@@ -167,9 +148,7 @@ namespace UnityEngine
     {
         readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
         public AnimationClip clip { get; set; }
-        public WrapMode wrapMode { get; set; }
         public AnimationState this[string name] { get { return states.TryGetValue(name, out AnimationState s) ? s : null; } }
-        public bool isPlaying { get { return states.Values.Any(s => s.Playing); } }
         public System.Collections.IEnumerator GetEnumerator() { return states.Values.ToList().GetEnumerator(); }
 
         // Instantiate gives the copy the same clips, each in a state of its own.
@@ -199,11 +178,9 @@ namespace UnityEngine
         }
         public void CrossFade(string name) { Play(name); }
         public void CrossFade(string name, float fadeLength) { Play(name); }
-        public void Blend(string name) { if (this[name] != null) this[name].startedAt = Time.time; }
         public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
         public AnimationState CrossFadeQueued(string name) { return PlayQueued(name); }
         public void Stop() { foreach (AnimationState s in states.Values) s.startedAt = float.NegativeInfinity; }
-        public void Stop(string name) { if (this[name] != null) this[name].startedAt = float.NegativeInfinity; }
     }
 
     public class ParticleSystem : Component
@@ -215,13 +192,11 @@ namespace UnityEngine
         public void Play(bool withChildren = true) { isPlaying = true; }
         public void Stop(bool withChildren = true) { isPlaying = false; }
         public void Clear() { }
-        public void Emit(int count) { }
     }
 
     public class ParticleEmitter : Component
     {
         public bool emit { get; set; }
         public bool enabled { get; set; } = true;
-        public void Emit() { }
     }
 }

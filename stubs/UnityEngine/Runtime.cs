@@ -28,15 +28,6 @@ namespace UnityEngine
             return objects.Where(g => !g.destroyed && !g.transform.root.gameObject.isAsset).ToList();
         }
 
-        internal static Type TypeByName(string name)
-        {
-            foreach (Assembly a in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                Type t = a.GetType(name, false) ?? a.GetType("UnityEngine." + name, false);
-                if (t != null) return t;
-            }
-            throw new ArgumentException("No component class named " + name);
-        }
         internal static bool IsNamed(Type t, string name)
         {
             for (; t != null; t = t.BaseType) if (t.Name == name) return true;
@@ -470,17 +461,9 @@ namespace UnityEngine
         internal sealed class Pending { internal MonoBehaviour owner; internal string method; internal float due, repeat; }
         internal static readonly List<Pending> all = new List<Pending>();
 
-        internal static void Add(MonoBehaviour owner, string method, float delay, float repeat)
-        {
-            all.Add(new Pending { owner = owner, method = method, due = Time.time + delay, repeat = repeat });
-        }
         internal static void Cancel(MonoBehaviour owner, string method)
         {
             all.RemoveAll(p => p.owner == (object)owner && (method == null || p.method == method));
-        }
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return all.Any(p => p.owner == (object)owner && (method == null || p.method == method));
         }
         internal static void Run()
         {

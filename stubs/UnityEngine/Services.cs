@@ -17,7 +17,7 @@ namespace UnityEngine
         public static float timeSinceLevelLoad { get { return time - levelStartTime; } }
     }
 
-    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android, LinuxPlayer }
+    public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, WindowsEditor, IPhonePlayer, Android }
 
     public static class Application
     {
@@ -49,7 +49,7 @@ namespace UnityEngine
         public static void Vibrate() { Debug.Log("Handheld.Vibrate"); }
     }
 
-    public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
+    public enum TouchScreenKeyboardType { Default, ASCIICapable }
 
     public class TouchScreenKeyboard
     {
@@ -70,7 +70,6 @@ namespace UnityEngine
     public static class AudioListener
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public static class RenderSettings
@@ -79,7 +78,7 @@ namespace UnityEngine
         public static Color fogColor { get; set; }
     }
 
-    public class LightmapData { public Texture2D lightmapFar, lightmapNear; }
+    public class LightmapData { public Texture2D lightmapFar; }
     public static class LightmapSettings { public static LightmapData[] lightmaps { get; set; } = new LightmapData[0]; }
 
     public static class Gizmos
@@ -92,11 +91,8 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get { return false; } }
         public static void Log(object message) { Write("Log", message); }
-        public static void Log(object message, Object context) { Write("Log", message); }
         public static void LogWarning(object message) { Write("Warning", message); }
-        public static void LogWarning(object message, Object context) { Write("Warning", message); }
         public static void LogError(object message) { Write("Error", message); }
-        public static void LogError(object message, Object context) { Write("Error", message); }
         public static void LogException(Exception e) { Write("Error", e); }
         static void Write(string kind, object message)
         {

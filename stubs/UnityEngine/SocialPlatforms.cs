@@ -11,21 +11,16 @@ namespace UnityEngine.SocialPlatforms
 
 	public interface IUserProfile
 	{
-		string userName { get; }
-		string id { get; }
 	}
 
 	public interface ILocalUser : IUserProfile
 	{
-		bool authenticated { get; }
 		IUserProfile[] friends { get; }
 		void LoadFriends(Action<bool> callback);
 	}
 
 	sealed class LocalUser : ILocalUser
 	{
-		public string userName { get { return ""; } }
-		public string id { get { return ""; } }
 		public bool authenticated { get { return false; } }
 		public IUserProfile[] friends { get; } = new IUserProfile[0];
 		public void LoadFriends(Action<bool> callback) { callback?.Invoke(authenticated); }

@@ -31,7 +31,6 @@ namespace UnityEngine
         public bool isDone { get { return request.IsCompleted; } }
         public string text { get { return isDone ? request.Result.text : ""; } }
         public string error { get { return isDone ? request.Result.error : null; } }
-        public byte[] bytes { get { return System.Text.Encoding.UTF8.GetBytes(text); } }
 
         public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? ""); }
 
