@@ -60,7 +60,6 @@ namespace UnityEngine
             if (fixedAccumulator > Time.fixedDeltaTime) fixedAccumulator = 0f;
             World.Broadcast("Update");
             Coroutines.Resume();
-            Invokes.Run();
             World.Broadcast("LateUpdate");
             World.VisibilityChanged();
             World.WillRender();

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: the player loop (object registry, messages, coroutines, Invoke, destroy, clone, level load).
+// Stand-in for the Unity engine: the player loop (object registry, messages, coroutines, destroy, clone, level load).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -19,7 +19,6 @@ namespace UnityEngine
             pendingDestroy.Clear();
             pendingLevel = -1;
             Coroutines.all.Clear();
-            Invokes.all.Clear();
         }
 
         internal static void Register(GameObject go) { objects.Add(go); }
@@ -189,7 +188,6 @@ namespace UnityEngine
             {
                 if (mb.awoken) Messages.Run(mb, "OnDestroy");
                 Coroutines.Stop(mb, r => true);
-                Invokes.Cancel(mb, null);
             }
             c.destroyed = true;
         }
@@ -452,26 +450,6 @@ namespace UnityEngine
                     : w is WWW www ? www.isDone
                     : w is Deadline d && Time.frameCount > d.frame && Time.time >= d.time;
                 if (ready) Step(c);
-            }
-        }
-    }
-
-    internal static class Invokes
-    {
-        internal sealed class Pending { internal MonoBehaviour owner; internal string method; internal float due, repeat; }
-        internal static readonly List<Pending> all = new List<Pending>();
-
-        internal static void Cancel(MonoBehaviour owner, string method)
-        {
-            all.RemoveAll(p => p.owner == (object)owner && (method == null || p.method == method));
-        }
-        internal static void Run()
-        {
-            foreach (Pending p in all.Where(p => p.due <= Time.time).ToList())
-            {
-                if (p.owner.destroyed) { all.Remove(p); continue; }
-                if (p.repeat > 0f) p.due += p.repeat; else all.Remove(p);
-                Messages.Run(p.owner, p.method);
             }
         }
     }
