@@ -58,7 +58,13 @@ public class ServicesTests
 			again.transform.parent = g.playerObject.endGameUI.transform;
 			again.transform.position = g.guiInteraction.transform.TransformPoint(new Vector3(0f, 4f, 5f));
 			again.AddComponent<BoxCollider>();
-			again.AddComponent<PlayAgain>();
+			// The game over screen's character select button, which play again falls back on.
+			GameObject pick = new GameObject("CharacterSelect", typeof(MeshRenderer));
+			pick.SetActive(false);
+			pick.transform.parent = g.playerObject.endGameUI.transform;
+			CharacterReselect reselect = again.AddComponent<PlayAgain>().charReselect = pick.AddComponent<CharacterReselect>();
+			reselect.charSelectScreenPrefab = MenuScene.charSelectPrefab;
+			pick.SetActive(true);
 		});
 		Assert.True(Host.RunUntil(() => MenuScene.Find<TextMesh>("FreeTrial").text == "try Cafe Racer! "));
 		Assert.StartsWith("Time Left: ", MenuScene.Find<TextMesh>("TimeLeft").text);
@@ -82,7 +88,12 @@ public class ServicesTests
 		GameScene.Countdown(game);
 		RunEndTests.Crash(game);
 		Assert.True(Host.RunUntil(() => game.playerObject.endGameUI.activeSelf, 5f));
-		GameScene.Tap(game, game.askQuitButton);
+		GameScene.Tap(game, game.playerObject.regularPlayAgain.transform);
+		Host.Run(0.5f);
+		Assert.False(game.playerObject.isAlive);
+		Assert.NotNull(Object.FindObjectOfType<CharSelectScreen>());
+		Host.Key(KeyCode.Escape);   // on the game over screen the back key asks to quit to the menu
+		Host.Step();
 		Fresh.Answer("Yes");
 		Assert.True(Host.RunUntil(() => Application.loadedLevel == 1 && GameObject.Find("PlayText") != null, 10f));
 		MenuScene.Tap("PlayText");
