@@ -153,6 +153,7 @@ public class AchievementUI : MonoBehaviour
             this.icon.material.mainTextureOffset = Vector2.zero;
             this.icon.material.mainTextureScale = Vector2.one;
         }
+        this.scrolling.finishedScrolling = false;
         StartCoroutine_Auto(this.scrolling.DoScroll());
         // Polls once per frame until the scroller reports that the scroll-in is done.
         while (!this.scrolling.finishedScrolling)

@@ -40,10 +40,9 @@ public class ArrowButton : MonoBehaviour
         }
         if (this.useTag)
         {
-            // Tag mode runs only if tagNames is non-empty, functionName matches its length, and
-            // functionValue matches the length of gameObjectToCallFunction; if any check fails,
-            // nothing is sent.
-            if (Extensions.get_length((System.Array) this.tagNames) > 0 && Extensions.get_length((System.Array) this.functionName) == Extensions.get_length((System.Array) this.tagNames) && Extensions.get_length((System.Array) this.functionValue) == Extensions.get_length((System.Array) this.gameObjectToCallFunction))
+            // Tag mode runs only if tagNames is non-empty and functionName and functionValue match
+            // its length; if any check fails, nothing is sent.
+            if (Extensions.get_length((System.Array) this.tagNames) > 0 && Extensions.get_length((System.Array) this.functionName) == Extensions.get_length((System.Array) this.tagNames) && Extensions.get_length((System.Array) this.functionValue) == Extensions.get_length((System.Array) this.tagNames))
             {
                 for (int i = 0; i < Extensions.get_length((System.Array) this.tagNames); i++)
                 {

@@ -146,7 +146,7 @@ public class BikeSettings : MonoBehaviour
 	public static bool CheckCurrentStoryModeReferences(int curLevel)
 	{
 		BikeSettings bikeSettings = BikeSettings.GetBikeSettings();
-		StoryLevelSettings storyLevelSettings = (bikeSettings != null && bikeSettings.storyModeSettings != null) ? bikeSettings.storyModeSettings.GetStoryLevel(curLevel) : null;
+		StoryLevelSettings storyLevelSettings = (bikeSettings != null && bikeSettings.storyModeSettings != null && bikeSettings.storyModeSettings.storyLevelSettings != null && bikeSettings.storyModeSettings.storyLevelSettings.Length > 0) ? bikeSettings.storyModeSettings.GetStoryLevel(curLevel) : null;
 		int num;
 		if (RuntimeServices.EqualityOperator(storyLevelSettings, null))
 		{
@@ -239,8 +239,8 @@ public class BikeSettings : MonoBehaviour
 		if (BikeSettings.currentInstance != null)
 		{
 			BikeSettings.currentInstance = null;
-			BikeSettings.tempBikeSettings = string.Empty;
 		}
+		BikeSettings.tempBikeSettings = string.Empty;
 	}
 	
 	public virtual void Main()

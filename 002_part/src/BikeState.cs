@@ -199,7 +199,7 @@ public class BikeState : MonoBehaviour {
 
         gotPoseBonus = false;
 
-        if( plyr.animatedRider != null && bikeSettings.storyModeSettings.riderUsesWheelieAnimations ){
+        if( plyr.animatedRider != null && bikeSettings != null && bikeSettings.storyModeSettings.riderUsesWheelieAnimations ){
             usesWheelieAnimations = true;
             curCharacterAnimation = plyr.animatedRider.animation;
             curPoseAnimations = bikeSettings.storyModeSettings.riderPoseAnimations;
@@ -521,7 +521,7 @@ public class BikeState : MonoBehaviour {
         for(;;) {
             percent = MathS.Min(  (GlobalState.time-timeStamp)/5.0f,1);
             curAudioSource.volume = 1 - percent;
-            if( bikeSoundState != BikeSoundState.MotoLoop && bikeSoundState != BikeSoundState.Busted ) {
+            if( bikeSoundState != BikeSoundState.MotoLoop && bikeSoundState != BikeSoundState.Busted && bikeSoundState != BikeSoundState.BustedStop ) {
                 curAudioSource.volume = 1.0f;
                 yield break;
             }

@@ -20,6 +20,7 @@ public class BustedText : MonoBehaviour {
         _transform = transform;
         
         textMesh = gameObject.GetComponent(typeof(TextMesh)) as TextMesh;
+        initialScale = _transform.localScale.x;
     }
 
     /// <summary>
@@ -42,8 +43,6 @@ public class BustedText : MonoBehaviour {
     /// Raises the enable event.
     /// </summary>
     public virtual void OnEnable() {
-        initialScale = _transform.localScale.x;
-        
         StopAllCoroutines();
         StartCoroutine("DoScaleEffect");
     }

@@ -49,6 +49,7 @@ public class CarType {
     public virtual GameObject GetFreeCar() {
         if((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(pool, null))) {
             Debug.LogWarning(Boo.Lang.Runtime.RuntimeServices.op_Addition("Null pool: ", carPrefab.name));
+            return null;
         }
         for(int i = 0; i < pool.Length; i++) {
             if(!(pool[i].activeInHierarchy)) {

@@ -35,6 +35,8 @@ public class DrivingCharacter : MonoBehaviour
 		{
 			if (numChar != charSelect) {
 				instantiatedChars[numChar].SetActive(false);
+			} else {
+				instantiatedChars[numChar].SetActive(true);
 			}
 		}
 	}

@@ -13,10 +13,10 @@ public partial class LaneSplitterIpadLogo : MonoBehaviour
 	{
 		if(autoPosition)
 		{
-			textureWidth = Screen.width / 10 * 9.2f;
-			textureHeight = Screen.height / 15 * 5.2f;
+			textureWidth = Screen.width / 10f * 9.2f;
+			textureHeight = Screen.height / 15f * 5.2f;
 			regestrationWidth = (textureWidth - Screen.width) * 2;
-			regestrationHeight = Screen.height / 120 * -10;
+			regestrationHeight = Screen.height / 120f * -10;
 		}
 		guiTexture.pixelInset = new Rect(regestrationWidth, regestrationHeight, textureWidth, textureHeight);
 	}

@@ -74,7 +74,7 @@ public class MainMenuBG : MonoBehaviour
             if (onlyUseIOS && !res.ios)
                 continue;
             
-            if (currentResolution.Equals(res))
+            if (currentResolution.Equals(new Vector2(res.w, res.h)))
             {
                 bestRes = res;
                 foundMatch = true;

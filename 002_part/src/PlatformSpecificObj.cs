@@ -1,6 +1,6 @@
 /*
- * Leaves this object active only when debug is off and platform is set to Android, and checks this
- * both when it is enabled and at Start.
+ * Leaves this object active only when debug is off and platform is the platform the game runs on,
+ * and checks this both when it is enabled and at Start.
  */
 using UnityEngine;
 
@@ -14,7 +14,7 @@ public class PlatformSpecificObj : MonoBehaviour
     {
         if (debug)
             gameObject.SetActive(false);
-        else if (platform != RuntimePlatform.Android)
+        else if (platform != Application.platform)
             gameObject.SetActive(false);        
     }
 

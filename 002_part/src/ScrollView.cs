@@ -497,7 +497,7 @@ public class ScrollView : MonoBehaviour
 		isDragging = true;
 		Camera camera = ((!createClippingCamera) ? guiCamera : scrollCamera);
 		Vector2 vector2 = prevTouchPos;
-		float distanceToPoint = scrollPlane.GetDistanceToPoint(_transform.position);
+		float distanceToPoint = scrollPlane.GetDistanceToPoint(camera.transform.position);
 		Vector3 vector3 = camera.ScreenToWorldPoint(new Vector3(vector2.x, vector2.y, distanceToPoint));
 		Vector3 vector4 = camera.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, distanceToPoint));
 		// Previous minus current, in content-local space: scrollCurPos moves against the finger,

@@ -60,6 +60,7 @@ public class ShieldFX : MonoBehaviour
 			{
 			case BoostState.Boosting:
 				gameObject.SetActive(true);
+				flame.gameObject.SetActive(true);
 				foreach (ParticleSystem particleSystem in particles)
 				{
 					particleSystem.Play();
@@ -98,7 +99,7 @@ public class ShieldFX : MonoBehaviour
 	public virtual void Update()
 	{
 		uvOffset.y -= GlobalState.deltaTime * 5f;
-		uvOffset.y -= Mathf.Floor(uvOffset.x);
+		uvOffset.y -= Mathf.Floor(uvOffset.y);
 		uvOffset.x = -0.2f;
 		_renderer.material.SetTextureOffset("_MainTex", uvOffset);
 	}

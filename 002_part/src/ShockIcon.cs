@@ -158,7 +158,11 @@ public class ShockIcon : MonoBehaviour
 		_renderer.material.color = Color.white;
 		springingUp = false;
 		// In case there's been another set percent call while doing this
-		if (pendingPercent)	percent = futurePercent;
+		if (pendingPercent)
+		{
+			pendingPercent = false;
+			SetPercent(futurePercent, true);
+		}
 	}
 	
 	public virtual void Update()

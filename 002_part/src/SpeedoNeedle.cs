@@ -60,7 +60,7 @@ public class SpeedoNeedle : MonoBehaviour
     {
         fadeUp = true;
         fadeDown = false;
-        timeStamp = GlobalState.time;
+        timeStamp = GlobalState.time - percent;
     }
 
     // The calls are made from touch control. This is to turn on and off the speedo when
@@ -69,15 +69,15 @@ public class SpeedoNeedle : MonoBehaviour
     {
         fadeDown = true;
         fadeUp = false;
-        timeStamp = GlobalState.time;
+        timeStamp = GlobalState.time - (1f - percent);
     }
     
     public virtual void Update()
     {
         if (fadeUp && (percent < 1f))
         {
-            // Elapsed time over a one-second fade. For example, 0.5 s after FadeUpSpeedo the alpha
-            // is 0.5.
+            // Elapsed time over a one-second fade, counted from the alpha the fade started at. For
+            // example, 0.5 s after FadeUpSpeedo from 0 the alpha is 0.5.
             percent = Mathf.Min((GlobalState.time - timeStamp) / 1f, 1f);
             // fade needle
             Color spedColor = speedo.renderer.material.color;
@@ -95,8 +95,8 @@ public class SpeedoNeedle : MonoBehaviour
 
         if (fadeDown && (percent > 0f))
         {
-            // Counts down from 1, whatever alpha the fade-up reached. For example, 0.25 s in gives
-            // 0.75.
+            // Counts down from the alpha the fade-up reached. For example, 0.25 s after a fade-down
+            // from 1 gives 0.75.
             percent = 1f - Mathf.Min((GlobalState.time - timeStamp) / 1f, 1f);
             // fade needle
             Color spedColor = speedo.renderer.material.color;

@@ -41,11 +41,12 @@ public class StoreItemPrefab : MonoBehaviour
 				upgradeOnLevels[i].SetActive(false);
 				upgradeOffLevels[i].SetActive(false);
 			}
+			upgradeLevel = 0;
 		}
 		else
 		{
 			upgradeBG.gameObject.SetActive(true);
-			if(upgradeLevel == 0)
+			if(upgradeLevel == 0 || level < upgradeLevel)
 			{
 				for(int i = 0; i < 5; i++)
 				{
@@ -53,6 +54,7 @@ public class StoreItemPrefab : MonoBehaviour
 					upgradeOffLevels[i].SetActive(true);
 				}
 				displayLevel = 0;
+				upgradeBG.localScale = new Vector3(0, upgradeBG.localScale.y, upgradeBG.localScale.z);
 			}
 			upgradeLevel = level;
 			upgradeBGTargetScale = (float)level / 5f;

@@ -55,7 +55,7 @@ public partial class TransitionFX : MonoBehaviour {
 
 		if (objects != null) {
 			foreach (TransitionObject to in objects) {
-				if (to.localTransform != this)
+				if (to.localTransform != transform)
 					Destroy(to.localTransform.gameObject);
 				
 				if (to.globalTransform != to.localTransform)

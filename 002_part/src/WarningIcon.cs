@@ -151,6 +151,7 @@ public class WarningIcon : MonoBehaviour
             for (int laneIndex = 0; laneIndex < lanes.Length; laneIndex++) lanes[laneIndex].SetActive(false);
             lanesAreActive = false;
             lanesAreDeactivating = false;
+            alpha = 0f;
             laneWarningTypes = new LaneTypes[]{LaneTypes.None, LaneTypes.None, LaneTypes.None};
         }
     }

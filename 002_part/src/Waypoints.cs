@@ -30,7 +30,8 @@ public class Waypoints : MonoBehaviour {
 			curWaypoint = index;
 
 			yield return StartCoroutine(MoveToPos(t.localPosition, timeToTravel, suppressSound));
-			NotifyListeners();
+			if (!isMoving)
+				NotifyListeners();
 		}
 	}
 
@@ -41,7 +42,8 @@ public class Waypoints : MonoBehaviour {
 			Transform t = waypoints[curWaypoint];
 
 			yield return StartCoroutine(MoveToPos(t.localPosition, timeToTravel, suppressSound));
-			NotifyListeners();
+			if (!isMoving)
+				NotifyListeners();
 		}
 	}
 

@@ -166,11 +166,12 @@ public class mouseDown : MonoBehaviour
 			if (touch.fingerId != focusFinger)
 				continue;
 			
-			// On lift it sends up if still over the focus. Otherwise it sends out (only if the
-			// finger was in) and then up-but-out, and in every case it clears focus afterwards.
-			if (touch.phase == TouchPhase.Ended)
+			// On lift it sends up if still over the focus. Otherwise, or when the system cancels the
+			// touch, it sends out (only if the finger was in) and then up-but-out, and in every case
+			// it clears focus afterwards.
+			if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
 			{
-				if (didHit)
+				if (didHit && touch.phase == TouchPhase.Ended)
 				{
 					FocusUp(touch.position);
 				}

@@ -89,20 +89,20 @@ public virtual void Update () {
     if (Time.timeSinceLevelLoad >= hornTime && !playedHorn) {
         int j = UnityEngine.Random.Range(0, 10);
         if (j > 7) {
-            int k = UnityEngine.Random.Range(0, 4);
+            int k = UnityEngine.Random.Range(0, 5);
             if (k == 1) {
                 audio.clip = honkhorn1;
                 audio.Play();
             }
-            if (k == 2) {
+            else if (k == 2) {
                 audio.clip = honkhorn2;
                 audio.Play();
             }
-            if (k == 3) {
+            else if (k == 3) {
                 audio.clip = honkhorn3;
                 audio.Play();
             }
-            if (k == 4) {
+            else if (k == 4) {
                 audio.clip = honkhorn4;
                 audio.Play();
             } else {

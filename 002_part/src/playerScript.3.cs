@@ -44,6 +44,7 @@ public partial class playerScript : MonoBehaviour
 		{
 			if (score >= 15000)
 			{
+				achievementUI.ShowAchievement("p15000");
 				achv_p15000 = true;
 				chain15k++;
 				if (chain15k >= 3)

@@ -388,7 +388,7 @@ public class trafficDirector : MonoBehaviour
         if (carType.pickupType == PickupType.Coin) 
 		{
           coinCarType = carType;
-          break;
+          continue;
         }
         carType.lastSpawnTime = 0;
         carType.numSpawned = 0;

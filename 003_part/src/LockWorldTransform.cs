@@ -27,7 +27,7 @@ public class LockWorldTransform : MonoBehaviour {
 	}
 
 	void LateUpdate () {
-		if (!(Application.isPlaying)) {
+		if (!(Application.isPlaying || runInEditor)) {
 			return;
 		}
 

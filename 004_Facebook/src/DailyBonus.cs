@@ -90,7 +90,7 @@ public class DailyBonus : MonoBehaviour
 		int dayIndex = GetDaysInARow();
 		if (!IsActive())
 		{
-			dayIndex --;
+			dayIndex = (daysPlayedInRow + 4) % 5;
 		}
 		return dayIndex;
 	}

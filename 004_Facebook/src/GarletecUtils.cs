@@ -358,7 +358,7 @@ public static class GarletecUtils {
 
 						// newlineBeforeEnd actually counts the spaces already found inside the
 						// limit, and searchPoint holds the last of them.
-						if(spacePosition - lineStart >= lineLength) {
+						if(spacePosition - lineStart > lineLength) {
 							if(newlineBeforeEnd == 0) {
 								// No space fits in the line, so the word is cut at exactly
 								// lineLength characters.

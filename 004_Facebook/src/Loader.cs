@@ -113,9 +113,10 @@ public class Loader : MonoBehaviour
 				GameObject carCameraObj = GameObject.FindWithTag ("CarCamera");
 				if (carCameraObj != null) {
 					carCamera = carCameraObj.GetComponent<Camera> ();
+					carCamera.enabled = false;
 				}
-				carCamera.enabled = false;
-				mainCameraObj.SendMessage("HoldInput", SendMessageOptions.DontRequireReceiver);
+				if (mainCameraObj != null)
+					mainCameraObj.SendMessage("HoldInput", SendMessageOptions.DontRequireReceiver);
 			}
 			else
 			{

@@ -278,6 +278,10 @@ public class TapjoyLaneSplitter : MonoBehaviour
     
     private static void HandleOnRequestFailure(TJPlacement placement, string error)
     {
+        // The failed entry counts as used, so the next CachePlacement requests the placement again.
+        foreach (PlacementInfo pinfo in placementDict.Values)
+            if (pinfo.placement == placement)
+                pinfo.contentWasShown = true;
     }
 
     private static void HandleOnViewDidOpen(int viewType)
@@ -348,6 +352,9 @@ public class TapjoyLaneSplitter : MonoBehaviour
     private static void HandleRequestSuccess(TJPlacement placement)
     {
         Debug.Log("Tapjoy.RequestSuccess()");
+        // Without content (no fill) the entry counts as used too, as after a failed request.
+        if (!placement.IsContentAvailable())
+            HandleOnRequestFailure(placement, "No content");
     }
     
     private static void HandleContentReady(TJPlacement placement)

@@ -91,7 +91,7 @@ namespace TapjoyUnity
 		public static TJPlacement lastShown { get; private set; }
 
 		public string name { get; private set; }
-		bool contentReady;
+		bool contentAvailable, contentReady;
 
 		TJPlacement(string name) { this.name = name; }
 
@@ -103,6 +103,7 @@ namespace TapjoyUnity
 			TapjoyAnswers.Later(() =>
 			{
 				if (!Tapjoy.IsConnected) { OnRequestFailure?.Invoke(this, "Not connected"); return; }
+				contentAvailable = hasContent;
 				OnRequestSuccess?.Invoke(this);
 				if (!hasContent) return;
 				contentReady = true;
@@ -110,6 +111,7 @@ namespace TapjoyUnity
 			});
 		}
 
+		public bool IsContentAvailable() { return contentAvailable; }
 		public bool IsContentReady() { return contentReady; }
 
 		public void ShowContent()

@@ -69,7 +69,7 @@ public class BustedTests
 	[Fact]
 	public void WithoutADonutTheCopPullsTheRiderOverAndEndsTheRun()
 	{
-		GlobalState game = CopChases(100f, 200f, null, 100f);
+		GlobalState game = CopChases(100f, 200f, g => { g.playerObject.bustedText.AddComponent<BustedText>(); GameScene.PlayAgainButton(g); }, 100f);
 		playerScript player = game.playerObject;
 		GameScene.Countdown(game);
 		GameScene.SteerTo(game, 1.5f);
@@ -78,6 +78,14 @@ public class BustedTests
 		Assert.False(DeviceUtils.IsAlertDialogShowing());
 		Assert.True(Host.RunUntil(() => player.endGameUI.activeSelf, 5f));
 		Assert.True(Host.RunUntil(() => player.transform.position.x <= -4.35f, 5f));
+
+		// Busted again after play again, the banner grows from twenty times its size in the scene, not from the size
+		// it had when the last run hid it.
+		GameScene.Tap(game, player.regularPlayAgain.transform);
+		GameScene.Countdown(game);
+		GameScene.SteerTo(game, 1.5f);
+		Assert.True(Host.RunUntil(() => player.busted && player.bustedText.activeSelf, 10f));
+		Assert.InRange(player.bustedText.transform.localScale.x, 1f, 20f);
 		Assert.Empty(Host.Errors);
 	}
 

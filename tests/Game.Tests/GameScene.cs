@@ -94,6 +94,16 @@ static class GameScene
 		Host.Step();
 	}
 
+	// The game-over screen's play-again button, at the top of the HUD.
+	public static PlayAgain PlayAgainButton(GlobalState game)
+	{
+		GameObject again = game.playerObject.regularPlayAgain;
+		again.transform.parent = game.playerObject.endGameUI.transform;
+		again.transform.position = game.guiInteraction.transform.TransformPoint(new Vector3(0f, 4f, 5f));
+		again.AddComponent<BoxCollider>();
+		return again.AddComponent<PlayAgain>();
+	}
+
 	// ---- prefabs ----
 
 	// A character's bike settings with the models they name: a bike with its collider, the animated rider and

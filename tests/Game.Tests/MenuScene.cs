@@ -261,6 +261,7 @@ static class MenuScene
 	static void Garage(Transform m)
 	{
 		GarageObject garage = Part("Garage", m, 20, 0, 0).AddComponent<GarageObject>();
+		garage.tag = "Garage";
 		GameObject row = Host.Prefab(new GameObject("BikeRow"));
 		foreach (string part in new[] { "Name", "Description", "DescriptionBackground", "Class", "Buy", "Price" })
 			Part(part, row.transform, 0, 0, 0, typeof(TextMesh));
@@ -274,11 +275,14 @@ static class MenuScene
 		bikes.prefabSpacing = -1;
 		bikes.bikes = new[] {
 			new BikePrefab { id = "default", name = "Red Sport", prefabName = "default", bikeJpegName = "Jake.jpg", description = "Yours." },
-			new BikePrefab { id = "street", name = "Street", prefabName = "StreetBike", bikeJpegName = "Street.jpg", price = 3000, description = "Quick." },
+			new BikePrefab { id = "street", name = "Street", prefabName = "StreetBike", bikeJpegName = "Street.jpg", price = 3000, description = "A quick bike for city riders and more." },
 		};
 		bikes.nextArrow = Button<SendMessage>("GarageNext", m, -5, -3.5f, s => { s.targetObject = inventory; s.fingerUpMessage = "NextLeft"; }).gameObject;
 		bikes.prevArrow = Button<SendMessage>("GaragePrev", m, -6.5f, -3.5f, s => { s.targetObject = inventory; s.fingerUpMessage = "NextRight"; }).gameObject;
 		Button<GarageButton>("GarageButton", m, -3.5f, 4, b => b.garageObject = garage).gameObject.AddComponent<AudioSource>();
+		// The arrow that closes the garage scrolls it back down by the distance the garage button raised it.
+		Button<ArrowButton>("GarageArrowClose", m, -0.5f, -3.5f, a => { a.useTag = true; a.tagNames = new[] { "Garage" };
+			a.functionName = new[] { "ScrollDown" }; a.functionValue = new[] { garage.scrollUpDistance }; a.gameObjectToCallFunction = new GameObject[0]; });
 		Button<BuyRideSelectButton>("BuyRide", m, -3.5f, -3.5f).gameObject.AddComponent<AudioSource>();
 		Button<StoryPlayButton>("StoryPlay", m, -2, -3.5f).tag = "StoryPlayButton";
 		Part("MapBackground", m, 0, 0, 0).tag = "MapBackground";
@@ -334,11 +338,16 @@ static class MenuScene
 	static void MenuTraffic(Transform m)
 	{
 		GameObject car = Host.Prefab(new GameObject("MenuCar", typeof(MeshRenderer), typeof(AudioSource)));
+		moveCar horns = car.AddComponent<moveCar>();
+		(horns.honkhorn1, horns.honkhorn2, horns.honkhorn3, horns.honkhorn4) = (Horn(1), Horn(2), Horn(3), Horn(4));
 		trafficDirectorMenu traffic = Part("Traffic", m, 0, 20, 0).AddComponent<trafficDirectorMenu>();
-		traffic.cars = new[] { car.AddComponent<moveCar>() };
+		traffic.cars = new[] { horns };
+		traffic.carFrequencyRange = new Vector2(1f, 2f);
 		traffic.carChances = new[] { 1f };
 		traffic.carSpawnZ = 100;
 	}
+
+	static AudioClip Horn(int i) { return new AudioClip { name = "horn" + i, length = 1f }; }
 
 	static Camera Ortho(GameObject go)
 	{

@@ -7,6 +7,7 @@ public class MenuTests
 	[Fact]
 	public void TheMenuStartsUpCopyingTheHighScoreNaggingForAReviewRefundingMagnetsAndDrivingCars()
 	{
+		Random.seed = 8; // the cars' horns: one at most a car, and the fourth among them
 		MenuScene.Start();
 		PlayerPrefs.SetInt("NumPlays", 12);
 		PlayerPrefs.SetInt("High Score", 3000);
@@ -31,6 +32,19 @@ public class MenuTests
 		Assert.Equal(3000, PlayerPrefs.GetInt("CharHighScore_default"));
 		Assert.Single(Host.Logs, l => l.Contains("dialog: If you like"));
 		Assert.Equal(1, AppStore.GetLocalItem("Mag01"));
+
+		// The cars honk now and then, a car once at most, with any of its four horns.
+		var heard = new System.Collections.Generic.HashSet<string>();
+		for (int i = 0; i < 900; i++)
+		{
+			Host.Step();
+			foreach (moveCar car in Object.FindObjectsOfType<moveCar>().Where(c => c.audio.isPlaying && c.audio.clip.name.StartsWith("horn")))
+			{
+				Assert.True(car.playedHorn);
+				heard.Add(car.audio.clip.name);
+			}
+		}
+		Assert.Contains("horn4", heard);
 		Assert.Empty(Host.Errors);
 	}
 
@@ -299,8 +313,14 @@ public class MenuTests
 		PlayerPrefs.SetInt("AwardsEarnedStreetBike0", 3);
 		PlayerPrefs.SetInt("AwardsEarnedStreetBike1", 1);
 		MenuScene.Tap("GarageButton");
+		Host.Run(0.3f);
+		MenuScene.Tap("GarageArrowClose");
+		Host.Run(0.3f);
+		Assert.Equal(0f, GameObject.FindWithTag("Garage").transform.localPosition.y, 3);
+		MenuScene.Tap("GarageButton");
 		MenuScene.Tap("GarageNext");
 		Host.Run(0.3f);
+		Assert.Equal("A quick bike for city riders\nand more.", MenuScene.Find<BikeInventoryController>("BikeInventory").bikes[1].uiObject.transform.Find("Description").GetComponent<TextMesh>().text);
 		MenuScene.Tap("BuyRide");
 		Host.Run(0.1f);
 		Assert.Equal(2000, PlayerPrefs.GetInt("PlayerCash"));

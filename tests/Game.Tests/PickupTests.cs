@@ -91,6 +91,11 @@ public class PickupTests
 
 		Ride(game, -1.5f, () => game.trafficDir.inCoinFrenzy);
 		Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, Ride(game, -1.5f, () => !game.trafficDir.inCoinFrenzy, seconds: 60f));
+
+		// Four more parts boost again, flame and all.
+		Ride(game, -3f, () => player.boostState == BoostState.None);
+		Ride(game, -3f, () => player.boostState == BoostState.Boosting, seconds: 60f);
+		Assert.True(player.boostShieldFx.flame.gameObject.activeInHierarchy);
 		Assert.Empty(Host.Errors);
 	}
 

@@ -90,11 +90,21 @@ public class RideTests
 		Assert.Empty(Host.Errors);
 	}
 
+	// A car whose driver is one of three riders, picked each time the car comes on the road.
+	static GameObject DrivenCar()
+	{
+		GameObject car = GameScene.Car("Sedan", CarName.Sedan, 1f);
+		GameObject driver = new GameObject("Driver");
+		driver.transform.parent = car.transform;
+		driver.AddComponent<DrivingCharacter>().characters = Enumerable.Range(0, 3).Select(i => Host.Prefab(new GameObject("Rider" + i))).ToArray();
+		return car;
+	}
+
 	[Fact]
 	public void TheHornMakesCarsGiveWay()
 	{
 		GlobalState game = GameScene.Play(bike => bike.storyModeSettings.hasHornCapability = true,
-			g => g.diffProg.carEntries = new[] { GameScene.Entry(GameScene.Car("Sedan", CarName.Sedan, 1f), 100, 0, 0) });
+			g => g.diffProg.carEntries = new[] { GameScene.Entry(DrivenCar(), 100, 0, 0) });
 		playerScript player = game.playerObject;
 		float closest = 3f;
 		while (player.carsPassed < 2 && Time.time < 30f)
@@ -105,6 +115,9 @@ public class RideTests
 				if (car.transform.position.z > -8f && car.transform.position.z < 3f) closest = Mathf.Min(closest, car.transform.position.x);
 		}
 		Assert.InRange(closest, 2.8f, 3.2f);
+		DrivingCharacter[] drivers = Object.FindObjectsOfType<DrivingCharacter>();
+		Assert.NotEmpty(drivers);
+		Assert.All(drivers, d => Assert.Single(d.transform.Cast<Transform>(), r => r.gameObject.activeSelf));
 		Assert.Empty(Host.Errors);
 	}
 

@@ -151,12 +151,7 @@ public class RunEndTests
 			PlayerPrefs.SetString("PlayerName1", "Ann");
 			PlayerPrefs.SetInt("Score1", 100000);
 			g.playerObject.storeItemHandler.items = new[] { new StoreItem { itemId = "Mag01", itemName = "Magnet", itemPrice = 1, adText = "Get a magnet!" } };
-			// The game-over screen's play-again button, at the top of the HUD.
-			GameObject again = g.playerObject.regularPlayAgain;
-			again.transform.parent = g.playerObject.endGameUI.transform;
-			again.transform.position = g.guiInteraction.transform.TransformPoint(new Vector3(0f, 4f, 5f));
-			again.AddComponent<BoxCollider>();
-			again.AddComponent<PlayAgain>();
+			GameScene.PlayAgainButton(g);
 		}, server: true);
 		playerScript player = game.playerObject;
 		int coins = AppStore.GetLocalItem("TotalCoins");

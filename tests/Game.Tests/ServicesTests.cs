@@ -54,15 +54,11 @@ public class ServicesTests
 	{
 		MenuScene.Start(true);
 		GameScene.LayOut("CafeRacer", scene: g => {
-			GameObject again = g.playerObject.regularPlayAgain;
-			again.transform.parent = g.playerObject.endGameUI.transform;
-			again.transform.position = g.guiInteraction.transform.TransformPoint(new Vector3(0f, 4f, 5f));
-			again.AddComponent<BoxCollider>();
 			// The game over screen's character select button, which play again falls back on.
 			GameObject pick = new GameObject("CharacterSelect", typeof(MeshRenderer));
 			pick.SetActive(false);
 			pick.transform.parent = g.playerObject.endGameUI.transform;
-			CharacterReselect reselect = again.AddComponent<PlayAgain>().charReselect = pick.AddComponent<CharacterReselect>();
+			CharacterReselect reselect = GameScene.PlayAgainButton(g).charReselect = pick.AddComponent<CharacterReselect>();
 			reselect.charSelectScreenPrefab = MenuScene.charSelectPrefab;
 			pick.SetActive(true);
 		});
@@ -164,6 +160,7 @@ public class ServicesTests
 	{
 		Fresh.Start();
 		SceneObjects.Make<TapjoyLaneSplitter>("TapjoyUnity");
+		SceneObjects.Make<TapjoyLaneSplitter>("TapjoyUnityOfAReloadedScene");
 		SceneObjects.Make<KiipLaneSplitterEvents>("Kiip");
 		TapjoyUnity.Tapjoy.HostConnect(true);
 		Host.Run(0.2f);
@@ -179,6 +176,21 @@ public class ServicesTests
 		int opened = TapjoyUnity.Tapjoy.offerWallOpened;
 		new GameObject("MoreApps").AddComponent<MoreApps>().OnFingerUp();
 		Assert.Equal(opened + 1, TapjoyUnity.Tapjoy.offerWallOpened);
+
+		// The start placement, which had no content, is asked for again at the next connect: its request fails as
+		// the connection drops, the one after has no content again, and the third one is shown.
+		TapjoyUnity.Tapjoy.HostConnect(true);
+		TapjoyUnity.Tapjoy.HostConnect(false);
+		Host.Run(0.2f);
+		TapjoyUnity.Tapjoy.HostConnect(true);
+		Host.Run(1.2f);
+		TapjoyUnity.TJPlacement.hostHasContent = true;
+		TapjoyUnity.Tapjoy.HostConnect(true);
+		TapjoyUnity.TJPlacement.hostHasContent = false;
+		Host.Run(0.2f);
+		Assert.Contains("Log: Tapjoy placement shown: AppStart", Host.Logs);
+		TapjoyUnity.TJPlacement.lastShown.HostDismiss();
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]

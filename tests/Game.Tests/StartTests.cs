@@ -53,8 +53,14 @@ public class StartTests
 		Assert.Equal(0.5f, AudioListener.volume);
 		Assert.False(loader.loadingObj.activeSelf);
 
+		// A menu level without the cameras still loads behind the screen and gives time back.
+		Host.LevelLoaded -= LayOutMenuCameras;
 		Loader.LoadLevel(1, true);
 		Assert.Equal(0, PlayerPrefs.GetInt("LoadingScreenForChar_caferacer"));
+		Host.Run(3.5f);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.False(loader.loadingObj.activeSelf);
+		Assert.Empty(Host.Errors);
 	}
 
 	[Fact]
