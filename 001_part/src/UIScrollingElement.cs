@@ -47,34 +47,25 @@ public class UIScrollingElement : UnityEngine.MonoBehaviour
         {
         	case 0:
         	{
-        		var nx = scrollStartPos;
-        		var ncp = this.transform.localPosition;
-        		
-        		ncp.x = nx;
-        		
-        		this.transform.localPosition = ncp;
+        		var cp = this.transform.localPosition;
+        		cp.x = scrollStartPos;
+        		this.transform.localPosition = cp;
         		break;
         	}
         	
         	case 1:
         	{
-        		var ny = scrollStartPos;
         		var cp = this.transform.localPosition;
-        		
-        		cp.y = ny;
-        		
+        		cp.y = scrollStartPos;
         		this.transform.localPosition = cp;
         		break;
         	}
         	
         	case 2:
         	{
-        		var nz = scrollStartPos;
-        		var ncp = this.transform.localPosition;
-        		
-        		ncp.z = nz;
-        		
-        		this.transform.localPosition = ncp;
+        		var cp = this.transform.localPosition;
+        		cp.z = scrollStartPos;
+        		this.transform.localPosition = cp;
         		break;
         	}
         	
@@ -104,10 +95,9 @@ public class UIScrollingElement : UnityEngine.MonoBehaviour
         {
             var t = UnityEngine.Mathf.Clamp((UnityEngine.Time.timeSinceLevelLoad - startTime) / duration, 0, 1f);
 
-            var p = default(float);
+            float p;
             if (smooth)
                 p = UnityEngine.Mathf.SmoothStep(start, end, t);
-
             else
                 p = UnityEngine.Mathf.Lerp(start, end, t);
 
@@ -115,50 +105,26 @@ public class UIScrollingElement : UnityEngine.MonoBehaviour
             {
             	case 0:
             	{
-            		{
-            			var ncp = this.transform.localPosition;
-            			{
-            				var nx = p;
-            				
-            				ncp.x = nx;
-            				
-            			}
-            			
-            			this.transform.localPosition = ncp;
-            			break;
-            		}
+            		var cp = this.transform.localPosition;
+            		cp.x = p;
+            		this.transform.localPosition = cp;
+            		break;
             	}
             	
             	case 1:
             	{
-            		{
-            			var cp = this.transform.localPosition;
-            			{
-            				var ny = p;
-            				
-            				cp.y = ny;
-            				
-            			}
-            			
-            			this.transform.localPosition = cp;
-            			break;
-            		}
+            		var cp = this.transform.localPosition;
+            		cp.y = p;
+            		this.transform.localPosition = cp;
+            		break;
             	}
             	
             	case 2:
             	{
-            		{
-            			var ncp = this.transform.localPosition;
-            			{
-            				var nz = p;
-            				
-            				ncp.z = nz;
-            				
-            			}
-            			
-            			this.transform.localPosition = ncp;
-            			break;
-            		}
+            		var cp = this.transform.localPosition;
+            		cp.z = p;
+            		this.transform.localPosition = cp;
+            		break;
             	}
             	
             	default:
