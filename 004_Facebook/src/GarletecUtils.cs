@@ -335,7 +335,7 @@ public static class GarletecUtils {
 				}
 
 				var searchPoint = i;
-				int newlineBeforeEnd = 0;
+				int spacesBeforeEnd = 0;
 
 				// The search starts one past the line start, so the next existing newline after it
 				// is found.
@@ -356,10 +356,10 @@ public static class GarletecUtils {
 							spacePosition = inputString.Length;
 						}
 
-						// newlineBeforeEnd actually counts the spaces already found inside the
+						// spacesBeforeEnd counts the spaces already found inside the
 						// limit, and searchPoint holds the last of them.
 						if(spacePosition - lineStart > lineLength) {
-							if(newlineBeforeEnd == 0) {
+							if(spacesBeforeEnd == 0) {
 								// No space fits in the line, so the word is cut at exactly
 								// lineLength characters.
 								lineEnd = lineStart + lineLength;
@@ -382,7 +382,7 @@ public static class GarletecUtils {
 						}
 
 						searchPoint = spacePosition;
-						newlineBeforeEnd++;
+						spacesBeforeEnd++;
 					}
 				}
 			}
