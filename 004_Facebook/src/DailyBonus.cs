@@ -48,8 +48,8 @@ public class DailyBonus : MonoBehaviour
 	public static int GetBonusAmount(int dayNum)
 	{
 		int nextDay = dayNum % 5;
-		bool firstaid = (nextDay == 4);
-		return firstaid ? bonusCoinsFifthDay : bonusCoinsDay + bonusCoinsPerDayExtra*nextDay;
+		bool fifthDay = (nextDay == 4);
+		return fifthDay ? bonusCoinsFifthDay : bonusCoinsDay + bonusCoinsPerDayExtra*nextDay;
 	}
 
 	public static bool IsCurrentBonusFirstAid()
