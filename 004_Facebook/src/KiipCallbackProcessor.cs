@@ -282,7 +282,7 @@ public class KiipCallbackProcessor : MonoBehaviour, KiipCallbackInterface
         GameObject gameScene = GameObject.Find("GameScene");
         if (gameScene != null)
         {
-            gameScene.SendMessage("OnApplicationPause", (object)true, SendMessageOptions.DontRequireReceiver);
+            gameScene.SendMessage("OnApplicationPause", true, SendMessageOptions.DontRequireReceiver);
         }
     }
     
