@@ -339,7 +339,7 @@ public class PlayerSession : MonoBehaviour
 				break;
 			}
 		};
-		UnityEngine.Advertisements.Advertisement.Show ("rewardedVideo", options);
+		UnityEngine.Advertisements.Advertisement.Show (zoneId, options);
 	}
 
 	public static void ViewFreeCoinOffers()
