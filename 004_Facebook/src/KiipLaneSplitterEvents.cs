@@ -9,7 +9,7 @@ using System;
 public class KiipLaneSplitterEvents : MonoBehaviour
 {
     public const string DEFAULT_LEADERBOARD = "TopScores";
-    public static string currentLeaderboard = "TopScores";
+    public static string currentLeaderboard = DEFAULT_LEADERBOARD;
     public static bool swarmActivated;
     public static bool notificationShowing;
     public static bool fullscreenShowing;
