@@ -191,13 +191,13 @@ public class TapjoyLaneSplitter : MonoBehaviour
     {
         if (Tapjoy.IsConnected)
         {
-            PlacementInfo pinfo1;
-            placementDict.TryGetValue(placementName, out pinfo1);
+            PlacementInfo cachedInfo;
+            placementDict.TryGetValue(placementName, out cachedInfo);
             // Requests content when there is no entry or its content was already shown. An entry
             // still waiting is left alone, so two calls in a row send only one request.
-            if (pinfo1 == null || pinfo1.contentWasShown) {
+            if (cachedInfo == null || cachedInfo.contentWasShown) {
                 // remove the old one if it exists
-                if (pinfo1 != null) {
+                if (cachedInfo != null) {
                     placementDict.Remove(placementName);
                 }
                 TJPlacement placement = TJPlacement.CreatePlacement(placementName);
