@@ -90,13 +90,11 @@ public class Admob
 	{
         Debug.Log("Admob.RequestAdmobBanner()");
 
-		string id = TopBannerId;
-
         // The banner and its handlers are created once; later calls reuse it and only send a new
         // load request.
         if (bannerView == null)
         {
-            bannerView = new BannerView(id, AdSize.Banner, AdPosition.Bottom);
+            bannerView = new BannerView(TopBannerId, AdSize.Banner, AdPosition.Bottom);
 
             // Register for ad events.
             bannerView.AdFailedToLoad += HandleBannerAdFailedToLoad;
@@ -171,9 +169,7 @@ public class Admob
 			return;
 		}
 
-		string id = InterstitialId;
-
-		interstitial = new InterstitialAd(id);
+		interstitial = new InterstitialAd(InterstitialId);
         interstitial.AdClosed += HandleAdClosed;
 		interstitial.AdFailedToLoad += HandleAdFailedToLoad;
         AdRequest.Builder builder = new AdRequest.Builder();

@@ -13,11 +13,9 @@ public class UnityAdsInitializer : MonoBehaviour {
   public string iosGameId = "YOUR_IOS_GAME_ID";
   
   void Awake() {
-    string gameID = googleGameId;
-
     if (Advertisement.isSupported) {
       
-      Advertisement.Initialize(gameID, testMode);
+      Advertisement.Initialize(googleGameId, testMode);
     }
   }
 }
