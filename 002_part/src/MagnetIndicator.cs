@@ -116,7 +116,7 @@ public class MagnetIndicator : MonoBehaviour
 		transform.forward = -cameraTransform.forward;
 		
 		var leftVal = leftMagnetX + Mathf.Sin(Time.timeSinceLevelLoad * 15) * 0.1f;
-		var rightVal = rightMagnetX + Mathf.Sin(Time.timeSinceLevelLoad * 15 + 3.1415927f) * 0.1f;
+		var rightVal = rightMagnetX + Mathf.Sin(Time.timeSinceLevelLoad * 15 + Mathf.PI) * 0.1f;
 		
 		var localPos = leftMagnetTransform.localPosition;
 		localPos.x = leftVal;
