@@ -24,7 +24,6 @@ public class JPGImage : MonoBehaviour
 	
 	public virtual void SetImage(string jpgName, bool loadImmediately)
 	{
-		var _this = this;
 		jpgTextAssetName = jpgName;
 		if(texDict.ContainsKey(jpgName))
 		{
@@ -33,7 +32,7 @@ public class JPGImage : MonoBehaviour
 		else
 		{
 			if(loadImmediately)
-				_this.Refresh();
+				Refresh();
 		}
 	}
 

@@ -178,8 +178,7 @@ public class ObjectPhysics : MonoBehaviour
 
         // Takes the largest part of the bounds center plus 0.15. With a center of (0, 0.4, 0), a
         // bounds center at or below 0.55 counts as on the ground.
-        float dist = Mathf.Max(Mathf.Max(collider.bounds.center.y, collider.bounds.center.x), collider.bounds.center.z) + 0.15f;
-        groundCenter = dist;
+        groundCenter = Mathf.Max(Mathf.Max(collider.bounds.center.y, collider.bounds.center.x), collider.bounds.center.z) + 0.15f;
 	}
 
     public virtual void FixedUpdate()

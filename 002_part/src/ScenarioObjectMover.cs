@@ -70,9 +70,8 @@ public class ScenarioObjectMover : MonoBehaviour
 			{
 				if (usingElongatedZ && !(plyr.playerSpeed > 61))
 				{
-					float desiredScaleZ = colliderSizeZ;
 					Vector3 size_1 = ((collider as BoxCollider).size);
-					(collider as BoxCollider).size = new Vector3(size_1.x, size_1.y, desiredScaleZ);
+					(collider as BoxCollider).size = new Vector3(size_1.x, size_1.y, colliderSizeZ);
 					usingElongatedZ = false;
 				}
 			}

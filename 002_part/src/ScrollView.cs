@@ -370,8 +370,7 @@ public class ScrollView : MonoBehaviour
 	public virtual GameObject HitTest(Vector2 touchPos)
 	{
 		RaycastHit hitInfo = default(RaycastHit);
-		Ray ray = default(Ray);
-		ray = ((!createClippingCamera) ? guiCamera.ScreenPointToRay(touchPos) : scrollCamera.ScreenPointToRay(touchPos));
+		Ray ray = ((!createClippingCamera) ? guiCamera.ScreenPointToRay(touchPos) : scrollCamera.ScreenPointToRay(touchPos));
 		if (Physics.Raycast(ray, out hitInfo, float.PositiveInfinity, (int)scrollViewMask))
 		{
 			return hitInfo.transform.gameObject;
@@ -496,9 +495,8 @@ public class ScrollView : MonoBehaviour
 		}
 		isDragging = true;
 		Camera camera = ((!createClippingCamera) ? guiCamera : scrollCamera);
-		Vector2 vector2 = prevTouchPos;
 		float distanceToPoint = scrollPlane.GetDistanceToPoint(camera.transform.position);
-		Vector3 vector3 = camera.ScreenToWorldPoint(new Vector3(vector2.x, vector2.y, distanceToPoint));
+		Vector3 vector3 = camera.ScreenToWorldPoint(new Vector3(prevTouchPos.x, prevTouchPos.y, distanceToPoint));
 		Vector3 vector4 = camera.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, distanceToPoint));
 		// Previous minus current, in content-local space: scrollCurPos moves against the finger,
 		// so the content at -scrollCurPos follows it.

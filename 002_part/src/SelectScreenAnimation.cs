@@ -11,9 +11,8 @@ public class SelectScreenAnimation : MonoBehaviour
 		while(y > 0)
 		{
 			y = Mathf.MoveTowards (y, 0.0f, Time.deltaTime * 3);
-			var newYPos = y;
 			var pos = transform.localPosition;
-			pos.y = newYPos;
+			pos.y = y;
 			transform.localPosition = pos;
 			
 			yield return null;

@@ -45,17 +45,14 @@ public class ShadowPlane : MonoBehaviour
 		{
 			_transform.position = parentTransform.renderer.bounds.center;
 		}
-		float num = ypos;
 		Vector3 position = _transform.position;
-		float y = num;
-		position.y = y;
+		position.y = ypos;
 		_transform.position = position;
 		localPos = _transform.localPosition;
 		if (setAlpha)
 		{
-			float a = alpha;
 			Color color = _renderer.material.color;
-			color.a = a;
+			color.a = alpha;
 			_renderer.material.color = color;
 		}
 	}
@@ -73,10 +70,8 @@ public class ShadowPlane : MonoBehaviour
 			_transform.position = position;
 		}
 		_transform.eulerAngles = new Vector3(270f, parentTransform.eulerAngles.y, 0f);
-		float num = ypos;
 		Vector3 position2 = _transform.position;
-		float y = num;
-		position2.y = y;
+		position2.y = ypos;
 		_transform.position = position2;
 		if (setAlpha)
 		{

@@ -40,12 +40,9 @@ public class ShieldFX : MonoBehaviour
 	{
 		SetState(BoostState.None, 0f);
 		flame.enabled = useFlame;
+		for (int i = 0; i < particles.Length; i++)
 		{
-			ParticleSystem[] array = particles;
-			for (int i = 0; i < array.Length; i++)
-			{
-				array[i].Stop();
-			}
+			particles[i].Stop();
 		}
 	}
 

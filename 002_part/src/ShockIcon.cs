@@ -150,9 +150,8 @@ public class ShockIcon : MonoBehaviour
 		
 		// The y scale ends at 1 whatever initialScale is, and the colour ends white instead of a
 		// percent-based tint.
-		float tVal = 1.0f;
 		Vector3 tVector = _transform.localScale;
-		tVector.y = tVal;
+		tVector.y = 1.0f;
 		_transform.localScale = tVector;
 		
 		_renderer.material.color = Color.white;
@@ -180,9 +179,8 @@ public class ShockIcon : MonoBehaviour
 				fadeDir = 0;
 				alpha = 0;
 			}
-			float tVal = alpha;
 			Color tVector = _renderer.material.color;
-			_renderer.material.color = tVector = new Color(tVector.r, tVector.g, tVector.b, tVal);
+			_renderer.material.color = tVector = new Color(tVector.r, tVector.g, tVector.b, alpha);
 		}
 		else if (fadeDir == 1)
 		{
@@ -193,9 +191,8 @@ public class ShockIcon : MonoBehaviour
 				alpha = 1;
 			}
 			
-			float tVal = alpha;
 			Color tVector = _renderer.material.color;
-			_renderer.material.color = tVector = new Color(tVector.r, tVector.g, tVector.b, tVal);
+			_renderer.material.color = tVector = new Color(tVector.r, tVector.g, tVector.b, alpha);
 		}
 
 		// Points the icon opposite to the camera's forward each frame.
