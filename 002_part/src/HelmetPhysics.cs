@@ -51,12 +51,10 @@ public class HelmetPhysics : MonoBehaviour
             {
                 UnityEngine.Object.Destroy(gameObject);
             }
-            float newYaw;
             // Adds 360 degrees per second of yaw, so the spin speed does not depend on frame rate.
-            newYaw = _transform.localEulerAngles.y + 360 * Time.deltaTime;
+            float newYaw = _transform.localEulerAngles.y + 360 * Time.deltaTime;
 
-            Vector3 angles;
-            angles = _transform.localEulerAngles;
+            Vector3 angles = _transform.localEulerAngles;
 
             angles.y = newYaw;
             _transform.localEulerAngles = angles;
@@ -73,11 +71,9 @@ public class HelmetPhysics : MonoBehaviour
         gameObject.layer = 13;
         _rigidbody = (gameObject.AddComponent(typeof(Rigidbody)) as Rigidbody);
         _rigidbody.interpolation = RigidbodyInterpolation.Interpolate;
-        float sideForce;
-        sideForce = UnityEngine.Random.Range(3f, 8f);
+        float sideForce = UnityEngine.Random.Range(3f, 8f);
 
-        int coinFlip;
-        coinFlip = UnityEngine.Random.Range(0, 100);
+        int coinFlip = UnityEngine.Random.Range(0, 100);
 
         // Values 51 to 99 flip the side force, so the left side is picked slightly less often than
         // the right.

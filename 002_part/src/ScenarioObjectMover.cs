@@ -56,12 +56,11 @@ public class ScenarioObjectMover : MonoBehaviour
 		{
 			return;
 		}
-		float desiredScaleZMult;
 		if (collider != null)
 		{
 			if (!(usingElongatedZ) && !(plyr.playerSpeed <= 61))
 			{
-				desiredScaleZMult = colliderSizeZ * 4f;
+				float desiredScaleZMult = colliderSizeZ * 4f;
 				Vector3 size = ((collider as BoxCollider).size);
 				(collider as BoxCollider).size = new Vector3(size.x, size.y, desiredScaleZMult);
 				usingElongatedZ = true;

@@ -28,8 +28,7 @@ public class Score : MonoBehaviour
         {
             scoreCounter = playerObject.score;
         }
-        int displayedScore;
-        displayedScore = (int) scoreCounter;
+        int displayedScore = (int) scoreCounter;
         _guiText.text = displayedScore.ToString();
     }
 
