@@ -83,7 +83,7 @@ public virtual void  FirstCollision()
 public virtual void  Restart()
 {
 	gameObject.layer = startLayer;
-	if ((bool)(_rigidbody))
+	if (_rigidbody)
 	{
 		Destroy(_rigidbody);
 	}

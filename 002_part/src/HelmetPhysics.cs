@@ -105,7 +105,7 @@ public class HelmetPhysics : MonoBehaviour
     public virtual void Restart()
     {
         gameObject.layer = startLayer;
-        if((bool)(UnityEngine.Object)_rigidbody)
+        if(_rigidbody)
         {
             UnityEngine.Object.Destroy(_rigidbody);
         }

@@ -83,7 +83,7 @@ public class MainMenuBG : MonoBehaviour
             }            
             
             // Aspect is height over width, so an entry with h 1920 and w 1080 gives about 1.778.
-            curAspect = ((float)res.h) / ((float)res.w);
+            curAspect = res.h / res.w;
             diff = Mathf.Abs(targetAspect - curAspect);
 
             // The strict comparison keeps the earliest entry when two entries tie.
@@ -102,7 +102,7 @@ public class MainMenuBG : MonoBehaviour
         {
             // Pass two: among droid entries within 0.1 of the chosen aspect, take the one whose h
             // is nearest the camera's pixel height.
-            float bestResAspect = ((float)bestRes.h) / ((float)bestRes.w);
+            float bestResAspect = bestRes.h / bestRes.w;
             float cMinDiffHeight = 99999;
 
             // look through resolutions that are similar by asp ratio
@@ -115,7 +115,7 @@ public class MainMenuBG : MonoBehaviour
                 if (onlyUseIOS && !res.ios)
                     continue;
                 
-                curAspect = ((float)res.h) / ((float)res.w);
+                curAspect = res.h / res.w;
                 if (Mathf.Abs(bestResAspect - curAspect) >= 0.1f)
                     continue;
 

@@ -381,7 +381,7 @@ public class ScrollView : MonoBehaviour
 	public virtual void HitTestFingerDown(Vector2 touchPos)
 	{
 		currentScrollItemFocus = HitTest(touchPos);
-		if ((bool)currentScrollItemFocus)
+		if (currentScrollItemFocus)
 		{
 			currentScrollItemFocus.SendMessage("OnFingerDown", touchPos, SendMessageOptions.DontRequireReceiver);
 		}
@@ -414,7 +414,7 @@ public class ScrollView : MonoBehaviour
 	/// </summary>
 	public virtual void OnFingerUpButOut(Vector2 touchPos)
 	{
-		if ((bool)currentScrollItemFocus)
+		if (currentScrollItemFocus)
 		{
 			currentScrollItemFocus.SendMessage("OnFingerUpButOut", touchPos, SendMessageOptions.DontRequireReceiver);
 		}
@@ -503,7 +503,7 @@ public class ScrollView : MonoBehaviour
 		Vector3 vector5 = objToScrollTransform.worldToLocalMatrix.MultiplyVector(vector3 - vector4);
 		prevTouchPos = touch.position;
 		// Once dragging, the pressed item is cancelled so that releasing does not trigger it.
-		if ((bool)currentScrollItemFocus)
+		if (currentScrollItemFocus)
 		{
 			currentScrollItemFocus.SendMessage("OnFingerUpButOut", touch.position, SendMessageOptions.DontRequireReceiver);
 			currentScrollItemFocus = null;
