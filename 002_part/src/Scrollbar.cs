@@ -74,18 +74,18 @@ public class Scrollbar : MonoBehaviour
 	{
 		curRegionMin = _min;
 		curRegionMax = _max;
-		Vector2 vector = Vector2.Min(_min, _max);
-		Vector2 vector2 = Vector2.Max(_min, _max);
-		Vector2 vector3 = vector2 - vector;
-		Vector2 vector4 = vector3 * 0.5f;
-		Vector2 vector5 = vector + vector4;
-		// num is the thickness axis and index the length axis; they swap for horizontal.
-		int num = 0;
-		int index = 1;
+		Vector2 regionMin = Vector2.Min(_min, _max);
+		Vector2 regionMax = Vector2.Max(_min, _max);
+		Vector2 regionSize = regionMax - regionMin;
+		Vector2 halfRegionSize = regionSize * 0.5f;
+		Vector2 regionCenter = regionMin + halfRegionSize;
+		// thicknessAxis and lengthAxis swap for horizontal.
+		int thicknessAxis = 0;
+		int lengthAxis = 1;
 		if (orientation == ScrollbarOrientation.Horizontal)
 		{
-			num = 1;
-			index = 0;
+			thicknessAxis = 1;
+			lengthAxis = 0;
 		}
 		// Overshoot shortens the bar instead of moving it out of the region: position 1.2 with
 		// size 0.5 becomes position 1 and size 0.3.
@@ -99,26 +99,26 @@ public class Scrollbar : MonoBehaviour
 			barSizePercent += barPositionPercent;
 			barPositionPercent = 0f;
 		}
-		float num2 = handleScale * vector3[num];
+		float capLength = handleScale * regionSize[thicknessAxis];
 		// Each cap is handleScale times the thickness. The middle fills barSizePercent of the
 		// remaining length and never goes below zero.
-		float num3 = Mathf.Max((vector3[index] - num2 * 2f) * barSizePercent, 0f);
-		top.localScale = new Vector3(vector3[num], num2, 1f);
-		middle.localScale = new Vector3(vector3[num], num3, 1f);
-		bottom.localScale = new Vector3(vector3[num], num2, 1f);
-		middle.localPosition = new Vector3(0f, num2, 0f);
-		bottom.localPosition = new Vector3(0f, num2 + num3, 0f);
-		float num4 = num2 * 2f + num3;
+		float middleLength = Mathf.Max((regionSize[lengthAxis] - capLength * 2f) * barSizePercent, 0f);
+		top.localScale = new Vector3(regionSize[thicknessAxis], capLength, 1f);
+		middle.localScale = new Vector3(regionSize[thicknessAxis], middleLength, 1f);
+		bottom.localScale = new Vector3(regionSize[thicknessAxis], capLength, 1f);
+		middle.localPosition = new Vector3(0f, capLength, 0f);
+		bottom.localPosition = new Vector3(0f, capLength + middleLength, 0f);
+		float barLength = capLength * 2f + middleLength;
 		if (orientation == ScrollbarOrientation.Horizontal)
 		{
 			// The free length (region length minus bar length) times the percentage gives the
 			// offset along the bar's axis. The cross-axis offset is a fixed fraction of half the
 			// thickness.
-			_transform.localPosition = new Vector3(vector.x + (vector3.x - num4) * barPositionPercent, vector2.y - vector4.y * 1.1f, 0f);
+			_transform.localPosition = new Vector3(regionMin.x + (regionSize.x - barLength) * barPositionPercent, regionMax.y - halfRegionSize.y * 1.1f, 0f);
 		}
 		else
 		{
-			_transform.localPosition = new Vector3(vector.x + vector4.x * 0.9f, vector.y + (vector3.y - num4) * barPositionPercent, 0f);
+			_transform.localPosition = new Vector3(regionMin.x + halfRegionSize.x * 0.9f, regionMin.y + (regionSize.y - barLength) * barPositionPercent, 0f);
 		}
 	}
 
