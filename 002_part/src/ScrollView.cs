@@ -143,10 +143,10 @@ public class ScrollView : MonoBehaviour
 		Vector3 lossyScale = transform.lossyScale;
 		// Draws the view rectangle from the origin toward +right and +up, scaled the same way as
 		// scaledViewSize.
-		Vector3 vector = new Vector3(lossyScale.x * viewSize.x, lossyScale.y * viewSize.y, 0f);
-		Vector3 vector2 = vector * 0.5f;
+		Vector3 size = new Vector3(lossyScale.x * viewSize.x, lossyScale.y * viewSize.y, 0f);
+		Vector3 halfSize = size * 0.5f;
 		Vector3 position = transform.position;
-		Gizmos.DrawWireCube(position + transform.right * vector2.x + transform.up * vector2.y, vector);
+		Gizmos.DrawWireCube(position + transform.right * halfSize.x + transform.up * halfSize.y, size);
 	}
 
 	/// <summary>
@@ -172,9 +172,9 @@ public class ScrollView : MonoBehaviour
 	public virtual void AutoCalculateLimits()
 	{
 		Bounds boundsRecursively = GarletecUtils.GetBoundsRecursively(objToScrollTransform);
-		Vector3 vector = objToScrollTransform.worldToLocalMatrix.MultiplyPoint(boundsRecursively.min);
-		Vector3 vector2 = objToScrollTransform.worldToLocalMatrix.MultiplyPoint(boundsRecursively.max);
-		scrollBounds.SetMinMax(Vector3.Min(vector, vector2), Vector3.Max(vector, vector2));
+		Vector3 minCorner = objToScrollTransform.worldToLocalMatrix.MultiplyPoint(boundsRecursively.min);
+		Vector3 maxCorner = objToScrollTransform.worldToLocalMatrix.MultiplyPoint(boundsRecursively.max);
+		scrollBounds.SetMinMax(Vector3.Min(minCorner, maxCorner), Vector3.Max(minCorner, maxCorner));
 		for (int i = 0; i < 2; i++)
 		{
 			scrollLimits[i] = new Vector2(scrollBounds.min[i], scrollBounds.max[i] - scaledViewSize[i]);
@@ -196,21 +196,21 @@ public class ScrollView : MonoBehaviour
 	/// </summary>
 	public virtual void ScrollToFitBounds(Bounds b)
 	{
-		Vector3 vector = objToScrollTransform.worldToLocalMatrix.MultiplyPoint(b.min);
-		Vector3 vector2 = objToScrollTransform.worldToLocalMatrix.MultiplyPoint(b.max);
-		Vector3 vector3 = Vector3.Min(vector, vector2);
-		Vector3 vector4 = Vector3.Max(vector, vector2);
-		Vector3 vector5 = vector3 - scrollCurPos;
-		Vector3 vector6 = vector4 - scrollCurPos;
+		Vector3 minCorner = objToScrollTransform.worldToLocalMatrix.MultiplyPoint(b.min);
+		Vector3 maxCorner = objToScrollTransform.worldToLocalMatrix.MultiplyPoint(b.max);
+		Vector3 localMin = Vector3.Min(minCorner, maxCorner);
+		Vector3 localMax = Vector3.Max(minCorner, maxCorner);
+		Vector3 nearEdge = localMin - scrollCurPos;
+		Vector3 farEdge = localMax - scrollCurPos;
 		for (int i = 0; i < 2; i++)
 		{
-			if (vector6[i] > scaledViewSize[i])
+			if (farEdge[i] > scaledViewSize[i])
 			{
-				scrollTargetPos[i] = Mathf.Clamp(scrollCurPos[i] + (vector6[i] - scaledViewSize[i]), scrollLimits[i].x, scrollLimits[i].y);
+				scrollTargetPos[i] = Mathf.Clamp(scrollCurPos[i] + (farEdge[i] - scaledViewSize[i]), scrollLimits[i].x, scrollLimits[i].y);
 			}
-			else if (vector5[i] < 0f)
+			else if (nearEdge[i] < 0f)
 			{
-				scrollTargetPos[i] = Mathf.Clamp(vector3[i], scrollLimits[i].x, scrollLimits[i].y);
+				scrollTargetPos[i] = Mathf.Clamp(localMin[i], scrollLimits[i].x, scrollLimits[i].y);
 			}
 		}
 	}
@@ -226,8 +226,8 @@ public class ScrollView : MonoBehaviour
 		objToScrollTransform = objToScroll.transform;
 		if (createClippingCamera)
 		{
-			GameObject gameObject = new GameObject();
-			scrollCamera = (Camera)gameObject.AddComponent(typeof(Camera));
+			GameObject cameraObject = new GameObject();
+			scrollCamera = (Camera)cameraObject.AddComponent(typeof(Camera));
 			// The extra camera copies the GUI camera, draws after it and draws only the
 			// scrollViewMask layers; CalculateClippingRect later shrinks it to the view rectangle.
 			scrollCamera.CopyFrom(guiCamera);
@@ -316,16 +316,16 @@ public class ScrollView : MonoBehaviour
 		if (!(guiCameraTransform.position == prevGuiCamPos) || !(guiCameraTransform.rotation == prevGuiCamRot) || guiCamera.fieldOfView != prevGuiCamFov || guiCamera.orthographicSize != prevGuiCamOrthoSize || guiCamera.pixelRect != prevPixelRect || !(_transform.position == prevScrollViewPosition))
 		{
 			Vector3 position = _transform.position;
-			Vector3 vector = guiCamera.WorldToScreenPoint(position);
-			Vector3 vector2 = guiCamera.WorldToScreenPoint(position + _transform.right * scaledViewSize.x + _transform.up * scaledViewSize.y);
-			Vector2 vector3 = new Vector2(Mathf.Min(vector2.x, vector.x), Mathf.Min(vector2.y, vector.y));
-			Vector2 vector4 = new Vector2(Mathf.Max(vector2.x, vector.x), Mathf.Max(vector2.y, vector.y));
+			Vector3 screenOrigin = guiCamera.WorldToScreenPoint(position);
+			Vector3 screenFarCorner = guiCamera.WorldToScreenPoint(position + _transform.right * scaledViewSize.x + _transform.up * scaledViewSize.y);
+			Vector2 screenMin = new Vector2(Mathf.Min(screenFarCorner.x, screenOrigin.x), Mathf.Min(screenFarCorner.y, screenOrigin.y));
+			Vector2 screenMax = new Vector2(Mathf.Max(screenFarCorner.x, screenOrigin.x), Mathf.Max(screenFarCorner.y, screenOrigin.y));
 			Rect pixelRect = new Rect
 			{
-				xMin = Mathf.Max(vector3.x, guiCamera.pixelRect.xMin),
-				yMin = Mathf.Max(vector3.y, guiCamera.pixelRect.yMin),
-				xMax = Mathf.Min(vector4.x, guiCamera.pixelRect.xMax),
-				yMax = Mathf.Min(vector4.y, guiCamera.pixelRect.yMax)
+				xMin = Mathf.Max(screenMin.x, guiCamera.pixelRect.xMin),
+				yMin = Mathf.Max(screenMin.y, guiCamera.pixelRect.yMin),
+				xMax = Mathf.Min(screenMax.x, guiCamera.pixelRect.xMax),
+				yMax = Mathf.Min(screenMax.y, guiCamera.pixelRect.yMax)
 			};
 			scrollCamera.pixelRect = pixelRect;
 			if (scrollCamera.rect.xMin >= 1f || scrollCamera.rect.yMin >= 1f || scrollCamera.rect.xMax <= 0f || scrollCamera.rect.yMax <= 0f)
@@ -334,26 +334,26 @@ public class ScrollView : MonoBehaviour
 				return;
 			}
 			scrollCamera.enabled = true;
-			Rect rect = ClampRect(scrollCamera.rect);
-			Rect rect2 = ClampRect(guiCamera.rect);
+			Rect scrollViewport = ClampRect(scrollCamera.rect);
+			Rect guiViewport = ClampRect(guiCamera.rect);
 			if (scrollCamera.isOrthoGraphic)
 			{
 				// Zooms by the ratio of viewport heights so the content keeps its size on screen:
 				// orthographic size 5 with a view half the GUI camera's height becomes 2.5.
-				scrollCamera.orthographicSize = guiCamera.orthographicSize * (rect.height / rect2.height);
+				scrollCamera.orthographicSize = guiCamera.orthographicSize * (scrollViewport.height / guiViewport.height);
 			}
 			else
 			{
-				scrollCamera.fieldOfView = guiCamera.fieldOfView * (rect.height / rect2.height);
+				scrollCamera.fieldOfView = guiCamera.fieldOfView * (scrollViewport.height / guiViewport.height);
 			}
 			// The centre of the clipped rectangle is unprojected at the GUI camera's distance from
 			// the view plane. The clipping camera is then placed that far back along its forward
 			// axis, so it centres on the same world point.
-			Vector2 vector5 = new Vector2(pixelRect.xMin + pixelRect.width * 0.5f, pixelRect.yMin + pixelRect.height * 0.5f);
+			Vector2 clippedCenter = new Vector2(pixelRect.xMin + pixelRect.width * 0.5f, pixelRect.yMin + pixelRect.height * 0.5f);
 			scrollPlane.SetNormalAndPosition(_transform.forward, position);
 			float distanceToPoint = scrollPlane.GetDistanceToPoint(guiCameraTransform.position);
-			Vector3 vector6 = guiCamera.ScreenToWorldPoint(new Vector3(vector5.x, vector5.y, distanceToPoint));
-			scrollCameraTransform.position = vector6 - scrollCameraTransform.forward * distanceToPoint;
+			Vector3 centerWorldPos = guiCamera.ScreenToWorldPoint(new Vector3(clippedCenter.x, clippedCenter.y, distanceToPoint));
+			scrollCameraTransform.position = centerWorldPos - scrollCameraTransform.forward * distanceToPoint;
 			prevGuiCamPos = guiCameraTransform.position;
 			prevGuiCamRot = guiCameraTransform.rotation;
 			prevGuiCamFov = guiCamera.fieldOfView;
@@ -397,8 +397,8 @@ public class ScrollView : MonoBehaviour
 		{
 			return;
 		}
-		GameObject gameObject = HitTest(touchPos);
-		if (gameObject == currentScrollItemFocus)
+		GameObject hitObject = HitTest(touchPos);
+		if (hitObject == currentScrollItemFocus)
 		{
 			currentScrollItemFocus.SendMessage("OnFingerUp", touchPos, SendMessageOptions.DontRequireReceiver);
 		}
@@ -474,18 +474,18 @@ public class ScrollView : MonoBehaviour
 	{
 		if (!isDragging)
 		{
-			Vector2 vector = touch.position - touchStartPos;
+			Vector2 dragOffset = touch.position - touchStartPos;
 			if (!movementAxes[0])
 			{
-				vector.x = 0f;
+				dragOffset.x = 0f;
 			}
 			else if (!movementAxes[1])
 			{
-				vector.y = 0f;
+				dragOffset.y = 0f;
 			}
 			// Dividing by screen height makes the threshold independent of resolution.
-			float num = vector.magnitude / (float)Screen.height;
-			if (!(num > deadZone))
+			float dragFraction = dragOffset.magnitude / (float)Screen.height;
+			if (!(dragFraction > deadZone))
 			{
 				return;
 			}
@@ -496,11 +496,11 @@ public class ScrollView : MonoBehaviour
 		isDragging = true;
 		Camera camera = ((!createClippingCamera) ? guiCamera : scrollCamera);
 		float distanceToPoint = scrollPlane.GetDistanceToPoint(camera.transform.position);
-		Vector3 vector3 = camera.ScreenToWorldPoint(new Vector3(prevTouchPos.x, prevTouchPos.y, distanceToPoint));
-		Vector3 vector4 = camera.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, distanceToPoint));
+		Vector3 prevWorldPos = camera.ScreenToWorldPoint(new Vector3(prevTouchPos.x, prevTouchPos.y, distanceToPoint));
+		Vector3 curWorldPos = camera.ScreenToWorldPoint(new Vector3(touch.position.x, touch.position.y, distanceToPoint));
 		// Previous minus current, in content-local space: scrollCurPos moves against the finger,
 		// so the content at -scrollCurPos follows it.
-		Vector3 vector5 = objToScrollTransform.worldToLocalMatrix.MultiplyVector(vector3 - vector4);
+		Vector3 localDelta = objToScrollTransform.worldToLocalMatrix.MultiplyVector(prevWorldPos - curWorldPos);
 		prevTouchPos = touch.position;
 		// Once dragging, the pressed item is cancelled so that releasing does not trigger it.
 		if (currentScrollItemFocus)
@@ -519,18 +519,18 @@ public class ScrollView : MonoBehaviour
 			{
 				// Outside the limits the content moves at half rate, and the target becomes the
 				// nearest limit so that release springs back.
-				vector5[i] = vector5[i] * 0.5f;
-				scrollCurPos[i] += vector5[i];
+				localDelta[i] = localDelta[i] * 0.5f;
+				scrollCurPos[i] += localDelta[i];
 				scrollTargetPos[i] = Mathf.Clamp(scrollCurPos[i], scrollLimits[i].x, scrollLimits[i].y);
 				scrollVel[i] = (scrollTargetPos[i] - scrollCurPos[i]) * viewSize[i] * scrollSensitivity;
 			}
 			else
 			{
-				scrollCurPos[i] += vector5[i];
+				scrollCurPos[i] += localDelta[i];
 				// Inside the limits the target is thrown ahead for momentum. A delta of 0.02 with
 				// viewSize 1 and sensitivity 10 puts it 0.2 ahead, with a starting velocity of 2
 				// for SmoothDamp.
-				scrollTargetPos[i] = scrollCurPos[i] + vector5[i] * viewSize[i] * scrollSensitivity;
+				scrollTargetPos[i] = scrollCurPos[i] + localDelta[i] * viewSize[i] * scrollSensitivity;
 				scrollVel[i] = (scrollTargetPos[i] - scrollCurPos[i]) * viewSize[i] * scrollSensitivity;
 			}
 		}
