@@ -33,33 +33,33 @@ public class SellBackItems : MonoBehaviour
 			return;
 		}
 		Debug.Log("Selling back items...");
-		int localItem = AppStore.GetLocalItem("Mag01");
+		int magnets = AppStore.GetLocalItem("Mag01");
 		// Gives 50 coins per Mag01 plus a fixed sum for each upgrade tier owned. Three Mag01 and
 		// UpMag1 give 150 + 2500 = 2650, stored with the 1000 bonus as 3650.
-		int num = localItem * 50;
-		int localItem2 = AppStore.GetLocalItem("UpMag1");
-		int localItem3 = AppStore.GetLocalItem("UpMag2");
-		int localItem4 = AppStore.GetLocalItem("UpMag3");
-		if (localItem2 > 0)
+		int refund = magnets * 50;
+		int upMag1 = AppStore.GetLocalItem("UpMag1");
+		int upMag2 = AppStore.GetLocalItem("UpMag2");
+		int upMag3 = AppStore.GetLocalItem("UpMag3");
+		if (upMag1 > 0)
 		{
-			num += 2500;
+			refund += 2500;
 		}
-		if (localItem3 > 0)
+		if (upMag2 > 0)
 		{
-			num += 5000;
+			refund += 5000;
 		}
-		if (localItem4 > 0)
+		if (upMag3 > 0)
 		{
-			num += 10000;
+			refund += 10000;
 		}
-		if (num > 0)
+		if (refund > 0)
 		{
-			AppStore.StoreLocalItem("TotalCoins", num + 1000);
-			AppStore.ConsumeLocalItem("Mag01", localItem);
-			AppStore.ConsumeLocalItem("UpMag1", localItem2);
-			AppStore.ConsumeLocalItem("UpMag2", localItem3);
-			AppStore.ConsumeLocalItem("UpMag3", localItem4);
-			DeviceUtils.ShowOKAlertDialog("You Got " + (num + 1000) + " Coins", "We're giving you " + num + " coins for items you bought in the previous version of Lane Splitter, plus 1000 extra on us. Thanks for playing, and check out the shop for some cool new upgrades!");
+			AppStore.StoreLocalItem("TotalCoins", refund + 1000);
+			AppStore.ConsumeLocalItem("Mag01", magnets);
+			AppStore.ConsumeLocalItem("UpMag1", upMag1);
+			AppStore.ConsumeLocalItem("UpMag2", upMag2);
+			AppStore.ConsumeLocalItem("UpMag3", upMag3);
+			DeviceUtils.ShowOKAlertDialog("You Got " + (refund + 1000) + " Coins", "We're giving you " + refund + " coins for items you bought in the previous version of Lane Splitter, plus 1000 extra on us. Thanks for playing, and check out the shop for some cool new upgrades!");
 			AppStore.BackupLocalItemsToServer(true);
 		}
 		// Set even when nothing was refunded, so the refund runs only once.
