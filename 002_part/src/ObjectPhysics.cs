@@ -248,8 +248,8 @@ public class ObjectPhysics : MonoBehaviour
         {
             // Once the near edge of the object passes the player's rear, the pass counts once, as
             // Left or Right by the player's x compared with the object's.
-            var x = collider.bounds.min.z;            
-            if (x > plyr.playerRearPos && plyr.isAlive)
+            var nearEdgeZ = collider.bounds.min.z;            
+            if (nearEdgeZ > plyr.playerRearPos && plyr.isAlive)
             {
                 if (plyr._transform.position.x > _transform.position.x)
                 {
