@@ -15,8 +15,8 @@ private playerScript plyr;
 private bool onGround;
 private bool canPlayImpact = true;
 private int startLayer;
-private int i;
-private float p;
+private int soundIndex;
+private float pitch;
 private Transform cameraTransform;
 public bool startPhysics;
 public bool rotateHelmet;
@@ -72,10 +72,10 @@ public virtual void  FirstCollision()
 	_rigidbody.AddTorque(new Vector3((float)UnityEngine.Random.Range(-5, 5), (float)UnityEngine.Random.Range(-5, 5), (float)UnityEngine.Random.Range(-5, 5)), ForceMode.Impulse);
 	if (impactSnd.Length > 0)
 	{
-		i = UnityEngine.Random.Range(0, impactSnd.Length);
-		p = UnityEngine.Random.Range(1.0f, 1.5f);
-		_audio.pitch = p;
-		_audio.PlayOneShot(impactSnd[i]);
+		soundIndex = UnityEngine.Random.Range(0, impactSnd.Length);
+		pitch = UnityEngine.Random.Range(1.0f, 1.5f);
+		_audio.pitch = pitch;
+		_audio.PlayOneShot(impactSnd[soundIndex]);
 	}
 	allowPhysics = true;
 	timeToStart = GlobalState.time + 0.5f;
@@ -114,7 +114,7 @@ public virtual void  FixedUpdate()
 	{
 		return;
 	}
-	i = UnityEngine.Random.Range(0, impactSnd.Length);
+	soundIndex = UnityEngine.Random.Range(0, impactSnd.Length);
 	if (_collider.bounds.center.y <= 1)
 	{
 // OUCK!!
@@ -123,9 +123,9 @@ public virtual void  FixedUpdate()
 // First time we hit the ground, play sound.
 			if (canPlayImpact && impactSnd.Length > 0)
 			{
-				p = UnityEngine.Random.Range(1.0f, 1.5f);
-				_audio.pitch = p;
-				_audio.PlayOneShot(impactSnd[i]);
+				pitch = UnityEngine.Random.Range(1.0f, 1.5f);
+				_audio.pitch = pitch;
+				_audio.PlayOneShot(impactSnd[soundIndex]);
 				canPlayImpact = false;
 			}
 			onGround = true;

@@ -19,8 +19,8 @@ public class HelmetPhysics : MonoBehaviour
     private bool onGround;
     private bool canPlayImpact = true;
     private int startLayer;
-    private int i;
-    private float p;
+    private int soundIndex;
+    private float pitch;
     private Transform cameraTransform;
     public bool startPhysics;
     public bool rotateHelmet;
@@ -87,10 +87,10 @@ public class HelmetPhysics : MonoBehaviour
         _rigidbody.AddTorque(new Vector3((float) UnityEngine.Random.Range(-5, 5), (float) UnityEngine.Random.Range(-5, 5), (float) UnityEngine.Random.Range(-5, 5)), ForceMode.Impulse);
         if(impactSnd.Length > 0)
         {
-            i = UnityEngine.Random.Range(0, impactSnd.Length);
-            p = UnityEngine.Random.Range(1f, 1.5f);
-            _audio.pitch = p;
-            _audio.PlayOneShot(impactSnd[i]);
+            soundIndex = UnityEngine.Random.Range(0, impactSnd.Length);
+            pitch = UnityEngine.Random.Range(1f, 1.5f);
+            _audio.pitch = pitch;
+            _audio.PlayOneShot(impactSnd[soundIndex]);
         }
         allowPhysics = true;
         // Bounce handling in FixedUpdate waits half a second, so the launch itself does not count
@@ -139,16 +139,16 @@ public class HelmetPhysics : MonoBehaviour
             return;
         }
         // Random.Range(0, 0) returns 0; it is only used below when the clip array is not empty.
-        i = UnityEngine.Random.Range(0, impactSnd.Length);
+        soundIndex = UnityEngine.Random.Range(0, impactSnd.Length);
         if(_collider.bounds.center.y <= 1)
         {
             if(!onGround)
             {
                 if(canPlayImpact && impactSnd.Length > 0)
                 {
-                    p = UnityEngine.Random.Range(1f, 1.5f);
-                    _audio.pitch = p;
-                    _audio.PlayOneShot(impactSnd[i]);
+                    pitch = UnityEngine.Random.Range(1f, 1.5f);
+                    _audio.pitch = pitch;
+                    _audio.PlayOneShot(impactSnd[soundIndex]);
                     // The sound stays muted until the helmet climbs above height 4 again, so small
                     // hops do not replay it.
                     canPlayImpact = false;

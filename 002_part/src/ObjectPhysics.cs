@@ -39,8 +39,8 @@ public class ObjectPhysics : MonoBehaviour
 	bool didCollide = false;
 	int startLayer;
 	
-	int i;
-	float p;
+	int soundIndex;
+	float pitch;
 	
 	public ConeHandler coneHandler;
 	public ConeType coneType;
@@ -95,10 +95,10 @@ public class ObjectPhysics : MonoBehaviour
 		
 		if (impactSnd.Length > 0)
 		{
-			i = UnityEngine.Random.Range(0, impactSnd.Length);
-			p = UnityEngine.Random.Range(1.0f, 1.5f);
-			audio.pitch = p;
-			audio.PlayOneShot(impactSnd[i]);
+			soundIndex = UnityEngine.Random.Range(0, impactSnd.Length);
+			pitch = UnityEngine.Random.Range(1.0f, 1.5f);
+			audio.pitch = pitch;
+			audio.PlayOneShot(impactSnd[soundIndex]);
 		}
 		
 		allowPhysics = true;
@@ -196,7 +196,7 @@ public class ObjectPhysics : MonoBehaviour
 			gameObject.SetActive(false);
 		}
 		
-		i = UnityEngine.Random.Range(0, impactSnd.Length);
+		soundIndex = UnityEngine.Random.Range(0, impactSnd.Length);
 			
 		if (_collider.bounds.center.y <= groundCenter)
 		{
@@ -208,9 +208,9 @@ public class ObjectPhysics : MonoBehaviour
 				{
 					if (impactSnd.Length > 0)
 					{
-						p = UnityEngine.Random.Range(1.0f, 1.5f);
-						audio.pitch = p;
-						audio.PlayOneShot(impactSnd[i]);
+						pitch = UnityEngine.Random.Range(1.0f, 1.5f);
+						audio.pitch = pitch;
+						audio.PlayOneShot(impactSnd[soundIndex]);
 					}
 					
 					canPlayImpact = false;
