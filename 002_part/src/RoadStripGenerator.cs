@@ -383,14 +383,14 @@ public class RoadStripGenerator : MonoBehaviour
 	}
 	
 	public virtual void  StartCameraTransition(
-		Vector3 p,
-		Quaternion r,
+		Vector3 cameraPos,
+		Quaternion cameraRot,
 		float delay)
 	{
 		fromCameraPos = mainCamera.transform.position;
 		fromCameraRot = mainCamera.transform.rotation;
-		toCameraPos = p;
-		toCameraRot = r;
+		toCameraPos = cameraPos;
+		toCameraRot = cameraRot;
 		cameraTransitionStartTime = Time.timeSinceLevelLoad + delay;
 		doCameraTransition = true;
 	}
@@ -468,15 +468,15 @@ public class RoadStripGenerator : MonoBehaviour
 				entry.seed = Random.Range(int.MinValue, int.MaxValue);
 			}
 		}
-		RoadSequence p = null;
+		RoadSequence firstSequence = null;
 		if ((curGameMode == 0))
 		{
-			p = sequences[globalState.diffProg.FirstRoadstripSequence()];
+			firstSequence = sequences[globalState.diffProg.FirstRoadstripSequence()];
 			HashSet<GameObject> prefabLookup = new HashSet<GameObject>();
 			List<GameObject> prefabList = new List<GameObject>();
-			for (int j = 0; j < p.entries.Length; j++)
+			for (int j = 0; j < firstSequence.entries.Length; j++)
 			{
-				entry = p.entries[j];
+				entry = firstSequence.entries[j];
 				for (int k = 0; k < entry.stripPrefabs.Length; k++)
 				{
 					prefabLookup.Add(entry.stripPrefabs[k]);
@@ -488,12 +488,12 @@ public class RoadStripGenerator : MonoBehaviour
 			}
 			prefabList.Sort(ComparePrefabs);
 			GameObject pick = prefabList[offsetDay % prefabList.Count];
-			for (int n = 0; (n < p.entries.Length); n++)
+			for (int n = 0; (n < firstSequence.entries.Length); n++)
 			{
-				entry = p.entries[n];
+				entry = firstSequence.entries[n];
 				if (entry.stripPrefabs[entry.randomPick] == pick)
 				{
-					p.curIndex = n;
+					firstSequence.curIndex = n;
 					break;
 				}
 			}
@@ -501,8 +501,8 @@ public class RoadStripGenerator : MonoBehaviour
 		else
 		{
 			stripNumber = 0;
-			p = sequences[globalState.diffProg.FirstRoadstripSequence()];
-			p.curIndex = 0;
+			firstSequence = sequences[globalState.diffProg.FirstRoadstripSequence()];
+			firstSequence.curIndex = 0;
 		}
 		Random.seed = oldRandSeed;
 		curSequence = 0;
