@@ -221,20 +221,20 @@ public virtual void  FireMissile()
 		startPos.x -= 1.5f;
 	}
 	startPos.y += -2.0f;
-	var tempMissile = GetMissile();
-	if (tempMissile == null)
+	var missile = GetMissile();
+	if (missile == null)
 	{
 		return;
 	}
-	MissileScript s = (MissileScript)tempMissile.missileObj.GetComponent(typeof(MissileScript));
+	MissileScript missileScript = (MissileScript)missile.missileObj.GetComponent(typeof(MissileScript));
 	var missileEnd = new Vector3(Mathf.Clamp(player._transform.position.x + UnityEngine.Random.Range(2.0f, -2.0f), (player.sidewallCollisionRightX + 0.3f), (player.sidewallCollisionLeftX - 0.3f)), 0, player._transform.position.z - 22);
-	s.target = missileEnd;
-	s.speed = curDifficulty.missileSpeed;
-	s.curMissile = tempMissile;
-	s.transform.forward = (missileEnd - startPos).normalized;
-	s.Restart();
-	tempMissile.missileObj.transform.position = startPos;
-	tempMissile.missileObj.SetActive(true);
+	missileScript.target = missileEnd;
+	missileScript.speed = curDifficulty.missileSpeed;
+	missileScript.curMissile = missile;
+	missileScript.transform.forward = (missileEnd - startPos).normalized;
+	missileScript.Restart();
+	missile.missileObj.transform.position = startPos;
+	missile.missileObj.SetActive(true);
 	audioSource.PlayOneShot(fireMissileSound, 0.75f);
 }
 public virtual System.Collections.IEnumerator StartHelicopter()
