@@ -150,9 +150,9 @@ public class ShockIcon : MonoBehaviour
 		
 		// The y scale ends at 1 whatever initialScale is, and the colour ends white instead of a
 		// percent-based tint.
-		Vector3 tVector = _transform.localScale;
-		tVector.y = 1.0f;
-		_transform.localScale = tVector;
+		Vector3 endScale = _transform.localScale;
+		endScale.y = 1.0f;
+		_transform.localScale = endScale;
 		
 		_renderer.material.color = Color.white;
 		springingUp = false;
@@ -179,8 +179,8 @@ public class ShockIcon : MonoBehaviour
 				fadeDir = 0;
 				alpha = 0;
 			}
-			Color tVector = _renderer.material.color;
-			_renderer.material.color = tVector = new Color(tVector.r, tVector.g, tVector.b, alpha);
+			Color color = _renderer.material.color;
+			_renderer.material.color = color = new Color(color.r, color.g, color.b, alpha);
 		}
 		else if (fadeDir == 1)
 		{
@@ -191,8 +191,8 @@ public class ShockIcon : MonoBehaviour
 				alpha = 1;
 			}
 			
-			Color tVector = _renderer.material.color;
-			_renderer.material.color = tVector = new Color(tVector.r, tVector.g, tVector.b, alpha);
+			Color color = _renderer.material.color;
+			_renderer.material.color = color = new Color(color.r, color.g, color.b, alpha);
 		}
 
 		// Points the icon opposite to the camera's forward each frame.
