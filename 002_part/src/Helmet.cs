@@ -51,9 +51,9 @@ public virtual void  Update()
 			Destroy(gameObject);
 		}
 		float angle = _transform.eulerAngles.y + (360 * GlobalState.deltaTime);
-		var temp1 = _transform.eulerAngles;
-		temp1.y = angle;
-		_transform.eulerAngles = temp1;
+		var angles = _transform.eulerAngles;
+		angles.y = angle;
+		_transform.eulerAngles = angles;
 	}
 }
 public virtual void  FirstCollision()

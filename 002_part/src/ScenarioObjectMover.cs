@@ -69,8 +69,8 @@ public class ScenarioObjectMover : MonoBehaviour
 			{
 				if (usingElongatedZ && !(plyr.playerSpeed > 61))
 				{
-					Vector3 size_1 = ((collider as BoxCollider).size);
-					(collider as BoxCollider).size = new Vector3(size_1.x, size_1.y, colliderSizeZ);
+					Vector3 size = ((collider as BoxCollider).size);
+					(collider as BoxCollider).size = new Vector3(size.x, size.y, colliderSizeZ);
 					usingElongatedZ = false;
 				}
 			}

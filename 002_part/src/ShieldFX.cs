@@ -78,15 +78,15 @@ public class ShieldFX : MonoBehaviour
 		}
 		// Scales from the cached alphas: an initial 0.8 with alpha 0.5 gives 0.4. The same factor
 		// also sets the audio volume.
-		float a = initialAlpha * alpha;
+		float shieldAlpha = initialAlpha * alpha;
 		Color color = _renderer.material.color;
-		color.a = a;
+		color.a = shieldAlpha;
 		_renderer.material.color = color;
 		_audio.volume = alpha;
-		float a2 = initialFlameAlpha * alpha;
-		Color color2 = flame.material.color;
-		color2.a = a2;
-		flame.material.color = color2;
+		float flameAlpha = initialFlameAlpha * alpha;
+		Color flameColor = flame.material.color;
+		flameColor.a = flameAlpha;
+		flame.material.color = flameColor;
 	}
 
 	/// <summary>
