@@ -79,14 +79,14 @@ public class SpeedoNeedle : MonoBehaviour
             // Elapsed time over a one-second fade, counted from the alpha the fade started at. For
             // example, 0.5 s after FadeUpSpeedo from 0 the alpha is 0.5.
             percent = Mathf.Min((GlobalState.time - timeStamp) / 1f, 1f);
-            // fade needle
-            Color spedColor = speedo.renderer.material.color;
-            spedColor.a = percent;
-            speedo.renderer.material.color = spedColor;
             // fade speedo
-            Color baseColor = renderer.material.color;
-            baseColor.a = percent;
-            renderer.material.color = baseColor;
+            Color speedoColor = speedo.renderer.material.color;
+            speedoColor.a = percent;
+            speedo.renderer.material.color = speedoColor;
+            // fade needle
+            Color needleColor = renderer.material.color;
+            needleColor.a = percent;
+            renderer.material.color = needleColor;
         }
         else if (fadeUp)
         {
@@ -98,14 +98,14 @@ public class SpeedoNeedle : MonoBehaviour
             // Counts down from the alpha the fade-up reached. For example, 0.25 s after a fade-down
             // from 1 gives 0.75.
             percent = 1f - Mathf.Min((GlobalState.time - timeStamp) / 1f, 1f);
-            // fade needle
-            Color spedColor = speedo.renderer.material.color;
-            spedColor.a = percent;
-            speedo.renderer.material.color = spedColor;
             // fade speedo
-            Color baseColor = renderer.material.color;
-            baseColor.a = percent;
-            renderer.material.color = baseColor;
+            Color speedoColor = speedo.renderer.material.color;
+            speedoColor.a = percent;
+            speedo.renderer.material.color = speedoColor;
+            // fade needle
+            Color needleColor = renderer.material.color;
+            needleColor.a = percent;
+            renderer.material.color = needleColor;
         }
         else if (fadeDown)
         {
