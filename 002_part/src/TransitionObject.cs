@@ -52,17 +52,17 @@ public class TransitionObject {
 		return d;
 	}
 	public virtual int GetDirection(EffectDirection d) {
-		float zh = 0;
+		float sign = 0;
 		switch (d) {
-			case EffectDirection.PositiveX:		zh = 1;				break;
-			case EffectDirection.NegativeX:		zh = -1;			break;
-			case EffectDirection.PositiveY:		zh = 1;				break;
-			case EffectDirection.NegativeY:		zh = -1;			break;
-			case EffectDirection.PositiveZ:		zh = 1;				break;
-			case EffectDirection.NegativeZ:		zh = -1;			break;
+			case EffectDirection.PositiveX:		sign = 1;				break;
+			case EffectDirection.NegativeX:		sign = -1;			break;
+			case EffectDirection.PositiveY:		sign = 1;				break;
+			case EffectDirection.NegativeY:		sign = -1;			break;
+			case EffectDirection.PositiveZ:		sign = 1;				break;
+			case EffectDirection.NegativeZ:		sign = -1;			break;
 		}
 		
-		return (int)zh;
+		return (int)sign;
 	}
 	
 	public virtual float PingPongLerp(float min, float max, float t, int numCycles) {
