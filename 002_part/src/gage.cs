@@ -127,9 +127,9 @@ public class Gage : MonoBehaviour
 		}
 		
 		// A 280 degree sweep: percent 0 gives -140, 0.5 gives 0 and 1 gives 140.
-		float val = 280 * percent - 140;
+		float angle = 280 * percent - 140;
 		Vector3 vector = _transform.localEulerAngles;
-		_transform.localEulerAngles = vector = new Vector3(vector.x, vector.y, val);
+		_transform.localEulerAngles = new Vector3(vector.x, vector.y, angle);
 		
 		// A falling value without force neither shows the gauge nor delays its fade-out.
 		if (up || force) 
@@ -170,12 +170,10 @@ public class Gage : MonoBehaviour
 				fadeDir = 0;
 				alpha = 0;
 			}
-			float tVal1 = alpha;
-			Color tVector3 = _renderer.material.color;
-			_renderer.material.color = tVector3 = new Color(tVector3.r, tVector3.g, tVector3.b, tVal1);
-			float tVal2 = alpha;
-			Color tVector4 = gageRenderer.material.color;
-			gageRenderer.material.color = tVector4 = new Color(tVector4.r, tVector4.g, tVector4.b, tVal2);
+			Color color = _renderer.material.color;
+			_renderer.material.color = new Color(color.r, color.g, color.b, alpha);
+			Color gageColor = gageRenderer.material.color;
+			gageRenderer.material.color = new Color(gageColor.r, gageColor.g, gageColor.b, alpha);
 		}
 		else if (fadeDir == 1)
 		{
@@ -186,12 +184,10 @@ public class Gage : MonoBehaviour
 				alpha = 1;
 			}
 			
-			float tVal1 = alpha;
-			Color tVector3 = _renderer.material.color;
-			_renderer.material.color = tVector3 = new Color(tVector3.r, tVector3.g, tVector3.b, tVal1);
-			float tVal2 = alpha;
-			Color tVector4 = gageRenderer.material.color;
-			gageRenderer.material.color = tVector4 = new Color(tVector4.r, tVector4.g, tVector4.b, tVal2);
+			Color color = _renderer.material.color;
+			_renderer.material.color = new Color(color.r, color.g, color.b, alpha);
+			Color gageColor = gageRenderer.material.color;
+			gageRenderer.material.color = new Color(gageColor.r, gageColor.g, gageColor.b, alpha);
 		}
 	}
 }
