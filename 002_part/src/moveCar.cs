@@ -43,22 +43,22 @@ public virtual void Restart () {
 }
 
 public virtual void Update () {
-    float tempZ = 0;
+    float newZ = 0;
 
     //move on z position
     if (SystemInfo.deviceModel == "iPad")
     {
-        tempZ = transform.position.z - 0.664f;
+        newZ = transform.position.z - 0.664f;
     }
     else
     {
-        tempZ = transform.position.z - 40*Time.deltaTime;
+        newZ = transform.position.z - 40*Time.deltaTime;
     }
-    Vector3 localPos = transform.position;
-    localPos.z = tempZ;
-    transform.position = localPos;
+    Vector3 position = transform.position;
+    position.z = newZ;
+    transform.position = position;
 
-    if (tempZ < -10 && tempZ > -40) {
+    if (newZ < -10 && newZ > -40) {
         renderer.material.color = Vector4.MoveTowards(renderer.material.color, startColor * 0.75f, Time.deltaTime*5);
     } else {
         renderer.material.color = Vector4.MoveTowards(renderer.material.color, startColor, Time.deltaTime*5);
