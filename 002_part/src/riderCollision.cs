@@ -42,7 +42,7 @@ public class riderCollision : MonoBehaviour {
     }
     public virtual void FixedUpdate() {
         if(GlobalState.time >= timeToStart) {
-            int impactSoundIndex = UnityEngine.Random.Range(0, (impactSnd as System.Array).Length);
+            int impactSoundIndex = UnityEngine.Random.Range(0, impactSnd.Length);
             // Height 1 counts as ground; each step there cuts speed by deltaTime times 20, so
             // speed 10 with deltaTime 0.02 becomes 9.6, and speed never goes below zero.
             if(_transform.position.y <= 1) {
