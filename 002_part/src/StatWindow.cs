@@ -377,7 +377,7 @@ public virtual void FillLocalScores () {
     for (i=0;i<scoreCount;i++) {
         scores[i] = new PlayerScore();
         scores[i].playerName = string.Empty+(i+1)+". "+PlayerPrefs.GetString("PlayerName"+(i+1), "Your Name");
-        scores[i].score = string.Empty+((int)PlayerPrefs.GetInt("Score"+(i+1), -1));
+        scores[i].score = string.Empty+(PlayerPrefs.GetInt("Score"+(i+1), -1));
     }
 }
 
@@ -572,8 +572,8 @@ public virtual void OnGUI () {
         // if object falls inside visible bounds
         if (pY+textHeight >= visBounds[0] && pY <= visBounds[1]) {
 
-            GUI.Label(new Rect(0, pY, w*0.65f, textHeight), (string)(scores[i].playerName), playerStyle);
-            GUI.Label(new Rect(w*0.65f, pY, w*0.35f, textHeight), (string)(scores[i].score), scoreStyle);
+            GUI.Label(new Rect(0, pY, w*0.65f, textHeight), scores[i].playerName, playerStyle);
+            GUI.Label(new Rect(w*0.65f, pY, w*0.35f, textHeight), scores[i].score, scoreStyle);
 
         }
         pY += textHeight;
