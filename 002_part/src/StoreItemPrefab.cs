@@ -57,7 +57,7 @@ public class StoreItemPrefab : MonoBehaviour
 				upgradeBG.localScale = new Vector3(0, upgradeBG.localScale.y, upgradeBG.localScale.z);
 			}
 			upgradeLevel = level;
-			upgradeBGTargetScale = (float)level / 5f;
+			upgradeBGTargetScale = level / 5f;
 		}
 	}
 	
