@@ -25,8 +25,7 @@ public class TourBus : MonoBehaviour
 		pomPomAnimStates = new AnimationState[pomPomAnims.Length];
 		for(int i = 0; i < pomPomAnimStates.Length; i++)
 		{
-			var pom = pomPomAnims[i];
-			pomPomAnimStates[i] = pom["Wave"];
+			pomPomAnimStates[i] = pomPomAnims[i]["Wave"];
 		}
 	}
 	
