@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using UnityScript.Lang;
 
@@ -71,7 +70,7 @@ public class UiCoinCounter : MonoBehaviour
     {
         earnedCoins *= factor;
         coinAmountText.text = totalCoins.ToString();
-        coinAddText.text = RuntimeServices.op_Addition("+", earnedCoins.ToString());
+        coinAddText.text = "+" + earnedCoins.ToString();
         yield return new WaitForSeconds(0.8f);
         tallyingBonus = false;
     }
@@ -79,7 +78,7 @@ public class UiCoinCounter : MonoBehaviour
     {
         earnedCoins = player.coinTotal;
         coinAmountText.text = totalCoins.ToString();
-        coinAddText.text = RuntimeServices.op_Addition("+", earnedCoins.ToString());
+        coinAddText.text = "+" + earnedCoins.ToString();
         if (earnedCoins <= 0)
         {
             stopCashCount = true;
@@ -127,7 +126,7 @@ public class UiCoinCounter : MonoBehaviour
             earnedCoins -= amount;
             totalCoins += amount;
             coinAmountText.text = totalCoins.ToString();
-            coinAddText.text = RuntimeServices.op_Addition("+", earnedCoins.ToString());
+            coinAddText.text = "+" + earnedCoins.ToString();
             if (!(Time.timeSinceLevelLoad < soundTime))
             {
                 audioSource.PlayOneShot(countSound);
