@@ -65,13 +65,13 @@ public class TimeOfDay : MonoBehaviour
 	    SetTimeOfDayByMinutes(true);
 	}
 	
-	public void SetTimeOfDayByMinutes(object initial)
+	public void SetTimeOfDayByMinutes(bool initial)
 	{
         DateTime now = DateTime.UtcNow;
         int totalMinutes = now.Minute;
 	    totalMinutes += cycleMinuteOffset;
         int index = (totalMinutes / 5) % timeOfDay.Length;
-        if(Convert.ToBoolean(initial) || currentIndex != index)
+        if(initial || currentIndex != index)
         {
 	        ApplyTimeOfDay(index);
         }
