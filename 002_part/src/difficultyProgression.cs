@@ -33,7 +33,7 @@ public class DifficultyLevel
 	public int roadstripSequence;
 	public int windowGiftProbability;
 
-	public DifficultyLevel(string _stageName, Vector2 _carFrequencyRange, float _playerSpeed, float _laneChangeMultiplier, float _laneChangeWarningTimeMultiplier, int _roadstripSequence, int _windowGiftProbabitity)
+	public DifficultyLevel(string _stageName, Vector2 _carFrequencyRange, float _playerSpeed, float _laneChangeMultiplier, float _laneChangeWarningTimeMultiplier, int _roadstripSequence, int _windowGiftProbability)
 	{
 		stageName = _stageName;
 		carFrequencyRange = _carFrequencyRange;
@@ -42,7 +42,7 @@ public class DifficultyLevel
 		laneChangeWarningTimeMultiplier = _laneChangeWarningTimeMultiplier;
 		
 		roadstripSequence = _roadstripSequence;
-		windowGiftProbability = _windowGiftProbabitity;
+		windowGiftProbability = _windowGiftProbability;
 	}
 }
 
@@ -154,9 +154,9 @@ public class difficultyProgression : MonoBehaviour
 		// Setup car frequency
 		
 		var i=0;
-		foreach(CarDifficultyEntry uaa in carEntries)
+		foreach(CarDifficultyEntry entry in carEntries)
 		{
-			if(level >= uaa.startLevel && (uaa.lastLevel == -1 || level <= uaa.lastLevel) && !uaa.disabled)
+			if(level >= entry.startLevel && (entry.lastLevel == -1 || level <= entry.lastLevel) && !entry.disabled)
 	    		td.carTypes[i].chance = carEntries[i].probability;
 	    	else
 	    		td.carTypes[i].chance = 0;
@@ -233,15 +233,15 @@ public class difficultyProgression : MonoBehaviour
 	
 	public virtual void SetMaxSpeed()
 	{
-		var ms = bikeSettings.wheelieSpeed;
+		var maxSpeed = bikeSettings.wheelieSpeed;
 		var levels = bikeSettings.storyModeSettings.storyLevelSettings;
 	
 		for(var i=0;i<levels.Length;++i)
 		{
 			for(var j=0;j<levels[i].difficultyLevels.Length;++j)
 			{
-				if(levels[i].difficultyLevels[j].playerSpeed > ms)
-					ms = levels[i].difficultyLevels[j].playerSpeed;
+				if(levels[i].difficultyLevels[j].playerSpeed > maxSpeed)
+					maxSpeed = levels[i].difficultyLevels[j].playerSpeed;
 			}
 		}	
 	}
@@ -361,8 +361,8 @@ public class difficultyProgression : MonoBehaviour
 		td.DestroyOldCars();
     	if(bikeSettings.storyModeSettings.usesAdditionalCarEntries)
     	{
-    		var acarEntries = bikeSettings.storyModeSettings.additionalCarEntries;
-			if(acarEntries != null && acarEntries.Length > 0)
+    		var additionalEntries = bikeSettings.storyModeSettings.additionalCarEntries;
+			if(additionalEntries != null && additionalEntries.Length > 0)
 			{
 				var newCarEntries = new CarDifficultyEntry[defaultCarEntries.Length + bikeSettings.storyModeSettings.additionalCarEntries.Length];
 				Array.Copy(defaultCarEntries, 0, newCarEntries, 0, defaultCarEntries.Length);	
@@ -447,8 +447,8 @@ public class difficultyProgression : MonoBehaviour
 		if(curGameMode == 0)
 			NextLevel();
 		
-		int hw = globalState.playerObject.playerHasWheelied;
-		if(hw == 0 && !hasShownWheelieTip) hasShownWheelieTip = true;
+		int playerHasWheelied = globalState.playerObject.playerHasWheelied;
+		if(playerHasWheelied == 0 && !hasShownWheelieTip) hasShownWheelieTip = true;
 		
 		if(!achv_firstTunnel)
 		{
