@@ -129,9 +129,9 @@ public class trafficDirectorMenu : MonoBehaviour
         totalSum = 0;
         float[] tempSums = new float[carChances.Length];
 
-        foreach (float i in carChances)
+        foreach (float chance in carChances)
         {
-            totalSum += i;
+            totalSum += chance;
             tempSums[count] = totalSum;
             count++;
         }
