@@ -83,11 +83,11 @@ public class turnAndLean : MonoBehaviour
 		float sideSpeed = (ff || dt <= 0f) ? 0f : (x - lastX) / dt;
 		lastX = x;
 
-		float turn = ff ? 1f : MathS.Clamp01(turnRate * dt);
-		float pitch = ff ? 1f : MathS.Clamp01((inWheelie ? wheeliePitchRate : pitchRate) * dt);
-		curAngles.x = MathS.Lerp(curAngles.x, -targetPitch, pitch);
-		curAngles.y = MathS.Lerp(curAngles.y, MathS.Clamp(sideSpeed * yawPerSpeed, -maxYaw, maxYaw), turn);
-		curAngles.z = MathS.Lerp(curAngles.z, MathS.Clamp(-sideSpeed * leanPerSpeed, -maxLean, maxLean), turn);
+		float turnLerp = ff ? 1f : MathS.Clamp01(turnRate * dt);
+		float pitchLerp = ff ? 1f : MathS.Clamp01((inWheelie ? wheeliePitchRate : pitchRate) * dt);
+		curAngles.x = MathS.Lerp(curAngles.x, -targetPitch, pitchLerp);
+		curAngles.y = MathS.Lerp(curAngles.y, MathS.Clamp(sideSpeed * yawPerSpeed, -maxYaw, maxYaw), turnLerp);
+		curAngles.z = MathS.Lerp(curAngles.z, MathS.Clamp(-sideSpeed * leanPerSpeed, -maxLean, maxLean), turnLerp);
 		ff = false;
 		Apply();
 
