@@ -459,10 +459,10 @@ public class StoreItemHandler : MonoBehaviour
 		Renderer bg = item.categoryPrefab ? item.categoryPrefab.background : item.itemPrefab.itemBackground;
 		Bounds b = bg.bounds;
 		Matrix4x4 toLocal = scrollView.objToScroll.transform.worldToLocalMatrix;
-		float a = toLocal.MultiplyPoint(b.min).y;
-		float c = toLocal.MultiplyPoint(b.max).y;
-		min = Mathf.Min(a, c);
-		max = Mathf.Max(a, c);
+		float minCornerY = toLocal.MultiplyPoint(b.min).y;
+		float maxCornerY = toLocal.MultiplyPoint(b.max).y;
+		min = Mathf.Min(minCornerY, maxCornerY);
+		max = Mathf.Max(minCornerY, maxCornerY);
 	}
 
 	/// <summary>
