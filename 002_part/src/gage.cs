@@ -24,10 +24,10 @@ public class Gage : MonoBehaviour
 	public Vector3 posOffset = new Vector3(0, 1.8f, -2.5f);
 	
 	/// <summary>
-	/// v1 holds upColor and v2 downColor as RGB, captured in Restart; later colour edits take
-	/// effect only after Restart.
+	/// upRgb holds upColor and downRgb downColor as RGB, captured in Restart; later colour edits
+	/// take effect only after Restart.
 	/// </summary>
-	private Vector3 v1, v2, curVector;
+	private Vector3 upRgb, downRgb, curVector;
 	
 	private float fadeDuration = 1f;
 	private float fadeOutTime;
@@ -64,8 +64,8 @@ public class Gage : MonoBehaviour
 	
 	public virtual void Restart()
 	{
-		v1 = new Vector3(upColor.r, upColor.g, upColor.b);
-		v2 = new Vector3(downColor.r, downColor.g, downColor.b);
+		upRgb = new Vector3(upColor.r, upColor.g, upColor.b);
+		downRgb = new Vector3(downColor.r, downColor.g, downColor.b);
 		// -140 degrees is the dial angle for percent 0.
 		transform.localEulerAngles = new Vector3(
 			transform.localEulerAngles.x, 
@@ -121,7 +121,7 @@ public class Gage : MonoBehaviour
 			{
 				// Above half it blends from downColor to upColor: percent 0.75 gives t 0.5,
 				// halfway between them, and percent 1 gives upColor.
-				curVector = Vector3.Lerp(v2, v1, (percent - 0.5f) * 2);
+				curVector = Vector3.Lerp(downRgb, upRgb, (percent - 0.5f) * 2);
 				gageRenderer.material.color = new Color(curVector.x, curVector.y, curVector.z, alpha);
 			}
 		}
