@@ -545,8 +545,8 @@ public class trafficDirector : MonoBehaviour
 	  // Create new def including coin scenarios
 	  scenarioSetups = new ScenarioSetup[curStoryLevel.scenarioSetups.Length + coinScenarios._coinScenarioSetups.Length + coinFrenzyScenarios._coinScenarioSetups.Length];
 
-	  int coinIndex = 0;
-	  int type2Index = 0;
+	  int coinSetupIndex = 0;
+	  int frenzySetupIndex = 0;
 	  for (int i = 0; i < scenarioSetups.Length; i++)
 	  {
 	    if (i < curStoryLevel.scenarioSetups.Length) 
@@ -555,15 +555,15 @@ public class trafficDirector : MonoBehaviour
 	    }
 	    else if (i < (curStoryLevel.scenarioSetups.Length + coinScenarios._coinScenarioSetups.Length))
 	    {
-	      scenarioSetups[i] = coinScenarios._coinScenarioSetups[coinIndex];
+	      scenarioSetups[i] = coinScenarios._coinScenarioSetups[coinSetupIndex];
 	      scenarioSetups[i].isCoinScenario = true;
-	      coinIndex++;
+	      coinSetupIndex++;
 	    } else
 	    {
-	      scenarioSetups[i] = coinFrenzyScenarios._coinScenarioSetups[type2Index];
+	      scenarioSetups[i] = coinFrenzyScenarios._coinScenarioSetups[frenzySetupIndex];
 	      scenarioSetups[i].isCoinScenario = true;
 	      scenarioSetups[i].isFrenzy = true;
-	      type2Index++;
+	      frenzySetupIndex++;
 	    }
 	  }
 
@@ -583,8 +583,8 @@ public class trafficDirector : MonoBehaviour
 	    }
 	  }
 	  SortScenarioSetupDistances();
-	  int typeCIndex = 0;
-	  int type2Index2 = 0;
+	  int coinScenarioIndex = 0;
+	  int frenzyScenarioIndex = 0;
 	  bool allowLaneChange = false;
 	  bool useLaneSpeed = false;
 	  float speed = 0;
@@ -609,13 +609,13 @@ public class trafficDirector : MonoBehaviour
 	      }
 		  else if (i < curStoryLevel.scenarios.Length + coinScenarios._coinScenarios.Length)
 		  {
-		    scenarios[i] = coinScenarios._coinScenarios[typeCIndex];
-	  	    typeCIndex++;
+		    scenarios[i] = coinScenarios._coinScenarios[coinScenarioIndex];
+	  	    coinScenarioIndex++;
 		  } 
 		  else
 		  {
-	        scenarios[i] = coinFrenzyScenarios._coinScenarios[type2Index2];
-	  	    type2Index2++;
+	        scenarios[i] = coinFrenzyScenarios._coinScenarios[frenzyScenarioIndex];
+	  	    frenzyScenarioIndex++;
 		  }
 		}
 	    GameObject scenarioPrefab = scenarios[i].scenarioPrefab;
