@@ -1564,13 +1564,13 @@ public class trafficDirector : MonoBehaviour
 	public virtual void UpdateProbabilities() {
 	  int runningSum = 0;
 	  totalSum = 0;
-	  foreach (CarType chance in carTypes) {
-        totalSum += chance.chance;
-        chance.chanceSum = totalSum;
+	  foreach (CarType carType in carTypes) {
+        totalSum += carType.chance;
+        carType.chanceSum = totalSum;
 
-        chance.laneSum = 0;
-        foreach (int lanechance in chance.laneChances) {
-          chance.laneSum += lanechance;
+        carType.laneSum = 0;
+        foreach (int lanechance in carType.laneChances) {
+          carType.laneSum += lanechance;
         }
       }
 	}
@@ -1578,40 +1578,40 @@ public class trafficDirector : MonoBehaviour
 	public virtual CarType PickRandomCar() {
 	  GameObject objectToSpawn = null;
       int rand = Random.Range(0, totalSum);
-      foreach (CarType chance in carTypes) {
-        if (rand < chance.chanceSum) {	
-          return chance;
+      foreach (CarType carType in carTypes) {
+        if (rand < carType.chanceSum) {	
+          return carType;
         }
       }
       return null;
 	}
 
 	public virtual void TrySpawnNextCar() {	
-      CarType carPrefab = PickRandomCar();	// The car we are attempting to spawn
+      CarType carType = PickRandomCar();	// The car we are attempting to spawn
 
       // Error
-      if (carPrefab.carPrefab == null) { return; }
+      if (carType.carPrefab == null) { return; }
 
       // Abort the spawn if it is too early to spawn this car
-      if (carPrefab.numSpawned > 0 && GlobalState.time - carPrefab.lastSpawnTime < carPrefab.minimumTimeBetweenSpawns) { return; }
+      if (carType.numSpawned > 0 && GlobalState.time - carType.lastSpawnTime < carType.minimumTimeBetweenSpawns) { return; }
 	
       // Abort the spawn if this car type should only be active once
 	  // and is currently active
-      if (carPrefab.onlyOneActive && carPrefab.IsCarActive()) { return; }
+      if (carType.onlyOneActive && carType.IsCarActive()) { return; }
 
       // Roll for each lane
       // Give each lane a chance to spawn
-      int roll = Random.Range(0, carPrefab.laneSum);
+      int roll = Random.Range(0, carType.laneSum);
       int selectedLane = 0;
       int chance = 0;
 
 	  // set chance to the sum of all lane chances
   	  // calculate which lane has been rolled, based on the sum of the chances
       for (int i = 0; i < 3; i++) {
-        chance += carPrefab.laneChances[i];
+        chance += carType.laneChances[i];
         if (roll < chance) {
           selectedLane = i;
-          if (LaneIsBlocked(selectedLane, carPrefab.carLength, carPrefab.spawnOffset, nextSpawnDist)) { 
+          if (LaneIsBlocked(selectedLane, carType.carLength, carType.spawnOffset, nextSpawnDist)) { 
 			nextSpawnDist = playerObject.distanceTraveled;
 			return;
           }
@@ -1636,10 +1636,10 @@ public class trafficDirector : MonoBehaviour
 
       float laneOffset = 0;
       // Spawn object
-      if (carPrefab.pickupType == PickupType.BonusDailyCoin) {
+      if (carType.pickupType == PickupType.BonusDailyCoin) {
         // Abort spawn if special coin isn't active
         if (!DailyBonus.IsActive()) { return; }
-      } else if (carPrefab.pickupType == PickupType.BonusMagnet) {
+      } else if (carType.pickupType == PickupType.BonusMagnet) {
 	    if (!spawnedMagnet && !isMagnetized && dp.difficultyLevel < dp.difficultyLevels.Length - 1) {
 	      spawnedMagnet = true;
     	  int _rand = Random.Range(0, 2);
@@ -1651,7 +1651,7 @@ public class trafficDirector : MonoBehaviour
 	    } else {
           return;
 	    }
-	  } else if (carPrefab.pickupType == PickupType.BonusFrenzy) {
+	  } else if (carType.pickupType == PickupType.BonusFrenzy) {
 	    if (!spawnedFrenzy && !inCoinFrenzy) {
 	      spawnedFrenzy = true;
 		  int _rand = Random.Range(0, 4);
@@ -1663,7 +1663,7 @@ public class trafficDirector : MonoBehaviour
 	    } else {
 	      return;
 	    }
-	  } else if (carPrefab.pickupType == PickupType.BonusScoreMultiplier) {
+	  } else if (carType.pickupType == PickupType.BonusScoreMultiplier) {
 		spawnedMultiplier = true;
 		int _rand = Random.Range(0, 2);
 	    if (_rand == 0) {
@@ -1671,7 +1671,7 @@ public class trafficDirector : MonoBehaviour
 	    } else {
 	      laneOffset = -1.5f;
 	    }
-      } else if (carPrefab.pickupType == PickupType.BonusMegaCoin) {      
+      } else if (carType.pickupType == PickupType.BonusMegaCoin) {      
 		int _rand = Random.Range(0, 2);
 	    if (_rand == 0) {
 	      laneOffset = 1.5f;
@@ -1684,15 +1684,15 @@ public class trafficDirector : MonoBehaviour
 
 	  Vector3 rotation = new Vector3(0, 180, 0);
       float hoverHeight = 0;
-	  if (carPrefab.pickupType == PickupType.RocketPart) { 
+	  if (carType.pickupType == PickupType.RocketPart) { 
 	    rotation = Vector3.zero;
 	    hoverHeight = 3;
 	  }
-	  if (carPrefab.pickupType == PickupType.BonusScoreMultiplier) {
+	  if (carType.pickupType == PickupType.BonusScoreMultiplier) {
 		rotation = Vector3.zero;
 	  }
 
-      SpawnCar(carPrefab, null, selectedLane, laneOffset, nextSpawnDist, laneSpeeds[selectedLane], true, rotation, 0, GameConeType.None, ConeOrientation.None, 0, true, false, false, false, hoverHeight);
+      SpawnCar(carType, null, selectedLane, laneOffset, nextSpawnDist, laneSpeeds[selectedLane], true, rotation, 0, GameConeType.None, ConeOrientation.None, 0, true, false, false, false, hoverHeight);
       nextSpawnDist = playerObject.distanceTraveled + Random.Range(carFrequencyRange.x, carFrequencyRange.y);
       lastSpawnTime = GlobalState.time;
 	}
