@@ -793,8 +793,7 @@ public class trafficDirector : MonoBehaviour
 	  magnetAudio.Play();
       magnetFlare.SetActive(true);
       Color color = magnetFlareRend.material.color;
-      float alpha = magnetStartAlpha;
-      color.a = alpha;
+      color.a = magnetStartAlpha;
       magnetFlareRend.material.color = color;
       isMagnetized = true;
       spawnedMagnet = false;
@@ -1028,9 +1027,8 @@ public class trafficDirector : MonoBehaviour
       if (hoverHeight > 0) {
         Transform shadowT = newCar.transform.FindChild("Shadow");
         if (shadowT != null) {
-          float yPos = 0.02f;
           Vector3 shadowPos = shadowT.position;
-          shadowPos.y = yPos;
+          shadowPos.y = 0.02f;
           shadowT.position = shadowPos;
         }
       }
@@ -1460,20 +1458,16 @@ public class trafficDirector : MonoBehaviour
 
       if (curRandomCoinScenario == null) {
         int chanceSum = 0;
-        RandomCoinScenario scenario = null;
 
-        foreach (RandomCoinScenario value in randomCoinScenarios)
+        foreach (RandomCoinScenario scenario in randomCoinScenarios)
         {
-			scenario = (RandomCoinScenario)value;
 			chanceSum += scenario.chance;
         }
         
         int rand = Random.Range(0, chanceSum);
         int runningSum = 0;
-        foreach (RandomCoinScenario value in randomCoinScenarios)
+        foreach (RandomCoinScenario scenario in randomCoinScenarios)
 		{
-          scenario = (RandomCoinScenario)value;
-
 		  runningSum += scenario.chance;
           if (rand < runningSum) {
             curRandomCoinScenario = scenario;
