@@ -17,7 +17,7 @@ public class carBehavior : MonoBehaviour
 
 	private Rigidbody _rigidbody;
 
-	private object defaultKinematic;
+	private bool defaultKinematic;
 
 	[HideInInspector]
 	public GameObject _gameObject;
@@ -282,7 +282,7 @@ public class carBehavior : MonoBehaviour
 		}
 		tal.enabled = true;
 		_rigidbody.detectCollisions = true;
-		_rigidbody.isKinematic = (bool)defaultKinematic;
+		_rigidbody.isKinematic = defaultKinematic;
 		_rigidbody.interpolation = RigidbodyInterpolation.None;
 		_collider.enabled = true;
 		tal.Restart();
