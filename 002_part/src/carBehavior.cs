@@ -330,7 +330,7 @@ public class carBehavior : MonoBehaviour
 	{
 		TimeOfDay timeOfDay = GlobalState.GetInstance().timeOfDay;
 		Color carMultColor = timeOfDay.GetCarMultColor(tunnelColorLerp);
-		if ((bool)_renderer && usesCarColors && carColors.Length > 0)
+		if (_renderer && usesCarColors && carColors.Length > 0)
 		{
 			if (initial)
 			{
@@ -350,11 +350,11 @@ public class carBehavior : MonoBehaviour
 
 	public virtual void TurnOffBlinkers()
 	{
-		if ((bool)leftIndicator)
+		if (leftIndicator)
 		{
 			leftIndicator.SetActive(false);
 		}
-		if ((bool)rightIndicator)
+		if (rightIndicator)
 		{
 			rightIndicator.SetActive(false);
 		}
@@ -367,7 +367,7 @@ public class carBehavior : MonoBehaviour
 			nearPlayer = false;
 			globalState.playerLanesOccupied[myLaneIndex]--;
 		}
-		if ((bool)drunkFX)
+		if (drunkFX)
 		{
 			drunkFX.Stop();
 			drunkFX.Clear();
@@ -847,11 +847,11 @@ public class carBehavior : MonoBehaviour
 					if (!isDrunk)
 					{
 						int blinkPhase = Mathf.RoundToInt((GlobalState.time - (laneChangeStartTime - turnSignalWarningTime)) * turnSignalSpeed) % 2;
-						if ((bool)leftIndicator && targetLane < myLaneIndex)
+						if (leftIndicator && targetLane < myLaneIndex)
 						{
 							leftIndicator.SetActive(blinkPhase == 1);
 						}
-						else if ((bool)rightIndicator && targetLane > myLaneIndex)
+						else if (rightIndicator && targetLane > myLaneIndex)
 						{
 							rightIndicator.SetActive(blinkPhase == 1);
 						}
@@ -859,11 +859,11 @@ public class carBehavior : MonoBehaviour
 				}
 				else
 				{
-					if ((bool)leftIndicator)
+					if (leftIndicator)
 					{
 						leftIndicator.SetActive(false);
 					}
-					if ((bool)rightIndicator)
+					if (rightIndicator)
 					{
 						rightIndicator.SetActive(false);
 					}
@@ -1072,7 +1072,7 @@ public class carBehavior : MonoBehaviour
 
 	public virtual void OnCollisionEnter(Collision other)
 	{
-		if (!(bool)_rigidbody)
+		if (!_rigidbody)
 		{
 			return;
 		}
