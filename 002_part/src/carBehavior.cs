@@ -275,8 +275,7 @@ public class carBehavior : MonoBehaviour
 		backOffBus = false;
 		shownTrickWarning = false;
 		playedDrunkFX = false;
-		Collider[] array = myColliders;
-		foreach (Collider collider in array)
+		foreach (Collider collider in myColliders)
 		{
 			collider.isTrigger = true;
 		}
@@ -524,10 +523,9 @@ public class carBehavior : MonoBehaviour
 
 	public virtual float SetDriveBySpeed()
 	{
-		float value = default(float);
-		float result = default(float);
+		float result;
 		float curDifficultySpeed = globalState.diffProg.GetCurDifficultySpeed();
-		value = Mathf.Clamp01((playerObject._transform.position.z - _transform.position.z) / driveByStartDistance);
+		float value = Mathf.Clamp01((playerObject._transform.position.z - _transform.position.z) / driveByStartDistance);
 		if (backOffBus && busHoldTime >= GlobalState.time)
 		{
 			result = curDifficultySpeed;
@@ -563,8 +561,7 @@ public class carBehavior : MonoBehaviour
 
 	public virtual int GetNewLane(int curLane)
 	{
-		int num = (curLane + UnityEngine.Random.Range(1, 3)) % 3;
-		return num;
+		return (curLane + UnityEngine.Random.Range(1, 3)) % 3;
 	}
 
 	public virtual void PartTraffic()
@@ -591,7 +588,7 @@ public class carBehavior : MonoBehaviour
 				{
 					jumpBonus = Mathf.Clamp(0.5f * jumpDistance, 0f, 100f);
 				}
-				float score = (float)points + jumpBonus;
+				float score = points + jumpBonus;
 				string text = "Car ";
 				switch (carName)
 				{
@@ -715,9 +712,8 @@ public class carBehavior : MonoBehaviour
 				checkToDisable = false;
 				DeactivateCar();
 			}
-			float newZ = _transform.position.z + GlobalState.deltaTime * (playerObject.playerSpeed - speed);
 			Vector3 position = _transform.position;
-			position.z = newZ;
+			position.z = _transform.position.z + GlobalState.deltaTime * (playerObject.playerSpeed - speed);
 			_transform.position = position;
 			float minZ = _collider.bounds.min.z;
 			float maxZ = _collider.bounds.max.z;
@@ -932,9 +928,8 @@ public class carBehavior : MonoBehaviour
 					else
 					{
 						laneChangeT += GlobalState.deltaTime / laneChangeDuration;
-						float laneX = MathS.SmoothStep(myLanePosition, targetLanePos, laneChangeT);
 						position = _transform.position;
-						position.x = laneX;
+						position.x = MathS.SmoothStep(myLanePosition, targetLanePos, laneChangeT);
 						_transform.position = position;
 					}
 					if (laneChangeT >= 1f)
@@ -962,9 +957,8 @@ public class carBehavior : MonoBehaviour
 					if (Mathf.Abs(laneOffset) > driverInaccuracy * 2f)
 					{
 						float edgePos = ((!(_transform.position.x <= myLanePosition)) ? (myLanePosition + driverInaccuracy * 2f) : (myLanePosition - driverInaccuracy * 2f));
-						float correctedX = MathS.LerpUnclamped(_transform.position.x, edgePos, GlobalState.deltaTime * 2f);
 						position = _transform.position;
-						position.x = correctedX;
+						position.x = MathS.LerpUnclamped(_transform.position.x, edgePos, GlobalState.deltaTime * 2f);
 						_transform.position = position;
 						offset = 0f;
 					}
@@ -973,9 +967,8 @@ public class carBehavior : MonoBehaviour
 						float t = MathS.Clamp01(GlobalState.deltaTime * swerveRate);
 						float swerveTarget = UnityEngine.Random.Range(0f - driverInaccuracy + laneOffset, driverInaccuracy + laneOffset);
 						offset = MathS.LerpUnclamped(offset, swerveTarget, t);
-						float swervedX = _transform.position.x + offset;
 						position = _transform.position;
-						position.x = swervedX;
+						position.x = _transform.position.x + offset;
 						_transform.position = position;
 					}
 				}
@@ -1012,9 +1005,8 @@ public class carBehavior : MonoBehaviour
 		{
 			laneChangeT = targetT;
 		}
-		float x = MathS.Lerp(myLanePosition, targetLanePos, laneChangeT);
 		Vector3 position = _transform.position;
-		position.x = x;
+		position.x = MathS.Lerp(myLanePosition, targetLanePos, laneChangeT);
 		_transform.position = position;
 	}
 
@@ -1043,8 +1035,8 @@ public class carBehavior : MonoBehaviour
 	public virtual bool CheckLaneFree(float lanePos, float frontOffset)
 	{
 		float radius = 0.4f;
-		Vector3 capsuleStart = default(Vector3);
-		Vector3 capsuleEnd = default(Vector3);
+		Vector3 capsuleStart;
+		Vector3 capsuleEnd;
 		if (playerObject.IsHornActive())
 		{
 			capsuleStart = new Vector3(lanePos, 1f, _renderer.bounds.min.z - frontOffset);
@@ -1057,7 +1049,7 @@ public class carBehavior : MonoBehaviour
 		}
 		int originalLayer = _gameObject.layer;
 		_gameObject.layer = 2;
-		bool result = default(bool);
+		bool result;
 		if (playerObject.IsHornActive())
 		{
 			result = !Physics.CheckCapsule(capsuleStart, capsuleEnd, radius, layerMask.value | playerLayer.value);
