@@ -707,7 +707,7 @@ public class carBehavior : MonoBehaviour
 		}
 		else
 		{
-			if (checkToDisable && transform.position.z < 0f - disableDistance)
+			if (checkToDisable && transform.position.z < -disableDistance)
 			{
 				checkToDisable = false;
 				DeactivateCar();
@@ -965,7 +965,7 @@ public class carBehavior : MonoBehaviour
 					else
 					{
 						float t = MathS.Clamp01(GlobalState.deltaTime * swerveRate);
-						float swerveTarget = UnityEngine.Random.Range(0f - driverInaccuracy + laneOffset, driverInaccuracy + laneOffset);
+						float swerveTarget = UnityEngine.Random.Range(-driverInaccuracy + laneOffset, driverInaccuracy + laneOffset);
 						offset = MathS.LerpUnclamped(offset, swerveTarget, t);
 						position = _transform.position;
 						position.x = _transform.position.x + offset;
@@ -994,10 +994,10 @@ public class carBehavior : MonoBehaviour
 		float maxVel = motoControl.laneChangeMaxVel;
 		float remaining = targetT - laneChangeT;
 		float stoppingDistance = laneChangeVel * laneChangeVel / (2f * motoControl.laneChangeAccel);
-		float desiredVel = Mathf.Clamp(remaining * 100f, 0f - maxVel, maxVel);
+		float desiredVel = Mathf.Clamp(remaining * 100f, -maxVel, maxVel);
 		if (Mathf.Abs(remaining) < stoppingDistance)
 		{
-			desiredVel = ((targetT <= laneChangeT) ? (0f - motoControl.laneChangeMinVel) : motoControl.laneChangeMinVel);
+			desiredVel = ((targetT <= laneChangeT) ? -motoControl.laneChangeMinVel : motoControl.laneChangeMinVel);
 		}
 		laneChangeVel = Mathf.MoveTowards(laneChangeVel, desiredVel, motoControl.laneChangeAccel * GlobalState.deltaTime);
 		laneChangeT += laneChangeVel * GlobalState.deltaTime;
@@ -1146,9 +1146,9 @@ public class carBehavior : MonoBehaviour
 		float leanAngle = _transform.localEulerAngles.z;
 		if (leanAngle > 180f)
 		{
-			leanAngle = MathS.Max(leanAngle - 360f, 0f - motoControl.leanAnimMaxAngle);
+			leanAngle = MathS.Max(leanAngle - 360f, -motoControl.leanAnimMaxAngle);
 			leanRight.weight = 0f;
-			leanLeft.weight = (0f - leanAngle) / motoControl.leanAnimMaxAngle;
+			leanLeft.weight = -leanAngle / motoControl.leanAnimMaxAngle;
 		}
 		else
 		{
