@@ -416,11 +416,11 @@ public class carBehavior : MonoBehaviour
 						return;
 					}
 					giftPickup.SetCarBehavior(this);
-					Transform transform = activeGiftL.transform;
-					transform.parent = giftObjectL;
-					transform.localPosition = Vector3.zero;
-					transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
-					transform.localScale = new Vector3(1f, 1f, 1f);
+					Transform giftTransform = activeGiftL.transform;
+					giftTransform.parent = giftObjectL;
+					giftTransform.localPosition = Vector3.zero;
+					giftTransform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+					giftTransform.localScale = new Vector3(1f, 1f, 1f);
 				}
 			}
 			else if (giftObjectR != null)
@@ -431,17 +431,17 @@ public class carBehavior : MonoBehaviour
 					return;
 				}
 				activeGiftR.SetActive(true);
-				GiftPickup giftPickup2 = activeGiftR.GetComponentInChildren(typeof(GiftPickup)) as GiftPickup;
-				if (giftPickup2 == null)
+				GiftPickup giftPickup = activeGiftR.GetComponentInChildren(typeof(GiftPickup)) as GiftPickup;
+				if (giftPickup == null)
 				{
 					return;
 				}
-				giftPickup2.SetCarBehavior(this);
-				Transform transform2 = activeGiftR.transform;
-				transform2.parent = giftObjectR;
-				transform2.localPosition = Vector3.zero;
-				transform2.localRotation = Quaternion.Euler(0f, 0f, 0f);
-				transform2.localScale = new Vector3(1f, 1f, 1f);
+				giftPickup.SetCarBehavior(this);
+				Transform giftTransform = activeGiftR.transform;
+				giftTransform.parent = giftObjectR;
+				giftTransform.localPosition = Vector3.zero;
+				giftTransform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+				giftTransform.localScale = new Vector3(1f, 1f, 1f);
 			}
 			int soundIndex = UnityEngine.Random.Range(0, giftSounds.Length);
 			passBySoundSource.PlayOneShot(giftSounds[soundIndex]);
@@ -525,7 +525,7 @@ public class carBehavior : MonoBehaviour
 	{
 		float result;
 		float curDifficultySpeed = globalState.diffProg.GetCurDifficultySpeed();
-		float value = Mathf.Clamp01((playerObject._transform.position.z - _transform.position.z) / driveByStartDistance);
+		float gapLeft = Mathf.Clamp01((playerObject._transform.position.z - _transform.position.z) / driveByStartDistance);
 		if (backOffBus && busHoldTime >= GlobalState.time)
 		{
 			result = curDifficultySpeed;
@@ -537,15 +537,15 @@ public class carBehavior : MonoBehaviour
 		}
 		else
 		{
-			result = curDifficultySpeed - 10f * value;
+			result = curDifficultySpeed - 10f * gapLeft;
 		}
 		mySpeed = result;
-		if (value <= 0.1f && !backOffBus)
+		if (gapLeft <= 0.1f && !backOffBus)
 		{
 			backOffBus = true;
 			busHoldTime = GlobalState.time + 2f;
 		}
-		else if (!shownTrickWarning && value <= 0.5f)
+		else if (!shownTrickWarning && gapLeft <= 0.5f)
 		{
 			shownTrickWarning = true;
 			trafficDir.warningIcon.ShowTrickForBusLane();
@@ -634,17 +634,17 @@ public class carBehavior : MonoBehaviour
 				{
 					playerObject.CheckSlalomObject(CarPassSide.Right, _renderer.bounds.center - new Vector3(0f, 0f, _renderer.bounds.extents.z), slalomValue);
 				}
-				bool inEdgeLane2 = myLaneIndex == 2;
-				if (inEdgeLane2)
+				bool inEdgeLane = myLaneIndex == 2;
+				if (inEdgeLane)
 				{
-					bool changingLane2 = GlobalState.time >= laneChangeStartTime;
-					if (changingLane2)
+					bool changingLane = GlobalState.time >= laneChangeStartTime;
+					if (changingLane)
 					{
-						changingLane2 = targetLane != -1;
+						changingLane = targetLane != -1;
 					}
-					inEdgeLane2 = !changingLane2;
+					inEdgeLane = !changingLane;
 				}
-				playerObject.PassedCar(this, CarPassSide.Right, inEdgeLane2);
+				playerObject.PassedCar(this, CarPassSide.Right, inEdgeLane);
 			}
 		}
 		gaveScore = true;
