@@ -650,10 +650,10 @@ public class carBehavior : MonoBehaviour
 		gaveScore = true;
 	}
 
-	public virtual void StartLaneChange(object _targetLane, object _targetLanePos)
+	public virtual void StartLaneChange(int _targetLane, float _targetLanePos)
 	{
-		targetLane = Convert.ToInt32(_targetLane);
-		targetLanePos = Convert.ToSingle(_targetLanePos);
+		targetLane = _targetLane;
+		targetLanePos = _targetLanePos;
 		targetSpeed = trafficDir.laneSpeeds[targetLane];
 		myLanePosition = _transform.position.x;
 		laneChangeStartTime = GlobalState.time + turnSignalWarningTime;
