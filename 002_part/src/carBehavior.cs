@@ -1086,13 +1086,13 @@ public class carBehavior : MonoBehaviour
 		}
 		else
 		{
-			Transform rendererTransform = base.transform.Find("Renderer");
+			Transform rendererTransform = transform.Find("Renderer");
 			_renderer = rendererTransform.renderer;
 		}
 		_collider = this.collider;
 		_rigidbody = this.rigidbody;
 		defaultKinematic = _rigidbody.isKinematic;
-		_gameObject = base.gameObject;
+		_gameObject = gameObject;
 		globalState = GlobalState.GetInstance();
 		_transform.parent = globalState.transform;
 		tal = (turnAndLean)GetComponent(typeof(turnAndLean));
@@ -1110,7 +1110,7 @@ public class carBehavior : MonoBehaviour
 			myColliders[i] = componentsInChildren[i] as Collider;
 		}
 		TurnOffBlinkers();
-		Transform hornSound = base.transform.Find("HornSound");
+		Transform hornSound = transform.Find("HornSound");
 		useAudio = true;
 		if (hornSound != null)
 		{
@@ -1125,8 +1125,8 @@ public class carBehavior : MonoBehaviour
 		givesGifts = bikeSettings.storyModeSettings.receivesGifts;
 		if (givesGifts)
 		{
-			giftObjectL = base.transform.Find("GiftL");
-			giftObjectR = base.transform.Find("GiftR");
+			giftObjectL = transform.Find("GiftL");
+			giftObjectR = transform.Find("GiftR");
 			if (giftObjectL == null || giftObjectR == null)
 			{
 				if (givesGifts)
