@@ -5,9 +5,6 @@ using UnityEngine;
 [Serializable]
 public class UpgradeBubbleGlowEnable : MonoBehaviour
 {
-    public UpgradeBubbleGlowEnable()
-    {
-    }
     public virtual void OnEnable() => StartCoroutine(Animate());
     public virtual IEnumerator Animate()
     {

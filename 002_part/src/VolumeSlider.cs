@@ -11,9 +11,6 @@ public class VolumeSlider : MonoBehaviour
     public Material markerOffMaterial;
     public Vector3 markerScale;
     private float screenY;
-    public VolumeSlider()
-    {
-    }
     public virtual void Start()
     {
         markerScale = marker.localScale;

@@ -4,8 +4,5 @@ using UnityEngine;
 [Serializable]
 public class WiggleOnEnable : MonoBehaviour
 {
-    public WiggleOnEnable()
-    {
-    }
     public virtual void OnEnable() => StartCoroutine(GarletecUtils.Wiggle(transform));
 }

@@ -10,9 +10,6 @@ public class audioFade : MonoBehaviour
     private bool volumeDown;
     private bool volumeUp;
     private float curVolume;
-    public audioFade()
-    {
-    }
     public virtual void Start() => this.audio.volume = 1f;
     public virtual IEnumerator VolUp(float amount)
     {
