@@ -106,7 +106,7 @@ public class AchievementUI : MonoBehaviour
             }
             this.achievementDict.Add(desc.achievementId, desc);
         }
-        this.scrolling = ((Component) this).GetComponent(typeof(UIScrollingElement)) as UIScrollingElement;
+        this.scrolling = this.GetComponent(typeof(UIScrollingElement)) as UIScrollingElement;
         // The scroller gets the same duration that went into the slot length, so the queued start
         // times line up with the real animation.
         this.scrolling.scrollDuration = this.achievementScrollDuration;
@@ -116,9 +116,9 @@ public class AchievementUI : MonoBehaviour
     private void UpdateVisibility()
     {
         bool flag = this.showingAchievement > 0;
-        ((Component) this.icon).gameObject.SetActive(flag);
-        ((Component) this.descText).gameObject.SetActive(flag);
-        ((Component) this.titleText).gameObject.SetActive(flag);
+        this.icon.gameObject.SetActive(flag);
+        this.descText.gameObject.SetActive(flag);
+        this.titleText.gameObject.SetActive(flag);
         this.bg.SetActive(flag);
     }
 

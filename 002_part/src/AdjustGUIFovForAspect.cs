@@ -50,35 +50,35 @@ public class AdjustGUIFovForAspect : MonoBehaviour
             // The height becomes 1.5 times the viewport's right edge, and the leftover is split
             // evenly above and below. Example: 640x1136 with a full-width viewport gives height
             // 960 and a difference of 176, so y moves up by 88.
-            float newHeight = ((Component) this).camera.pixelRect.xMax * 1.5f;
+            float newHeight = this.camera.pixelRect.xMax * 1.5f;
             float heightDiff = longSide - newHeight;
-            Rect rect = ((Component) this).camera.pixelRect;
+            Rect rect = this.camera.pixelRect;
             rect.height = newHeight;
-            ((Component) this).camera.pixelRect = rect;
-            rect = ((Component) this).camera.pixelRect;
+            this.camera.pixelRect = rect;
+            rect = this.camera.pixelRect;
             rect.y = rect.y + heightDiff * 0.5f;
-            ((Component) this).camera.pixelRect = rect;
+            this.camera.pixelRect = rect;
         }
         else if (!(portraitAspectRatio >= 1.5f) && this.charSelectUI)
         {
             // The width becomes the viewport's top edge divided by 1.5. Example: 768x1024 gives a
             // width of about 682.7 and a difference of about 85.3, so x moves right by about 42.7.
-            float newWidth = ((Component) this).camera.pixelRect.yMax / 1.5f;
+            float newWidth = this.camera.pixelRect.yMax / 1.5f;
             float widthDiff = shortSide - newWidth;
-            Rect rect = ((Component) this).camera.pixelRect;
+            Rect rect = this.camera.pixelRect;
             rect.width = newWidth;
-            ((Component) this).camera.pixelRect = rect;
-            rect = ((Component) this).camera.pixelRect;
+            this.camera.pixelRect = rect;
+            rect = this.camera.pixelRect;
             rect.x = rect.x + widthDiff * 0.5f;
-            ((Component) this).camera.pixelRect = rect;
+            this.camera.pixelRect = rect;
         }
         else if (!(portraitAspectRatio <= 1.77f))
         {
-            ((Component) this).camera.fieldOfView = 67.66f;
+            this.camera.fieldOfView = 67.66f;
             // The offsets are added to the parent's current pose rather than replacing it.
             if (this.gameCamera)
             {
-                ((Component) ((Component) this).camera).transform.parent.localEulerAngles = ((Component) ((Component) this).camera).transform.parent.localEulerAngles + new Vector3(3.9f, (float) 0, (float) 0);
+                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3(3.9f, (float) 0, (float) 0);
             }
         }
         else if (!(portraitAspectRatio <= 1.503f))
@@ -86,20 +86,20 @@ public class AdjustGUIFovForAspect : MonoBehaviour
             // Screens from just above 1.503 up to 1.77 use a 65.1 field of view; the game camera's
             // parent is also lowered, moved back and tilted 2.45 degrees.
             Debug.Log(RuntimeServices.op_Addition("aspect = ", portraitAspectRatio));
-            ((Component) this).camera.fieldOfView = 65.1f;
+            this.camera.fieldOfView = 65.1f;
             if (this.gameCamera)
             {
-                ((Component) ((Component) this).camera).transform.parent.localPosition = ((Component) ((Component) this).camera).transform.parent.localPosition + new Vector3((float) 0, -0.1446f, -0.123f);
-                ((Component) ((Component) this).camera).transform.parent.localEulerAngles = ((Component) ((Component) this).camera).transform.parent.localEulerAngles + new Vector3(2.45f, (float) 0, (float) 0);
+                this.camera.transform.parent.localPosition = this.camera.transform.parent.localPosition + new Vector3((float) 0, -0.1446f, -0.123f);
+                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3(2.45f, (float) 0, (float) 0);
             }
         }
         else
         {
-            ((Component) this).camera.fieldOfView = 60;
+            this.camera.fieldOfView = 60;
             // Ratios up to 1.503 fall through to the standard 60 field of view.
             if (this.gameCamera)
             {
-                ((Component) ((Component) this).camera).transform.parent.localEulerAngles = ((Component) ((Component) this).camera).transform.parent.localEulerAngles + new Vector3((float) 0, (float) 0, (float) 0);
+                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3((float) 0, (float) 0, (float) 0);
             }
         }
     }

@@ -21,9 +21,9 @@ public class AndroidMenuFixups : MonoBehaviour
         // The second button is taken before the array is replaced so it can be put back as the
         // only entry; at least two buttons must be present.
         Button button = this.friendsRBController.buttons[1];
-        TextMesh textMesh = ((Component) button).GetComponent(typeof(TextMesh)) as TextMesh;
+        TextMesh textMesh = button.GetComponent(typeof(TextMesh)) as TextMesh;
         textMesh.text = string.Empty;
-        UnityEngine.Object.Destroy(((Component) this.friendsRBController.buttons[0]).gameObject);
+        UnityEngine.Object.Destroy(this.friendsRBController.buttons[0].gameObject);
         this.friendsRBController.buttons = new Button[1];
         this.friendsRBController.buttons[0] = button;
         UnityEngine.Object.Destroy(this.achievementsButton);
@@ -58,7 +58,7 @@ public class AndroidMenuFixups : MonoBehaviour
         {
             if ((bool) Button.currentBackButton)
             {
-                ((Component) Button.currentBackButton).gameObject.SendMessage("OnFingerUp");
+                Button.currentBackButton.gameObject.SendMessage("OnFingerUp");
             }
             else
             {

@@ -38,7 +38,7 @@ public class AnimatedTexture : MonoBehaviour
         this.fps = 10;
     }
 
-    public virtual void Awake() => this._renderer = ((Component) this).renderer;
+    public virtual void Awake() => this._renderer = this.renderer;
 
     public virtual void OnEnable()
     {
@@ -54,7 +54,7 @@ public class AnimatedTexture : MonoBehaviour
         int num = (int) ((Time.timeSinceLevelLoad - this.startTime) * this.fps);
         if (this.deactivateAtEnd && num >= this.totalCells)
         {
-            ((Component) this).gameObject.SetActive(false);
+            this.gameObject.SetActive(false);
         }
         else
         {

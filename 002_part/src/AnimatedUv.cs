@@ -25,15 +25,15 @@ public class AnimatedUv : MonoBehaviour
         float t = Time.timeSinceLevelLoad * this.scrollSpeed % 1;
         if (this.u == flag && this.v == flag)
         {
-            ((Component) this).renderer.material.SetTextureOffset("_MainTex", new Vector2(t, t));
+            this.renderer.material.SetTextureOffset("_MainTex", new Vector2(t, t));
         }
         else if (this.u == flag)
         {
-            ((Component) this).renderer.material.SetTextureOffset("_MainTex", new Vector2(t, (float) 0));
+            this.renderer.material.SetTextureOffset("_MainTex", new Vector2(t, (float) 0));
         }
         else if (this.v == flag)
         {
-            ((Component) this).renderer.material.SetTextureOffset("_MainTex", new Vector2((float) 0, t));
+            this.renderer.material.SetTextureOffset("_MainTex", new Vector2((float) 0, t));
         }
     }
 

@@ -29,7 +29,7 @@ public class ArrowButton : MonoBehaviour
     {
         if (this.trafficDirector)
         {
-            if (((UnityEngine.Object) ((Component) this).gameObject).name == "GarageArrowClose")
+            if (this.gameObject.name == "GarageArrowClose")
             {
                 this.trafficDirector.SetActive(true);
             }
