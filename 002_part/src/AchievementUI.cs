@@ -125,7 +125,7 @@ public class AchievementUI : MonoBehaviour
     public virtual IEnumerator PlayAchievementSound()
     {
         // The sound starts 0.2 s after the banner begins rather than together with it.
-        yield return (object) new WaitForSeconds(0.2f);
+        yield return new WaitForSeconds(0.2f);
         this.audioSource.PlayOneShot(this.achievementSound);
     }
 
@@ -158,13 +158,13 @@ public class AchievementUI : MonoBehaviour
         // Polls once per frame until the scroller reports that the scroll-in is done.
         while (!this.scrolling.finishedScrolling)
         {
-            yield return (object) null;
+            yield return null;
         }
-        yield return (object) new WaitForSeconds(this.achievementStayDuration);
+        yield return new WaitForSeconds(this.achievementStayDuration);
         StartCoroutine_Auto(this.scrolling.DoScrollBack());
         while (!this.scrolling.finishedScrolling)
         {
-            yield return (object) null;
+            yield return null;
         }
         // The counter goes down only after the scroll-back completes, so the parts are hidden only
         // once the banner is off screen.
@@ -199,7 +199,7 @@ public class AchievementUI : MonoBehaviour
         }
         // The wait uses the end time captured before the update, so this banner starts where the
         // previous slot ended; if that time has already passed, there is no real delay.
-        yield return (object) new WaitForSeconds(oldNextAchievementShowTime - Time.timeSinceLevelLoad);
+        yield return new WaitForSeconds(oldNextAchievementShowTime - Time.timeSinceLevelLoad);
         StartCoroutine_Auto(this.DoShowAchievement(achievement));
     }
 

@@ -43,7 +43,7 @@ public class AndroidMenuFixups : MonoBehaviour
         DeviceUtils.ShowYesNoAlertDialog("Lane Splitter", "Are you sure you want to quit?");
         while (DeviceUtils.IsAlertDialogShowing())
         {
-            yield return (object) null;
+            yield return null;
         }
         // The app quits only on a yes answer; a no answer just ends the coroutine.
         if (DeviceUtils.GetAlertDialogResult())

@@ -42,22 +42,22 @@ public class ArrowButton : MonoBehaviour
         {
             // Tag mode runs only if tagNames is non-empty and functionName and functionValue match
             // its length; if any check fails, nothing is sent.
-            if (Extensions.get_length((System.Array) this.tagNames) > 0 && Extensions.get_length((System.Array) this.functionName) == Extensions.get_length((System.Array) this.tagNames) && Extensions.get_length((System.Array) this.functionValue) == Extensions.get_length((System.Array) this.tagNames))
+            if (Extensions.get_length(this.tagNames) > 0 && Extensions.get_length(this.functionName) == Extensions.get_length(this.tagNames) && Extensions.get_length(this.functionValue) == Extensions.get_length(this.tagNames))
             {
-                for (int i = 0; i < Extensions.get_length((System.Array) this.tagNames); i++)
+                for (int i = 0; i < Extensions.get_length(this.tagNames); i++)
                 {
                     GameObject gameObject = GameObject.FindWithTag(this.tagNames[i]);
-                    gameObject.BroadcastMessage(this.functionName[i], (object) this.functionValue[i], SendMessageOptions.DontRequireReceiver);
+                    gameObject.BroadcastMessage(this.functionName[i], this.functionValue[i], SendMessageOptions.DontRequireReceiver);
                 }
             }
         }
-        else if (Extensions.get_length((System.Array) this.gameObjectToCallFunction) > 0 && Extensions.get_length((System.Array) this.functionName) == Extensions.get_length((System.Array) this.gameObjectToCallFunction) && Extensions.get_length((System.Array) this.functionValue) == Extensions.get_length((System.Array) this.gameObjectToCallFunction))
+        else if (Extensions.get_length(this.gameObjectToCallFunction) > 0 && Extensions.get_length(this.functionName) == Extensions.get_length(this.gameObjectToCallFunction) && Extensions.get_length(this.functionValue) == Extensions.get_length(this.gameObjectToCallFunction))
         {
             // List mode needs gameObjectToCallFunction, functionName and functionValue to have the
             // same non-zero length, because index j reads all three.
-            for (int j = 0; j < Extensions.get_length((System.Array) this.gameObjectToCallFunction); j++)
+            for (int j = 0; j < Extensions.get_length(this.gameObjectToCallFunction); j++)
             {
-                this.gameObjectToCallFunction[j].BroadcastMessage(this.functionName[j], (object) this.functionValue[j], SendMessageOptions.DontRequireReceiver);
+                this.gameObjectToCallFunction[j].BroadcastMessage(this.functionName[j], this.functionValue[j], SendMessageOptions.DontRequireReceiver);
             }
         }
     }

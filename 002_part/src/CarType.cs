@@ -63,6 +63,6 @@ public class CarType {
     public virtual bool IsCarActive() {
         // Looks only at the first pool slot, so an empty pool or a missing first instance gives
         // false.
-        return ((pool as System.Array).Length > 0 && pool[0] != null && pool[0].activeInHierarchy);
+        return (pool.Length > 0 && pool[0] != null && pool[0].activeInHierarchy);
     }
 }

@@ -27,7 +27,7 @@ public class GiftType {
     public virtual GameObject GetFreeGift(GiftSide side) {
         switch(side) {
         case GiftSide.Left:
-            for(int i = 0; i < (leftGiftPool as System.Array).Length; i++) {
+            for(int i = 0; i < leftGiftPool.Length; i++) {
                 if(!(leftGiftPool[i].activeInHierarchy)) {
                     return leftGiftPool[i];
                 }
@@ -35,7 +35,7 @@ public class GiftType {
             Debug.LogWarning("Ran out of free gifts in pool for current character");
         break;
         case GiftSide.Right:
-            for(int j = 0; j < (rightGiftPool as System.Array).Length; j++) {
+            for(int j = 0; j < rightGiftPool.Length; j++) {
                 if(!(rightGiftPool[j].activeInHierarchy)) {
                     return rightGiftPool[j];
                 }
