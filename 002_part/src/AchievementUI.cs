@@ -232,7 +232,7 @@ public class AchievementUI : MonoBehaviour
             // value.
             if (!a.didReportToGC && !GameCenter.IsAchievementCompleted(a.achievementId))
             {
-                GameCenter.ReportAchievement(a.achievementId, (float) 100);
+                GameCenter.ReportAchievement(a.achievementId, 100f);
                 a.didReportToGC = true;
             }
         }

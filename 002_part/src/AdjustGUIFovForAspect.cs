@@ -28,19 +28,19 @@ public class AdjustGUIFovForAspect : MonoBehaviour
             return;
         }
         float portraitAspectRatio = GarletecUtils.GetPortraitAspectRatio();
-        float longSide = (float) 0;
-        float shortSide = (float) 0;
+        float longSide = 0f;
+        float shortSide = 0f;
         // The long and short sides are taken the same way whatever the orientation, so the
         // comparisons below hold in portrait and in landscape.
         if ((float) Screen.width > (float) Screen.height)
         {
-            longSide = (float) Screen.width;
-            shortSide = (float) Screen.height;
+            longSide = Screen.width;
+            shortSide = Screen.height;
         }
         else
         {
-            longSide = (float) Screen.height;
-            shortSide = (float) Screen.width;
+            longSide = Screen.height;
+            shortSide = Screen.width;
         }
         bool flag = false;
         // The branches are tried in order. A ratio above 1.5 on a menu or character-select camera
@@ -78,7 +78,7 @@ public class AdjustGUIFovForAspect : MonoBehaviour
             // The offsets are added to the parent's current pose rather than replacing it.
             if (this.gameCamera)
             {
-                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3(3.9f, (float) 0, (float) 0);
+                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3(3.9f, 0f, 0f);
             }
         }
         else if (!(portraitAspectRatio <= 1.503f))
@@ -89,8 +89,8 @@ public class AdjustGUIFovForAspect : MonoBehaviour
             this.camera.fieldOfView = 65.1f;
             if (this.gameCamera)
             {
-                this.camera.transform.parent.localPosition = this.camera.transform.parent.localPosition + new Vector3((float) 0, -0.1446f, -0.123f);
-                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3(2.45f, (float) 0, (float) 0);
+                this.camera.transform.parent.localPosition = this.camera.transform.parent.localPosition + new Vector3(0f, -0.1446f, -0.123f);
+                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3(2.45f, 0f, 0f);
             }
         }
         else
@@ -99,7 +99,7 @@ public class AdjustGUIFovForAspect : MonoBehaviour
             // Ratios up to 1.503 fall through to the standard 60 field of view.
             if (this.gameCamera)
             {
-                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3((float) 0, (float) 0, (float) 0);
+                this.camera.transform.parent.localEulerAngles = this.camera.transform.parent.localEulerAngles + new Vector3(0f, 0f, 0f);
             }
         }
     }

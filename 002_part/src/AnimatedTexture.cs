@@ -44,7 +44,7 @@ public class AnimatedTexture : MonoBehaviour
     {
         this.startTime = Time.timeSinceLevelLoad;
         // Each cell is a fraction of the texture; the 4x4 default gives 0.25 x 0.25.
-        this.cellSize = new Vector2((float) 1 / this.colCount, (float) 1 / this.rowCount);
+        this.cellSize = new Vector2(1f / this.colCount, 1f / this.rowCount);
     }
 
     public virtual void Update()
@@ -63,7 +63,7 @@ public class AnimatedTexture : MonoBehaviour
             int num3 = num / this.colCount;
             // UV origin is bottom-left, so rows are counted down from the top; colNumber and
             // rowNumber move the starting cell.
-            Vector2 mainTextureOffset = new Vector2((float) (num2 + this.colNumber) * this.cellSize.x, (float) 1 - this.cellSize.y - (float) (num3 + this.rowNumber) * this.cellSize.y);
+            Vector2 mainTextureOffset = new Vector2((num2 + this.colNumber) * this.cellSize.x, 1f - this.cellSize.y - (num3 + this.rowNumber) * this.cellSize.y);
             this._renderer.material.mainTextureOffset = mainTextureOffset;
             this._renderer.material.mainTextureScale = this.cellSize;
         }

@@ -29,11 +29,11 @@ public class AnimatedUv : MonoBehaviour
         }
         else if (this.u == flag)
         {
-            this.renderer.material.SetTextureOffset("_MainTex", new Vector2(t, (float) 0));
+            this.renderer.material.SetTextureOffset("_MainTex", new Vector2(t, 0f));
         }
         else if (this.v == flag)
         {
-            this.renderer.material.SetTextureOffset("_MainTex", new Vector2((float) 0, t));
+            this.renderer.material.SetTextureOffset("_MainTex", new Vector2(0f, t));
         }
     }
 

@@ -14,7 +14,7 @@ public class AudioOnOff : MonoBehaviour
 
     public virtual void Start()
     {
-        AudioListener.volume = PlayerPrefs.GetFloat("VolumePercent", (float) 1);
+        AudioListener.volume = PlayerPrefs.GetFloat("VolumePercent", 1f);
     }
 
     public virtual void Main()

@@ -356,7 +356,7 @@ public class CopLights : MonoBehaviour
 
 	public virtual IEnumerator StopSiren()
 	{
-		yield return new WaitForSeconds((float) 8);
+		yield return new WaitForSeconds(8f);
 		_audio.Stop();
 		_audio.PlayOneShot(pulloverSound);
 		yield break;

@@ -31,28 +31,28 @@ public class Countdown : MonoBehaviour
 		finishedCountdown = false;
 		textMesh.text = string.Empty;
 		if (quickCountdown) {
-			yield return new WaitForSeconds((float)1);
+			yield return new WaitForSeconds(1f);
 			spTxt.StartAnimation("Ready");
-			yield return new WaitForSeconds((float) 0.3);
+			yield return new WaitForSeconds(0.3f);
 			_audio.PlayOneShot(countSnd);
-			yield return new WaitForSeconds((float) 0.7);
+			yield return new WaitForSeconds(0.7f);
 		} else {
-			yield return new WaitForSeconds((float) 3);
+			yield return new WaitForSeconds(3f);
 			spTxt.StartAnimation("3");
-			yield return new WaitForSeconds((float) 0.3);
+			yield return new WaitForSeconds(0.3f);
 			_audio.PlayOneShot(countSnd);
-			yield return new WaitForSeconds((float) 0.7);
+			yield return new WaitForSeconds(0.7f);
 			spTxt.StartAnimation("2");
-			yield return new WaitForSeconds((float) 0.3);
+			yield return new WaitForSeconds(0.3f);
 			_audio.PlayOneShot(countSnd);
-			yield return new WaitForSeconds((float) 0.7);
+			yield return new WaitForSeconds(0.7f);
 			spTxt.StartAnimation("1");
-			yield return new WaitForSeconds((float) 0.3);
+			yield return new WaitForSeconds(0.3f);
 			_audio.PlayOneShot(countSnd);
-			yield return new WaitForSeconds((float) 0.7);
+			yield return new WaitForSeconds(0.7f);
 		}
 		spTxt.StartAnimation("Go!");
-		yield return new WaitForSeconds((float) 0.3);
+		yield return new WaitForSeconds(0.3f);
 		_audio.volume = 0.7f;
 		_audio.PlayOneShot(goSnd);
 		finishedCountdown = true;

@@ -19,7 +19,7 @@ public class FirstAidScreen : MonoBehaviour
 
 	private float showTime = -1;
 
-	private int lastTimeLeft = (int) (100);
+	private int lastTimeLeft = 100;
 
 	public virtual void Awake()
 	{
