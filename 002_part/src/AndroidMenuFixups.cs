@@ -56,7 +56,7 @@ public class AndroidMenuFixups : MonoBehaviour
     {
         if (Input.GetKeyDown(KeyCode.Escape))
         {
-            if ((bool) Button.currentBackButton)
+            if (Button.currentBackButton)
             {
                 Button.currentBackButton.gameObject.SendMessage("OnFingerUp");
             }

@@ -257,7 +257,7 @@ public class CopLights : MonoBehaviour
 				{
 					child.gameObject.SetActive(true);
 				}
-				var copFollow = copFollowerObject.GetComponentInChildren<CopLights>() as CopLights;
+				var copFollow = copFollowerObject.GetComponentInChildren<CopLights>();
 				copFollow.SetPositionX(transform.position.x);
 				activatedFollower = true;
 				transform.parent.gameObject.SetActive(false);
@@ -314,7 +314,7 @@ public class CopLights : MonoBehaviour
 						}
 					}
 				}
-				distanceFromPlayer = (int)Mathf.CeilToInt(((1 - distancePercent)*500));
+				distanceFromPlayer = Mathf.CeilToInt(((1 - distancePercent)*500));
 
 				if (distancePercent >= 1) {
 					busted = true;

@@ -13,7 +13,7 @@ public class DisplayStoreItemAmount : MonoBehaviour
 
 	public virtual void Awake()
 	{
-		textMesh = (TextMesh) GetComponent(typeof(TextMesh)) as TextMesh;
+		textMesh = (TextMesh) GetComponent(typeof(TextMesh));
 		Refresh();
 	}
 

@@ -24,7 +24,7 @@ public class FirstAidScreen : MonoBehaviour
 	public virtual void Awake()
 	{
 		if (Camera.main != null && !_audio)
-			_audio = (AudioSource) Camera.main.GetComponent(typeof(AudioSource)) as AudioSource;
+			_audio = (AudioSource) Camera.main.GetComponent(typeof(AudioSource));
 	}
 
 	public virtual void SetKitCount(int numKitsOwned, int numKitsNeeded)

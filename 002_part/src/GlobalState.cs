@@ -309,7 +309,7 @@ public virtual void  Update()
 		{
 			PauseGame(false);
 		}
-		else if ((bool)(Button.currentBackButton))
+		else if (Button.currentBackButton)
 		{
 			Button.currentBackButton.SendMessage("OnFingerUp");
 		}
