@@ -6,7 +6,6 @@
  * the game camera, adds an offset to the parent transform's pose.
  */
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 
@@ -85,7 +84,7 @@ public class AdjustGUIFovForAspect : MonoBehaviour
         {
             // Screens from just above 1.503 up to 1.77 use a 65.1 field of view; the game camera's
             // parent is also lowered, moved back and tilted 2.45 degrees.
-            Debug.Log(RuntimeServices.op_Addition("aspect = ", portraitAspectRatio));
+            Debug.Log("aspect = " + portraitAspectRatio);
             this.camera.fieldOfView = 65.1f;
             if (this.gameCamera)
             {

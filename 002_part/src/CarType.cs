@@ -5,8 +5,6 @@
 using System;
 using UnityEngine;
 
-using Boo.Lang.Runtime;
-
 using UnityScript;
 using UnityScript.Lang;
 
@@ -47,8 +45,8 @@ public class CarType {
     /// are in use it warns and returns null, so callers must check.
     /// </summary>
     public virtual GameObject GetFreeCar() {
-        if((Boo.Lang.Runtime.RuntimeServices.EqualityOperator(pool, null))) {
-            Debug.LogWarning(Boo.Lang.Runtime.RuntimeServices.op_Addition("Null pool: ", carPrefab.name));
+        if(pool == null) {
+            Debug.LogWarning("Null pool: " + carPrefab.name);
             return null;
         }
         for(int i = 0; i < pool.Length; i++) {
@@ -56,7 +54,7 @@ public class CarType {
                 return pool[i];
             }
         }
-        Debug.LogWarning(Boo.Lang.Runtime.RuntimeServices.op_Addition("Ran out of free cars in pool for ", carPrefab.name));
+        Debug.LogWarning("Ran out of free cars in pool for " + carPrefab.name);
         return null;
     }
 

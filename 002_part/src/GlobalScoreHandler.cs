@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
 
 [System.Serializable]
@@ -34,7 +33,7 @@ public class GlobalScoreHandler : MonoBehaviour
 			yield break;
 		}
 		this.status = ScoreSubmitStatus.WaitingForSessionId;
-		WWW www = new WWW(RuntimeServices.op_Addition(this.scoreSubmissionUrl, "/getuniqueid.php"));
+		WWW www = new WWW(this.scoreSubmissionUrl + "/getuniqueid.php");
 		yield return www;
 		if (www.error == null) {
 			this.sessionId = www.text;
@@ -109,7 +108,7 @@ public class GlobalScoreHandler : MonoBehaviour
 				form.AddField("fbId", FacebookLaneSplitter.GetLocalUserId());
 			}
 			form.AddField("userId", SystemInfo.deviceUniqueIdentifier);
-			WWW w = new WWW(RuntimeServices.op_Addition(this.scoreSubmissionUrl, "/submitscore.php"), form);
+			WWW w = new WWW(this.scoreSubmissionUrl + "/submitscore.php", form);
 			yield return w;
 			if (w.error == null && w.text == "1") {
 				this.hasSubmittedScore = true;
