@@ -7,7 +7,6 @@
  */
 using System;
 using UnityEngine;
-using UnityScript.Lang;
 
 
 [Serializable]
@@ -42,20 +41,20 @@ public class ArrowButton : MonoBehaviour
         {
             // Tag mode runs only if tagNames is non-empty and functionName and functionValue match
             // its length; if any check fails, nothing is sent.
-            if (Extensions.get_length(this.tagNames) > 0 && Extensions.get_length(this.functionName) == Extensions.get_length(this.tagNames) && Extensions.get_length(this.functionValue) == Extensions.get_length(this.tagNames))
+            if (this.tagNames.Length > 0 && this.functionName.Length == this.tagNames.Length && this.functionValue.Length == this.tagNames.Length)
             {
-                for (int i = 0; i < Extensions.get_length(this.tagNames); i++)
+                for (int i = 0; i < this.tagNames.Length; i++)
                 {
                     GameObject gameObject = GameObject.FindWithTag(this.tagNames[i]);
                     gameObject.BroadcastMessage(this.functionName[i], this.functionValue[i], SendMessageOptions.DontRequireReceiver);
                 }
             }
         }
-        else if (Extensions.get_length(this.gameObjectToCallFunction) > 0 && Extensions.get_length(this.functionName) == Extensions.get_length(this.gameObjectToCallFunction) && Extensions.get_length(this.functionValue) == Extensions.get_length(this.gameObjectToCallFunction))
+        else if (this.gameObjectToCallFunction.Length > 0 && this.functionName.Length == this.gameObjectToCallFunction.Length && this.functionValue.Length == this.gameObjectToCallFunction.Length)
         {
             // List mode needs gameObjectToCallFunction, functionName and functionValue to have the
             // same non-zero length, because index j reads all three.
-            for (int j = 0; j < Extensions.get_length(this.gameObjectToCallFunction); j++)
+            for (int j = 0; j < this.gameObjectToCallFunction.Length; j++)
             {
                 this.gameObjectToCallFunction[j].BroadcastMessage(this.functionName[j], this.functionValue[j], SendMessageOptions.DontRequireReceiver);
             }
