@@ -5,9 +5,6 @@
 using System;
 using UnityEngine;
 
-using UnityScript;
-using UnityScript.Lang;
-
 [System.Serializable()]
 public class CarType {
     public GameObject carPrefab;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using RuntimeServices = Boo.Lang.Runtime.RuntimeServices;
 
 [System.Serializable]
 public class CopLights : MonoBehaviour

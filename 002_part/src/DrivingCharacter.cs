@@ -1,9 +1,5 @@
 using System;
-using Boo.Lang.Runtime;
-using Boo.Lang;
 using UnityEngine;
-using UnityScript.Lang;
-using RuntimeServices = Boo.Lang.Runtime.RuntimeServices;
 
 [System.Serializable]
 public class DrivingCharacter : MonoBehaviour

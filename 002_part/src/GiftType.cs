@@ -5,11 +5,6 @@
 using System;
 using UnityEngine;
 
-using Boo.Lang.Runtime;
-
-using UnityScript;
-using UnityScript.Lang;
-
 [System.Serializable()]
 public class GiftType {
     public GiftStruct gifts;
