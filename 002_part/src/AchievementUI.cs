@@ -115,11 +115,11 @@ public class AchievementUI : MonoBehaviour
 
     private void UpdateVisibility()
     {
-        bool flag = this.showingAchievement > 0;
-        this.icon.gameObject.SetActive(flag);
-        this.descText.gameObject.SetActive(flag);
-        this.titleText.gameObject.SetActive(flag);
-        this.bg.SetActive(flag);
+        bool visible = this.showingAchievement > 0;
+        this.icon.gameObject.SetActive(visible);
+        this.descText.gameObject.SetActive(visible);
+        this.titleText.gameObject.SetActive(visible);
+        this.bg.SetActive(visible);
     }
 
     public virtual IEnumerator PlayAchievementSound()
@@ -208,18 +208,18 @@ public class AchievementUI : MonoBehaviour
         AchievementDesc[] descs = this.achievementDescs;
         for (int index = 0; index < descs.Length; index++)
         {
-            AchievementDesc a = descs[index];
-            if (!a.completed)
+            AchievementDesc desc = descs[index];
+            if (!desc.completed)
             {
                 continue;
             }
             // Descriptors with isKiipAchievement set and not yet marked go to
             // PlayerSession.SaveKiipMoment. The flag is set only inside its callback, and only
             // while this component's GameObject still exists.
-            if (a.isKiipAchievement && !a.didReportToKiip)
+            if (desc.isKiipAchievement && !desc.didReportToKiip)
             {
-                AchievementDesc kiipAchievement = a;
-                PlayerSession.SaveKiipMoment(a.achievementId, delegate
+                AchievementDesc kiipAchievement = desc;
+                PlayerSession.SaveKiipMoment(desc.achievementId, delegate
                 {
                     if (this.gameObject)
                     {
@@ -230,10 +230,10 @@ public class AchievementUI : MonoBehaviour
             // Both the local flag and GameCenter's own record are checked, so an achievement
             // already completed there is not sent again; the report passes 100 as the progress
             // value.
-            if (!a.didReportToGC && !GameCenter.IsAchievementCompleted(a.achievementId))
+            if (!desc.didReportToGC && !GameCenter.IsAchievementCompleted(desc.achievementId))
             {
-                GameCenter.ReportAchievement(a.achievementId, 100f);
-                a.didReportToGC = true;
+                GameCenter.ReportAchievement(desc.achievementId, 100f);
+                desc.didReportToGC = true;
             }
         }
     }

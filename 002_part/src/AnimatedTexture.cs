@@ -51,19 +51,19 @@ public class AnimatedTexture : MonoBehaviour
     {
         // Example: fps 10 and 1.25 s elapsed give frame 12; with 4 columns that is column 0, row
         // 3, so the offset is (0, 1 - 0.25 - 0.75) = (0, 0).
-        int num = (int) ((Time.timeSinceLevelLoad - this.startTime) * this.fps);
-        if (this.deactivateAtEnd && num >= this.totalCells)
+        int frame = (int) ((Time.timeSinceLevelLoad - this.startTime) * this.fps);
+        if (this.deactivateAtEnd && frame >= this.totalCells)
         {
             this.gameObject.SetActive(false);
         }
         else
         {
-            num %= this.totalCells;
-            int num2 = num % this.colCount;
-            int num3 = num / this.colCount;
+            frame %= this.totalCells;
+            int column = frame % this.colCount;
+            int row = frame / this.colCount;
             // UV origin is bottom-left, so rows are counted down from the top; colNumber and
             // rowNumber move the starting cell.
-            Vector2 mainTextureOffset = new Vector2((num2 + this.colNumber) * this.cellSize.x, 1f - this.cellSize.y - (num3 + this.rowNumber) * this.cellSize.y);
+            Vector2 mainTextureOffset = new Vector2((column + this.colNumber) * this.cellSize.x, 1f - this.cellSize.y - (row + this.rowNumber) * this.cellSize.y);
             this._renderer.material.mainTextureOffset = mainTextureOffset;
             this._renderer.material.mainTextureScale = this.cellSize;
         }

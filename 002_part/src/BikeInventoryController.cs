@@ -177,17 +177,17 @@ public class BikeInventoryController : MonoBehaviour {
 	/// so the null fallback only applies on the first call.
 	/// </summary>
 	public virtual void SetActiveBike(string bikeId, bool playSelectSound) {
-		int a = 0;
+		int index = 0;
 		foreach(BikePrefab bike in bikes) {
 			if(bike.id == bikeId) {
 				if(bike.isBought) {
 					// set the new bike settings
-					inventoryPos = a;
+					inventoryPos = index;
 					activeBike = bike;
 					break;
 				}
 			}
-			a++;
+			index++;
 		}
 		// Also persists the choice, so the saved bike is always one that passed the bought check
 		// or the default.
@@ -226,11 +226,11 @@ public class BikeInventoryController : MonoBehaviour {
 		TextMesh bikeDescription = null;
 		TextMesh bikeDescriptionBackground = null;
 		TextMesh bikeClass = null;
-		int a = 0;
+		int activeIndex = 0;
 		
 		for(int i = 0; i < bikes.Length; i++) {
 			if(activeBike == bikes[i]) {
-				a = i;
+				activeIndex = i;
 			}
 			
 			// if it's first time (not spawned bike ui yet), spawn everything and set everything
@@ -308,7 +308,7 @@ public class BikeInventoryController : MonoBehaviour {
 		// spawn first item inside dispaly, set the active bike to left most position
 		if(!spawnedUi) {
 			numOfBikes = bikes.Length;
-			inventoryPos = a;
+			inventoryPos = activeIndex;
 			transform.localPosition = new Vector3(initialPos.x + (prefabSpacing * inventoryPos), transform.localPosition.y, transform.localPosition.z);
 		}
 		
