@@ -218,12 +218,11 @@ public class AchievementUI : MonoBehaviour
             // while this component's GameObject still exists.
             if (desc.isKiipAchievement && !desc.didReportToKiip)
             {
-                AchievementDesc kiipAchievement = desc;
                 PlayerSession.SaveKiipMoment(desc.achievementId, delegate
                 {
                     if (this.gameObject)
                     {
-                        kiipAchievement.didReportToKiip = true;
+                        desc.didReportToKiip = true;
                     }
                 });
             }

@@ -19,19 +19,18 @@ public class AnimatedUv : MonoBehaviour
 
     public virtual void Update()
     {
-        bool flag = true;
         // Example: speed 0.5 at 3.2 s gives 1.6 % 1 = 0.6; with neither flag set the offset is
         // never changed.
         float t = Time.timeSinceLevelLoad * this.scrollSpeed % 1;
-        if (this.u == flag && this.v == flag)
+        if (this.u && this.v)
         {
             this.renderer.material.SetTextureOffset("_MainTex", new Vector2(t, t));
         }
-        else if (this.u == flag)
+        else if (this.u)
         {
             this.renderer.material.SetTextureOffset("_MainTex", new Vector2(t, 0f));
         }
-        else if (this.v == flag)
+        else if (this.v)
         {
             this.renderer.material.SetTextureOffset("_MainTex", new Vector2(0f, t));
         }
