@@ -360,11 +360,11 @@ public class BikeInventoryController : MonoBehaviour {
 			case GameMode.Story:
 				OpenStoryMap();
 				// GameMode is stored as 1 for story and 0 for survival for the next scene to read.
-				PlayerPrefs.SetInt("GameMode", 1);
+				PlayerPrefs.SetInt("GameMode", (int)GameMode.Story);
 				break;
 			case GameMode.Survival:
 				StartCoroutine(PlayNow());
-				PlayerPrefs.SetInt("GameMode", 0);
+				PlayerPrefs.SetInt("GameMode", (int)GameMode.Survival);
 				break;
 			}
 		} else {
