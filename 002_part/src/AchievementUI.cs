@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 [Serializable]
-public class AchievementDesc : System.Object
+public class AchievementDesc
 {
     public string achievementId;
 

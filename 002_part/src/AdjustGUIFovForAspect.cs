@@ -41,10 +41,9 @@ public class AdjustGUIFovForAspect : MonoBehaviour
             longSide = Screen.height;
             shortSide = Screen.width;
         }
-        bool flag = false;
         // The branches are tried in order. A ratio above 1.5 on a menu or character-select camera
         // is handled here before any field-of-view band is checked.
-        if (!(portraitAspectRatio <= 1.5f) && (this.charSelectUI || this.menuUICamera && !flag))
+        if (!(portraitAspectRatio <= 1.5f) && (this.charSelectUI || this.menuUICamera))
         {
             // The height becomes 1.5 times the viewport's right edge, and the leftover is split
             // evenly above and below. Example: 640x1136 with a full-width viewport gives height
