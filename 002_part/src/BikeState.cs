@@ -307,9 +307,9 @@ public class BikeState : MonoBehaviour {
             }
             if( !gotPoseBonus ) {
                 totalPoseTime += GlobalState.deltaTime;
-                float gb = Mathf.Clamp01( totalPoseTime/5.0f );
-                plyr.SetBonusMeterValue( gb, 0, 1, true);
-                if( gb >= 1 ){
+                float bonusMeterValue = Mathf.Clamp01( totalPoseTime/5.0f );
+                plyr.SetBonusMeterValue( bonusMeterValue, 0, 1, true);
+                if( bonusMeterValue >= 1 ){
                     gotPoseBonus = true;
                     NextPoseMultiplier();
                 }
