@@ -217,7 +217,7 @@ public class BikeInventoryController : MonoBehaviour {
 		bikeInventory = (Transform)GameObject.FindWithTag("BikeInventory").GetComponent(typeof(Transform));
 		
 		// Local position of the first item; each later item sits prefabSpacing further along x.
-		Vector3 spacing = new Vector3(0.491f, -0.97f, -0.006f);
+		Vector3 itemPosition = new Vector3(0.491f, -0.97f, -0.006f);
 		
 		// set next initialScale
 		Renderer bikePicture = null;
@@ -242,7 +242,7 @@ public class BikeInventoryController : MonoBehaviour {
 				// set parent
 				curPrefab.transform.parent = bikeInventory;
 				// set local position
-				curPrefab.transform.localPosition = spacing;
+				curPrefab.transform.localPosition = itemPosition;
 				// set local rotation
 				curPrefab.transform.localRotation = Quaternion.Euler(0f, 180f, 0f);
 				bikePicture = curPrefab.transform.Find("BikePicture").gameObject.renderer;
@@ -271,8 +271,8 @@ public class BikeInventoryController : MonoBehaviour {
 				// so we have the x pos
 				bikes[i].buttonPositionX = curBuyButtonObject.localPosition.x;
 				
-				// set spacing to be to the right of last spacing
-				spacing.x += prefabSpacing;
+				// move the position right by one spacing for the next item
+				itemPosition.x += prefabSpacing;
 			} else {
 				curPrefab = bikes[i].uiObject;
 				curBuyButtonObject = curPrefab.transform.Find("Buy");
