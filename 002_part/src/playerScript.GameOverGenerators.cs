@@ -6,17 +6,17 @@ using Random = UnityEngine.Random;
 
 public partial class playerScript : MonoBehaviour
 {
-    internal sealed partial class PlayerRoutineGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
+    internal sealed partial class GotBustedGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
     {
-        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.PlayerRoutineGenerator.BustedEnumerator(player);
+        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.GotBustedGenerator.GotBustedEnumerator(player);
         [Serializable]
-        internal sealed class BustedEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
+        internal sealed class GotBustedEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
         {
             internal int donuts;
             internal int soundIndex;
             internal playerScript player;
 
-            public BustedEnumerator(playerScript self_) => this.player = self_;
+            public GotBustedEnumerator(playerScript self_) => this.player = self_;
 
             public override bool MoveNext()
             {
@@ -801,26 +801,26 @@ public partial class playerScript : MonoBehaviour
         }
     }
     [Serializable]
-    internal sealed partial class ho : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
+    internal sealed partial class TransformKryptonGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
     {
         internal KryptonStatus curState;
         internal playerScript player;
-        public ho(KryptonStatus curState, playerScript self_)
+        public TransformKryptonGenerator(KryptonStatus curState, playerScript self_)
         {
             this.curState = curState;
             this.player = self_;
         }
 
-        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.ho.hp(curState, player);
+        public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.TransformKryptonGenerator.TransformKryptonEnumerator(curState, player);
         [Serializable]
-        internal sealed partial class hp : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
+        internal sealed partial class TransformKryptonEnumerator : Boo.Lang.GenericGeneratorEnumerator<UnityEngine.WaitForSeconds>, System.Collections.IEnumerator
         {
             internal KryptonStatus targetStatus;
             internal int counter;
             internal KryptonStatus curState;
             internal playerScript player;
 
-            public hp(KryptonStatus curState, playerScript self_)
+            public TransformKryptonEnumerator(KryptonStatus curState, playerScript self_)
             {
                 this.curState = curState;
                 this.player = self_;

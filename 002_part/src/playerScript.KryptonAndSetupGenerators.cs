@@ -6,9 +6,9 @@ using UnityEngine;
 
 public partial class playerScript : MonoBehaviour
 {
-    internal sealed partial class ho : GenericGenerator<WaitForSeconds>
+    internal sealed partial class TransformKryptonGenerator : GenericGenerator<WaitForSeconds>
     {
-        internal sealed partial class hp : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed partial class TransformKryptonEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             public override bool MoveNext()
             {
@@ -126,18 +126,18 @@ public partial class playerScript : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class hq : GenericGenerator<WaitForSeconds>
+    internal sealed class KryptonLaughGenerator : GenericGenerator<WaitForSeconds>
     {
         internal playerScript self;
-        public hq(playerScript self_) => self = self_;
+        public KryptonLaughGenerator(playerScript self_) => self = self_;
 
-        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new Enumerator(self);
+        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new KryptonLaughEnumerator(self);
 
         [Serializable]
-        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class KryptonLaughEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal playerScript self;
-            public Enumerator(playerScript self_) => self = self_;
+            public KryptonLaughEnumerator(playerScript self_) => self = self_;
 
             public override bool MoveNext()
             {
@@ -160,21 +160,21 @@ public partial class playerScript : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class hu : GenericGenerator<object>
+    internal sealed class CalibrationCountdownGenerator : GenericGenerator<object>
     {
         internal playerScript self;
-        public hu(playerScript self_) => self = self_;
+        public CalibrationCountdownGenerator(playerScript self_) => self = self_;
 
-        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new Enumerator(self);
+        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new CalibrationCountdownEnumerator(self);
 
         [Serializable]
-        internal sealed class Enumerator : GenericGeneratorEnumerator<object>, IEnumerator
+        internal sealed class CalibrationCountdownEnumerator : GenericGeneratorEnumerator<object>, IEnumerator
         {
             internal float waitUntil;
             internal int countdown;
             internal playerScript self;
 
-            public Enumerator(playerScript self_) => self = self_;
+            public CalibrationCountdownEnumerator(playerScript self_) => self = self_;
 
             public override bool MoveNext()
             {
@@ -233,15 +233,15 @@ public partial class playerScript : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class hy : GenericGenerator<WaitForSeconds>
+    internal sealed class TouchFloatingTextPoolGenerator : GenericGenerator<WaitForSeconds>
     {
         internal playerScript self;
-        public hy(playerScript self_) => self = self_;
+        public TouchFloatingTextPoolGenerator(playerScript self_) => self = self_;
 
-        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new Enumerator(self);
+        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new TouchFloatingTextPoolEnumerator(self);
 
         [Serializable]
-        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class TouchFloatingTextPoolEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal FloatingText3D floatingText;
             internal int index;
@@ -249,7 +249,7 @@ public partial class playerScript : MonoBehaviour
             internal int count;
             internal playerScript self;
 
-            public Enumerator(playerScript self_) => self = self_;
+            public TouchFloatingTextPoolEnumerator(playerScript self_) => self = self_;
 
             public override bool MoveNext()
             {
@@ -281,18 +281,18 @@ public partial class playerScript : MonoBehaviour
     }
 
     [Serializable]
-    internal sealed class ic : GenericGenerator<WaitForSeconds>
+    internal sealed class TutorialGenerator : GenericGenerator<WaitForSeconds>
     {
         internal playerScript self;
-        public ic(playerScript self_) => self = self_;
-        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new Enumerator(self);
+        public TutorialGenerator(playerScript self_) => self = self_;
+        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new TutorialEnumerator(self);
 
         [Serializable]
-        internal sealed class Enumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
+        internal sealed class TutorialEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal int tutorialIndex;
             internal playerScript self;
-            public Enumerator(playerScript self_) => self = self_;
+            public TutorialEnumerator(playerScript self_) => self = self_;
 
             public override bool MoveNext()
             {

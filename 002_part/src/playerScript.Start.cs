@@ -449,7 +449,7 @@ public partial class playerScript : MonoBehaviour
 
 	public IEnumerator GotBusted()
 	{
-		return new PlayerRoutineGenerator(this).GetEnumerator();
+		return new GotBustedGenerator(this).GetEnumerator();
 	}
 
 	public IEnumerator PickedUpPumpkin()
@@ -1050,11 +1050,11 @@ public partial class playerScript : MonoBehaviour
 	}
 
 	[Serializable]
-	internal sealed partial class PlayerRoutineGenerator : GenericGenerator<WaitForSeconds>
+	internal sealed partial class GotBustedGenerator : GenericGenerator<WaitForSeconds>
 	{
 		internal playerScript player;
 
-		public PlayerRoutineGenerator(playerScript self_)
+		public GotBustedGenerator(playerScript self_)
 		{
 			player = self_;
 		}
