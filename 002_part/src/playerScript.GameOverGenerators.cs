@@ -307,7 +307,7 @@ public partial class playerScript : MonoBehaviour
                     if (this.player.animatedBikeModel && this.player.jumpUpdate)
                     {
                         this.player.highResBike.transform.localPosition = this.player.animatedBikeModel.transform.localPosition;
-                        (this.player.boostShieldFx as UnityEngine.Component).transform.parent = this.player._transform;
+                        this.player.boostShieldFx.transform.parent = this.player._transform;
                     }
 
                     this.riderCol =

@@ -20,8 +20,8 @@ public partial class playerScript : MonoBehaviour
         BonusType bonusType = curBonusType;
         if (bonusType == BonusType.Bonus)
         {
-            this.IncrementScoreVar((float)baseScore);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(baseScore * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            this.IncrementScoreVar(baseScore);
+            this.scoreAddText.StartBonus(string.Format("+{0}", baseScore * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.Wheelie)
         {
@@ -31,11 +31,11 @@ public partial class playerScript : MonoBehaviour
                 int num2 = MathS.Min(this.curWheelieCombo, this.wheelieBonusMaxCombo);
                 num1 = num2 * this.wheelieBonusIncrement;
                 baseScore *= this.carPassMultiplier;
-                this.IncrementScoreVar((float)(baseScore + num1));
+                this.IncrementScoreVar(baseScore + num1);
                 this.pitch = (float)(1.0 + ((double)num2 - 1.0) * 0.0500000007450581);
-                floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-                this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
-                floatingText.SetText(string.Format("{0}", (object)(baseScore * this.curBonusMult)), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
+                floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+                this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
+                floatingText.SetText(string.Format("{0}", baseScore * this.curBonusMult), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
             }
         }
         else if (bonusType == BonusType.Jump)
@@ -43,21 +43,21 @@ public partial class playerScript : MonoBehaviour
             ++this.curJumpCombo;
             if (this.jumpingCharacterType == JumpingCharacterType.DrMocha)
             {
-                float num2 = 0.5f + (float)this.curJumpCombo * 0.5f;
-                double clamp = (double)MathS.Clamp(num2, 1f, 2f);
+                float num2 = 0.5f + this.curJumpCombo * 0.5f;
+                double clamp = MathS.Clamp(num2, 1f, 2f);
                 num1 = (int)((double)baseScore * clamp);
             }
             else
                 num1 = this.curJumpCombo * baseScore;
             this.curJumpScore += num1;
-            this.IncrementScoreVar((float)num1);
+            this.IncrementScoreVar(num1);
             float z = floatingText3D._transform.localPosition.z - (float)((double)(this.curJumpCombo - 1) * 0.25);
             Vector3 localPosition = floatingText3D._transform.localPosition;
             localPosition.z = z;
             floatingText3D._transform.localPosition = localPosition;
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curJumpCombo, 10) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
             if (this.jumpingCharacterType == JumpingCharacterType.Megan)
             {
                 ++this.meganJumpTotal;
@@ -70,77 +70,77 @@ public partial class playerScript : MonoBehaviour
             ++this.curJumpCombo;
             int num2 = this.curJumpCombo * baseScore;
             this.curJumpScore += num2;
-            this.IncrementScoreVar((float)num2);
+            this.IncrementScoreVar(num2);
             float z = floatingText3D._transform.localPosition.z - (float)((this.curJumpCombo - 1) * 0.25);
             Vector3 localPosition = floatingText3D._transform.localPosition;
             localPosition.z = z;
             floatingText3D._transform.localPosition = localPosition;
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curJumpCombo, 10) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num2 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num2 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num2 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", num2 * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.LandedJump)
         {
-            this.IncrementScoreVar((float)baseScore);
-            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(baseScore * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, (AudioClip)null, 1f, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(baseScore * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            this.IncrementScoreVar(baseScore);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, baseScore * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, null, 1f, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", baseScore * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.EnemyMotoNeutralized)
         {
             num1 = baseScore;
-            this.IncrementScoreVar((float)num1);
+            this.IncrementScoreVar(num1);
             this.pitch = 1f;
-            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
             if (this.enemiesNeutralized <= 5)
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy ", (object)this.enemiesNeutralized), " / 5\n + "), (object)(num1 * this.curBonusMult)), this.lanesplitSound, false, 0.0f);
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy ", this.enemiesNeutralized), " / 5\n + "), num1 * this.curBonusMult), this.lanesplitSound, false, 0.0f);
             else
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy #", (object)this.enemiesNeutralized), "\n + "), (object)(num1 * this.curBonusMult)), this.lanesplitSound, false, 0.0f);
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy #", this.enemiesNeutralized), "\n + "), num1 * this.curBonusMult), this.lanesplitSound, false, 0.0f);
             if (this.enemiesNeutralized == 5)
             {
                 int num2 = 250;
                 this.coinTotal += num2;
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Nice Job!\n+", (object)num2), " coins"), this.megaCoinPickupSound, false, 0.0f);
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Nice Job!\n+", num2), " coins"), this.megaCoinPickupSound, false, 0.0f);
             }
         }
         else if (bonusType == BonusType.RocketPickup)
         {
-            this.IncrementScoreVar((float)baseScore);
+            this.IncrementScoreVar(baseScore);
             float y = floatingText3D._transform.localPosition.y + 0.5f;
             Vector3 localPosition = floatingText3D._transform.localPosition;
             localPosition.y = y;
             floatingText3D._transform.localPosition = localPosition;
-            floatingText3D.SetText(string.Format("{0}", (object)bonusText), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(1f, 0.5f, 0.1f), true, 0.2f, (AudioClip)null, 1f, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(baseScore * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}", bonusText), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(1f, 0.5f, 0.1f), true, 0.2f, null, 1f, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", baseScore * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.Slalom)
         {
             ++this.curSlalomCombo;
             num1 = !this.wheelie || (double)GlobalState.time - (double)this.wheelieStartTime <= 1.0 ? this.curSlalomCombo * baseScore : this.curSlalomCombo * (baseScore * 2);
-            this.IncrementScoreVar((float)num1);
+            this.IncrementScoreVar(num1);
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curSlalomCombo, 10) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.BonusCone)
         {
             ++this.curConeCombo;
             num1 = MathS.Min(this.curConeCombo, 10) * baseScore;
-            this.IncrementScoreVar((float)num1);
+            this.IncrementScoreVar(num1);
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curConeCombo, 10) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.HazardCone)
         {
-            this.IncrementScoreVar((float)baseScore);
+            this.IncrementScoreVar(baseScore);
             floatingText3D.SetText(baseScore.ToString(), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, Color.white, true, 0.2f, this.hazardConeSound, 1f, 0.1f);
         }
         else if (bonusType == BonusType.Car)
         {
             baseScore *= this.carPassMultiplier;
-            this.IncrementScoreVar((float)baseScore);
-            floatingText.SetText(string.Format("{0}", (object)(baseScore * this.curBonusMult)), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
+            this.IncrementScoreVar(baseScore);
+            floatingText.SetText(string.Format("{0}", baseScore * this.curBonusMult), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
         }
         else if (bonusType == BonusType.Gift)
         {
@@ -148,16 +148,16 @@ public partial class playerScript : MonoBehaviour
             if (this.curGiftCombo == 8)
                 this.achievementUI.ShowAchievement("MaxGiftBonus");
             num1 = MathS.Min(this.curGiftCombo, 8) * baseScore;
-            this.IncrementScoreVar((float)num1);
+            this.IncrementScoreVar(num1);
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curGiftCombo, 8) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", (object)bonusText, (object)(num1 * this.curBonusMult)), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", (object)(num1 * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
             this.StartCoroutine_Auto(this.bikeState.PlayVoiceDialog(VocalSampleType.GiftPickup));
             ++this.totalGiftsThisCycle;
         }
         else if (bonusType == BonusType.Coin)
         {
-            if ((double)GlobalState.time >= (double)this.coinSoundSupressionStamp || baseScore > this.lastCoinValue)
+            if (GlobalState.time >= this.coinSoundSupressionStamp || baseScore > this.lastCoinValue)
             {
                 int num2 = baseScore;
                 if (num2 == 1)
@@ -171,7 +171,7 @@ public partial class playerScript : MonoBehaviour
             }
             this.coinTotal = (int)((double)this.coinTotal + (double)baseScore * (!this.globalState.trafficDir.isMagnetized ? 1.0 : (double)this.magnetMultiplier));
             if (this.scoreForCoinAmount > 0)
-                this.IncrementScoreVar((float)(baseScore * this.scoreForCoinAmount));
+                this.IncrementScoreVar(baseScore * this.scoreForCoinAmount);
         }
         else if (bonusType == BonusType.MegaCoin)
         {
@@ -182,13 +182,13 @@ public partial class playerScript : MonoBehaviour
         {
             this.coinTotal += baseScore;
             this.audioSource.PlayOneShot(this.megaCoinPickupSound);
-            this.bonusText.StartBonus(string.Format("Daily Bonus!\n+{0} coins", (object)baseScore), this.lanesplitSound, false, 0.0f);
+            this.bonusText.StartBonus(string.Format("Daily Bonus!\n+{0} coins", baseScore), this.lanesplitSound, false, 0.0f);
         }
         else if (bonusType == BonusType.DailyBonusFirstAid)
         {
             AppStore.StoreLocalItem("FirstAid01", baseScore);
             this.audioSource.PlayOneShot(this.megaCoinPickupSound);
-            this.bonusText.StartBonus(string.Format("Daily Bonus!\n+{0} first aid kit", (object)baseScore), this.lanesplitSound, false, 0.0f);
+            this.bonusText.StartBonus(string.Format("Daily Bonus!\n+{0} first aid kit", baseScore), this.lanesplitSound, false, 0.0f);
         }
         if (this.score < 0)
             this.score = 0;
@@ -220,14 +220,14 @@ public partial class playerScript : MonoBehaviour
     {
         if (!this.isAlive) return;
         if (!this.giveBonuses) return;
-        this.IncrementScoreVar((float)honkScore);
-        this.scoreAddText.StartBonus(string.Format("+{0}", (object)(honkScore * this.curBonusMult)), (AudioClip)null, false, 0.0f);
+        this.IncrementScoreVar(honkScore);
+        this.scoreAddText.StartBonus(string.Format("+{0}", honkScore * this.curBonusMult), null, false, 0.0f);
         this.audioSource.PlayOneShot(this.bigPointSound);
         FloatingText3D floatingText3D = this.GetFloatingText(pos + new Vector3(0, -1, 0));
         Transform transform = floatingText3D._transform;
         transform.parent = this.cameraTransform;
         transform.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
-        floatingText3D.SetText(string.Format("+{0}", (object)honkScore), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, (AudioClip)null, 1f, 0.1f);
+        floatingText3D.SetText(string.Format("+{0}", honkScore), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, null, 1f, 0.1f);
     }
 
     public virtual void CheckSlalomObject(CarPassSide side, Vector3 pos, float points)
@@ -258,7 +258,7 @@ public partial class playerScript : MonoBehaviour
         float num2 = this.accel;
         if (this.busted)
         {
-            num1 = !((double)this._transform.position.x <= -3.0) && !this.witchFlying ? 15f : 0.0f;
+            num1 = !(this._transform.position.x <= -3f) && !this.witchFlying ? 15f : 0.0f;
         }
         else if (this.inFrenzy)
         {
@@ -269,7 +269,7 @@ public partial class playerScript : MonoBehaviour
             if (this.boostState == BoostState.Boosting)
             {
                 num1 = 120f;
-                if ((double)GlobalState.time >= (double)this.boostSlowStartTime)
+                if (GlobalState.time >= this.boostSlowStartTime)
                     this.boostState = BoostState.SlowingDown;
             }
             else if (this.boostState == BoostState.SlowingDown)
@@ -290,16 +290,16 @@ public partial class playerScript : MonoBehaviour
             this.SyncAnim();
             num2 = this.startOfGameAccel * 2f;
         }
-        else if ((double)this.playerSpeed < 28.0)
+        else if (this.playerSpeed < 28f)
         {
             num2 = this.startOfGameAccel;
-            if ((double)num1 > 50.0)
+            if (num1 > 50f)
                 num2 = this.startOfGameAccel * 3f;
-            else if ((double)num1 > 45.0)
+            else if (num1 > 45f)
                 num2 = this.startOfGameAccel * 2.5f;
-            else if ((double)num1 > 40.0)
+            else if (num1 > 40f)
                 num2 = this.startOfGameAccel * 2f;
-            else if ((double)num1 > 35.0)
+            else if (num1 > 35f)
                 num2 = this.startOfGameAccel * 1.5f;
         }
         if (this.isFlying)
@@ -318,33 +318,33 @@ public partial class playerScript : MonoBehaviour
             }
             else if (this.wheelie)
             {
-                if ((double)this.wheelieSpeed > (double)num1)
+                if (this.wheelieSpeed > num1)
                 {
                     num1 = this.wheelieSpeed;
                     num2 = !this.usesBurst ? this.wheelieAccel : (this.wheelieSpeed - this.speed) / this.burstDuration;
                 }
-                else if (this.hasBrakes && (double)this.wheelieSpeed < (double)num1)
+                else if (this.hasBrakes && this.wheelieSpeed < num1)
                 {
                     float num3 = this.playerSpeed * 0.75f;
-                    num1 = (double)num3 > 26.0 ? num3 : 26f;
+                    num1 = num3 > 26f ? num3 : 26f;
                     num2 = this.wheelieAccel;
                 }
             }
-            else if ((double)this.playerSpeed > (double)num1)
-                num2 = this.usesBurst && (double)GlobalState.time < (double)this.nextWheelieTime ? (this.wheelieSpeed - num1) / this.wheelieCooldownDuration : this.decel;
+            else if (this.playerSpeed > num1)
+                num2 = this.usesBurst && GlobalState.time < this.nextWheelieTime ? (this.wheelieSpeed - num1) / this.wheelieCooldownDuration : this.decel;
         }
-        if ((double)this.playerSpeed < (double)num1)
+        if (this.playerSpeed < num1)
             this.playerSpeed = MathS.Min(this.playerSpeed + num2 * GlobalState.deltaTime, num1);
-        else if ((double)this.playerSpeed > (double)num1)
+        else if (this.playerSpeed > num1)
             this.playerSpeed = MathS.Max(this.playerSpeed - num2 * GlobalState.deltaTime, num1);
-        if (this.useWheelieSpeedGage && (this.wheelie || (double)this.playerSpeed > (double)num1))
+        if (this.useWheelieSpeedGage && (this.wheelie || this.playerSpeed > num1))
             this.gage.SetPercent((this.playerSpeed - 28f) / (this.wheelieSpeed - 28f), false);
         if (busted) return;
-        if ((double)this.playerSpeed != (double)num1 && !this.wheelie && !this.finishingWheelie)
+        if (this.playerSpeed != num1 && !this.wheelie && !this.finishingWheelie)
             this.setTimeStamp = false;
         else
         {
-            if ((double)this.playerSpeed != (double)num1) return;
+            if (this.playerSpeed != num1) return;
             if (this.finishingWheelie)
                 this.finishingWheelie = false;
             if (this.setTimeStamp) return;
@@ -373,9 +373,9 @@ public partial class playerScript : MonoBehaviour
     {
         GameObject[] gameObjectArray = (GameObject[])UnityEngine.Object.FindObjectsOfType(typeof(GameObject));
         int index = 0;
-        for (int length = ((Array)gameObjectArray).Length; index < length; ++index)
+        for (int length = gameObjectArray.Length; index < length; ++index)
         {
-            if ((bool)((UnityEngine.Object)gameObjectArray[index].collider))
+            if ((bool)gameObjectArray[index].collider)
                 gameObjectArray[index].collider.isTrigger = false;
         }
     }
@@ -385,11 +385,11 @@ public partial class playerScript : MonoBehaviour
         this.iscore = UnityBuiltins.parseInt(this.score);
         if (this.curGameMode == 1)
         {
-            int @int = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", (object)this.curGameLevel), (object)this.bikeSettingsName), 0);
+            int @int = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", this.curGameLevel), this.bikeSettingsName), 0);
             if ((double)this.score > (double)@int)
             {
                 this.storyHighScore = (int)this.score;
-                PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", (object)this.curGameLevel), (object)this.bikeSettingsName), (int)this.score);
+                PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", this.curGameLevel), this.bikeSettingsName), (int)this.score);
             }
             else
                 this.storyHighScore = @int;
@@ -428,33 +428,33 @@ public partial class playerScript : MonoBehaviour
         int num = this.curMaxLevel + 1;
         this.curMaxLevel = num;
         this.bonusText.StartBonus("New Level Unlocked!", this.levelUnlockedSound, true, 5.2f);
-        PlayerPrefs.SetInt(RuntimeServices.op_Addition("CurrentMaxLevel", (object)this.bikeSettingsName), this.curMaxLevel);
+        PlayerPrefs.SetInt(RuntimeServices.op_Addition("CurrentMaxLevel", this.bikeSettingsName), this.curMaxLevel);
     }
 
     public virtual void CalculateBonusAmount()
     {
         if (!this.calculateBonusAmount)
         {
-            Debug.LogError((object)RuntimeServices.op_Addition(RuntimeServices.op_Addition("Could not calculate bonus amount due to variable 'qualify amounts' on ", (object)this.bikeSettingsName), (object)" not properly set or formatted"));
+            Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Could not calculate bonus amount due to variable 'qualify amounts' on ", this.bikeSettingsName), " not properly set or formatted"));
         }
         else
         {
-            if ((double)this.score >= (double)this.curAwardQualifyAmount2)
+            if (this.score >= this.curAwardQualifyAmount2)
             {
                 if (this.curAwardAmount < 3)
-                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", (object)this.bikeSettingsName), (object)this.curGameLevel), 3);
+                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", this.bikeSettingsName), this.curGameLevel), 3);
                 this.curAwardAmount = 3;
             }
-            else if ((double)this.score >= (double)this.curAwardQualifyAmount1)
+            else if (this.score >= this.curAwardQualifyAmount1)
             {
                 if (this.curAwardAmount < 2)
-                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", (object)this.bikeSettingsName), (object)this.curGameLevel), 2);
+                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", this.bikeSettingsName), this.curGameLevel), 2);
                 this.curAwardAmount = 2;
             }
             else
             {
                 if (this.curAwardAmount < 1)
-                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", (object)this.bikeSettingsName), (object)this.curGameLevel), 1);
+                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", this.bikeSettingsName), this.curGameLevel), 1);
                 this.curAwardAmount = 1;
             }
             this.levelEndAward.SetCurrentAward(this.curAwardAmount);
@@ -489,7 +489,7 @@ public partial class playerScript : MonoBehaviour
         if (!consumedKits && this.firstAidKitsNeeded <= 100)
         {
             GlobalState.GetInstance().PausePurchase(true);
-            yield return (object)null;
+            yield return null;
             if (this.firstAidKitsNeeded <= 10)
                 AppStore.RequestPurchase("firstaid.10");
             else if (this.firstAidKitsNeeded <= 25)
@@ -497,10 +497,10 @@ public partial class playerScript : MonoBehaviour
             else
                 AppStore.RequestPurchase("firstaid.100");
             while (AppStore.purchasePending)
-                yield return (object)null;
+                yield return null;
             GlobalState.GetInstance().PausePurchase(false);
             GlobalState.GetInstance().ShowPausePurchaseUI(false);
-            yield return (object)null;
+            yield return null;
             consumedKits = AppStore.ConsumeLocalItem("FirstAid01", this.firstAidKitsNeeded);
         }
         if (consumedKits)
@@ -517,7 +517,7 @@ public partial class playerScript : MonoBehaviour
 
     public virtual void OnDeclineFirstAidKit()
     {
-        Debug.Log((object)"Finalize Game");
+        Debug.Log("Finalize Game");
         this.FirstAidKitUI.Hide();
         this.StartCoroutine_Auto(this.FinalizeGame());
     }
@@ -570,7 +570,7 @@ public partial class playerScript : MonoBehaviour
         this.achievementUI.ReportCompletedAchievements();
         this.CommitLocalStatsToPlayerPrefs();
         Time.timeScale = 1E-05f;
-        yield return (object)null;
+        yield return null;
         if (this.witchIsActive)
         {
             BikeSettings.Cleanup();
@@ -587,42 +587,42 @@ public partial class playerScript : MonoBehaviour
         this.Restart();
         this.globalState.roadDir.Restart();
         this.diffProg.Restart();
-        if ((UnityEngine.Object)this.coneHandler != (UnityEngine.Object)null)
+        if (this.coneHandler != null)
             this.coneHandler.Restart();
         this.globalState.Restart();
-        if ((UnityEngine.Object)this.copLights != (UnityEngine.Object)null)
+        if (this.copLights != null)
             this.copLights.Restart();
-        if ((UnityEngine.Object)this.warningIcon != (UnityEngine.Object)null)
+        if (this.warningIcon != null)
             this.warningIcon.Restart();
         this.nailWarningLeft.fltTireAudio.Restart();
-        if ((bool)((UnityEngine.Object)this.shockIcon) && ((Component)this.shockIcon).gameObject.activeInHierarchy)
+        if ((bool)this.shockIcon && this.shockIcon.gameObject.activeInHierarchy)
             this.shockIcon.Restart();
         System.GC.Collect();
-        yield return (object)null;
+        yield return null;
         Time.timeScale = 1f;
     }
 
     public virtual IEnumerator ContinueGame(bool helmetWasEquipped, bool wasFirstAid)
     {
         this.continuing = true;
-        ((Component)this.copLights).gameObject.SetActive(false);
+        this.copLights.gameObject.SetActive(false);
         this.globalState.trafficDir.PartTraffic();
         if (!wasFirstAid)
-            yield return (object)new WaitForSeconds(1.4f);
+            yield return new WaitForSeconds(1.4f);
         if (helmetWasEquipped)
             this.savedByHelmetUI.SetActive(true);
         else if (wasFirstAid)
             this.savedByFirstAidUI.SetActive(true);
         else
             this.survivedUI.SetActive(true);
-        yield return (object)new WaitForSeconds(1.4f);
+        yield return new WaitForSeconds(1.4f);
         this.globalState.trafficDir.HideAllCars();
         this.SpawnPlayer();
         this.globalState.trafficDir.ContinueScenarios();
         this.copLights.RestartCop();
-        yield return (object)new WaitForSeconds(1f);
-        yield return (object)new WaitForSeconds(0.15f);
-        yield return (object)new WaitForSeconds(4f);
+        yield return new WaitForSeconds(1f);
+        yield return new WaitForSeconds(0.15f);
+        yield return new WaitForSeconds(4f);
         this.continuing = false;
         this.continueDistance = false;
     }
@@ -635,8 +635,8 @@ public partial class playerScript : MonoBehaviour
         int index2 = 0;
         for (index1 = 0; index1 < 10; ++index1)
         {
-            string key1 = RuntimeServices.op_Addition("PlayerName", (object)UnityBuiltins.parseInt(index1 + 1));
-            string key2 = RuntimeServices.op_Addition("Score", (object)UnityBuiltins.parseInt(index1 + 1));
+            string key1 = RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(index1 + 1));
+            string key2 = RuntimeServices.op_Addition("Score", UnityBuiltins.parseInt(index1 + 1));
             localScoreArray1[index1] = new LocalScore();
             localScoreArray1[index1].playerName = PlayerPrefs.GetString(key1, NameField.GetDefaultNameChange());
             localScoreArray1[index1].score = PlayerPrefs.GetInt(key2, -1);
@@ -657,8 +657,8 @@ public partial class playerScript : MonoBehaviour
             localScoreArray2[index2] = localScoreArray1[index2 - 1];
         for (index1 = 0; index1 < 10; ++index1)
         {
-            PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", (object)UnityBuiltins.parseInt(index1 + 1)), localScoreArray2[index1].playerName);
-            PlayerPrefs.SetInt(RuntimeServices.op_Addition("Score", (object)UnityBuiltins.parseInt(index1 + 1)), localScoreArray2[index1].score);
+            PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(index1 + 1)), localScoreArray2[index1].playerName);
+            PlayerPrefs.SetInt(RuntimeServices.op_Addition("Score", UnityBuiltins.parseInt(index1 + 1)), localScoreArray2[index1].score);
         }
     }
 
@@ -666,10 +666,10 @@ public partial class playerScript : MonoBehaviour
     {
         if (this.isAlive)
             return;
-        if ((bool)((UnityEngine.Object)this.globalScoreHandler))
+        if ((bool)this.globalScoreHandler)
             this.StartCoroutine_Auto(this.globalScoreHandler.ResubmitScore());
         if (this.lastLocalIndex == -1 || !this.didUpdateStats)
             return;
-        PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", (object)UnityBuiltins.parseInt(this.lastLocalIndex + 1)), PlayerPrefs.GetString("Player Name", NameField.GetDefaultNameChange()));
+        PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(this.lastLocalIndex + 1)), PlayerPrefs.GetString("Player Name", NameField.GetDefaultNameChange()));
     }
 }

@@ -424,7 +424,7 @@ public partial class playerScript : MonoBehaviour
             syncAnimationToPlayerSpeed = true;
             tal.noScreechSound = true;
 
-            ((Component)swipeHandler).gameObject.SetActive(true);
+            swipeHandler.gameObject.SetActive(true);
             swipeHandler.Restart();
 
             if (powEffect == null)
@@ -486,7 +486,7 @@ public partial class playerScript : MonoBehaviour
             syncAnimationToPlayerSpeed = false;
             tal.noScreechSound = false;
 
-            ((Component)swipeHandler).gameObject.SetActive(false);
+            swipeHandler.gameObject.SetActive(false);
 
             kryptonDefaultMaterial = null;
             kryptonVillainMaterial = null;
