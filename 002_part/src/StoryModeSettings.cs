@@ -93,7 +93,7 @@ public class StoryModeSettings : System.Object
     /// </summary>
     public virtual StoryLevelSettings GetStoryLevel(int level)
     {
-        if (level >= Extensions.get_length((System.Array) this.storyIndexes))
+        if (level >= Extensions.get_length(this.storyIndexes))
         {
             Debug.LogWarning(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Attempting to access level ", level), " on storyIndexes but does not exist, check to see that levels are properly formatted"));
             return null;
