@@ -147,47 +147,47 @@ public class BikeSettings : MonoBehaviour
 	{
 		BikeSettings bikeSettings = BikeSettings.GetBikeSettings();
 		StoryLevelSettings storyLevelSettings = (bikeSettings != null && bikeSettings.storyModeSettings != null && bikeSettings.storyModeSettings.storyLevelSettings != null && bikeSettings.storyModeSettings.storyLevelSettings.Length > 0) ? bikeSettings.storyModeSettings.GetStoryLevel(curLevel) : null;
-		int num;
+		bool referencesValid;
 		if (RuntimeServices.EqualityOperator(storyLevelSettings, null))
 		{
 			Debug.LogError("Error loading current level, check to see that level indexes are properly formatted to level settings for current bike");
-			num = 0;
+			referencesValid = false;
 		}
 		else if (bikeSettings == null)
 		{
 			Debug.LogError("Error loading story mode settings due to bike settings, setting all levels to default");
-			num = 0;
+			referencesValid = false;
 		}
 		else if (RuntimeServices.EqualityOperator(bikeSettings.storyModeSettings, null))
 		{
 			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings, setting all levels to default"));
-			num = 0;
+			referencesValid = false;
 		}
 		else if (RuntimeServices.op_Equality(bikeSettings.storyModeSettings.storyLevelSettings, null))
 		{
 			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings.storyLevelSettings, setting all levels to default"));
-			num = 0;
+			referencesValid = false;
 		}
 		else if (bikeSettings.storyModeSettings.storyLevelSettings.Length <= 0)
 		{
 			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings.storyLevelSettings, setting all levels to default"));
-			num = 0;
+			referencesValid = false;
 		}
 		else if (RuntimeServices.op_Equality(storyLevelSettings.difficultyLevels, null))
 		{
 			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings.storyLevelSettings.difficultyLevels, setting all levels to default"));
-			num = 0;
+			referencesValid = false;
 		}
 		else if (storyLevelSettings.difficultyLevels.Length <= 0)
 		{
 			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings.storyLevelSettings.difficultyLevels, setting all levels to default"));
-			num = 0;
+			referencesValid = false;
 		}
 		else
 		{
-			num = 1;
+			referencesValid = true;
 		}
-		return num != 0;
+		return referencesValid;
 	}
 	
 	public static void SetTempBikeSettings(string bikeSettings)
@@ -199,7 +199,7 @@ public class BikeSettings : MonoBehaviour
 	public static BikeSettings GetBikeSettings(bool useCachedValue)
 	{
 		BikeSettings result;
-		if (BikeSettings.currentInstance != null && useCachedValue != false)
+		if (BikeSettings.currentInstance != null && useCachedValue)
 		{
 			result = BikeSettings.currentInstance;
 		}
