@@ -10,7 +10,7 @@ public partial class playerScript : MonoBehaviour
     {
         if (!isAlive) return;
         if (!giveBonuses) return;
-        int num1 = 0;
+        int points = 0;
         FloatingText3D floatingText3D = this.GetFloatingText(pos + new Vector3(0, -1, 0));
         Transform transform1 = floatingText3D._transform;
         FloatingText3D floatingText = this.GetFloatingText(pos);
@@ -28,13 +28,13 @@ public partial class playerScript : MonoBehaviour
             if (this.wheelie && this.giveWheelieBonus)
             {
                 ++this.curWheelieCombo;
-                int num2 = MathS.Min(this.curWheelieCombo, this.wheelieBonusMaxCombo);
-                num1 = num2 * this.wheelieBonusIncrement;
+                int combo = MathS.Min(this.curWheelieCombo, this.wheelieBonusMaxCombo);
+                points = combo * this.wheelieBonusIncrement;
                 baseScore *= this.carPassMultiplier;
-                this.IncrementScoreVar(baseScore + num1);
-                this.pitch = (float)(1.0 + ((double)num2 - 1.0) * 0.0500000007450581);
-                floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-                this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
+                this.IncrementScoreVar(baseScore + points);
+                this.pitch = (float)(1.0 + ((double)combo - 1.0) * 0.0500000007450581);
+                floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+                this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
                 floatingText.SetText(string.Format("{0}", baseScore * this.curBonusMult), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
             }
         }
@@ -43,21 +43,21 @@ public partial class playerScript : MonoBehaviour
             ++this.curJumpCombo;
             if (this.jumpingCharacterType == JumpingCharacterType.DrMocha)
             {
-                float num2 = 0.5f + this.curJumpCombo * 0.5f;
-                double clamp = MathS.Clamp(num2, 1f, 2f);
-                num1 = (int)((double)baseScore * clamp);
+                float comboFactor = 0.5f + this.curJumpCombo * 0.5f;
+                double clamp = MathS.Clamp(comboFactor, 1f, 2f);
+                points = (int)((double)baseScore * clamp);
             }
             else
-                num1 = this.curJumpCombo * baseScore;
-            this.curJumpScore += num1;
-            this.IncrementScoreVar(num1);
+                points = this.curJumpCombo * baseScore;
+            this.curJumpScore += points;
+            this.IncrementScoreVar(points);
             float z = floatingText3D._transform.localPosition.z - (float)((double)(this.curJumpCombo - 1) * 0.25);
             Vector3 localPosition = floatingText3D._transform.localPosition;
             localPosition.z = z;
             floatingText3D._transform.localPosition = localPosition;
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curJumpCombo, 10) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
             if (this.jumpingCharacterType == JumpingCharacterType.Megan)
             {
                 ++this.meganJumpTotal;
@@ -68,16 +68,16 @@ public partial class playerScript : MonoBehaviour
         else if (bonusType == BonusType.JumpTrick)
         {
             ++this.curJumpCombo;
-            int num2 = this.curJumpCombo * baseScore;
-            this.curJumpScore += num2;
-            this.IncrementScoreVar(num2);
+            int trickPoints = this.curJumpCombo * baseScore;
+            this.curJumpScore += trickPoints;
+            this.IncrementScoreVar(trickPoints);
             float z = floatingText3D._transform.localPosition.z - (float)((this.curJumpCombo - 1) * 0.25);
             Vector3 localPosition = floatingText3D._transform.localPosition;
             localPosition.z = z;
             floatingText3D._transform.localPosition = localPosition;
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curJumpCombo, 10) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num2 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", num2 * this.curBonusMult), null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, trickPoints * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", trickPoints * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.LandedJump)
         {
@@ -87,20 +87,20 @@ public partial class playerScript : MonoBehaviour
         }
         else if (bonusType == BonusType.EnemyMotoNeutralized)
         {
-            num1 = baseScore;
-            this.IncrementScoreVar(num1);
+            points = baseScore;
+            this.IncrementScoreVar(points);
             this.pitch = 1f;
-            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
             if (this.enemiesNeutralized <= 5)
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy ", this.enemiesNeutralized), " / 5\n + "), num1 * this.curBonusMult), this.lanesplitSound, false, 0.0f);
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy ", this.enemiesNeutralized), " / 5\n + "), points * this.curBonusMult), this.lanesplitSound, false, 0.0f);
             else
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy #", this.enemiesNeutralized), "\n + "), num1 * this.curBonusMult), this.lanesplitSound, false, 0.0f);
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy #", this.enemiesNeutralized), "\n + "), points * this.curBonusMult), this.lanesplitSound, false, 0.0f);
             if (this.enemiesNeutralized == 5)
             {
-                int num2 = 250;
-                this.coinTotal += num2;
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Nice Job!\n+", num2), " coins"), this.megaCoinPickupSound, false, 0.0f);
+                int coinBonus = 250;
+                this.coinTotal += coinBonus;
+                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Nice Job!\n+", coinBonus), " coins"), this.megaCoinPickupSound, false, 0.0f);
             }
         }
         else if (bonusType == BonusType.RocketPickup)
@@ -116,20 +116,20 @@ public partial class playerScript : MonoBehaviour
         else if (bonusType == BonusType.Slalom)
         {
             ++this.curSlalomCombo;
-            num1 = !this.wheelie || (double)GlobalState.time - (double)this.wheelieStartTime <= 1.0 ? this.curSlalomCombo * baseScore : this.curSlalomCombo * (baseScore * 2);
-            this.IncrementScoreVar(num1);
+            points = !this.wheelie || (double)GlobalState.time - (double)this.wheelieStartTime <= 1.0 ? this.curSlalomCombo * baseScore : this.curSlalomCombo * (baseScore * 2);
+            this.IncrementScoreVar(points);
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curSlalomCombo, 10) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.BonusCone)
         {
             ++this.curConeCombo;
-            num1 = MathS.Min(this.curConeCombo, 10) * baseScore;
-            this.IncrementScoreVar(num1);
+            points = MathS.Min(this.curConeCombo, 10) * baseScore;
+            this.IncrementScoreVar(points);
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curConeCombo, 10) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
         }
         else if (bonusType == BonusType.HazardCone)
         {
@@ -147,11 +147,11 @@ public partial class playerScript : MonoBehaviour
             ++this.curGiftCombo;
             if (this.curGiftCombo == 8)
                 this.achievementUI.ShowAchievement("MaxGiftBonus");
-            num1 = MathS.Min(this.curGiftCombo, 8) * baseScore;
-            this.IncrementScoreVar(num1);
+            points = MathS.Min(this.curGiftCombo, 8) * baseScore;
+            this.IncrementScoreVar(points);
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curGiftCombo, 8) - 1.0) * 0.0500000007450581);
-            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, num1 * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
-            this.scoreAddText.StartBonus(string.Format("+{0}", num1 * this.curBonusMult), null, false, 0.0f);
+            floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
+            this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
             this.StartCoroutine_Auto(this.bikeState.PlayVoiceDialog(VocalSampleType.GiftPickup));
             ++this.totalGiftsThisCycle;
         }
@@ -247,39 +247,39 @@ public partial class playerScript : MonoBehaviour
 
     public virtual void SyncAnim()
     {
-        float num = this.playerSpeed / 60f * 2f;
+        float animSpeed = this.playerSpeed / 60f * 2f;
         if (!this.doSlam)
-            this.kryptonRun.speed = MathS.Max(0.4f, num);
+            this.kryptonRun.speed = MathS.Max(0.4f, animSpeed);
     }
 
     public virtual void PlayerSpeedLogic()
     {
-        float num1 = this.speed;
-        float num2 = this.accel;
+        float targetSpeed = this.speed;
+        float acceleration = this.accel;
         if (this.busted)
         {
-            num1 = !(this._transform.position.x <= -3f) && !this.witchFlying ? 15f : 0.0f;
+            targetSpeed = !(this._transform.position.x <= -3f) && !this.witchFlying ? 15f : 0.0f;
         }
         else if (this.inFrenzy)
         {
-            num1 = 60f;
+            targetSpeed = 60f;
         }
         else
         {
             if (this.boostState == BoostState.Boosting)
             {
-                num1 = 120f;
+                targetSpeed = 120f;
                 if (GlobalState.time >= this.boostSlowStartTime)
                     this.boostState = BoostState.SlowingDown;
             }
             else if (this.boostState == BoostState.SlowingDown)
             {
-                double num3 = ((double)GlobalState.time - (double)this.boostSlowStartTime) / (double)this.boostSlowDuration;
-                this.playerSpeed = MathS.Lerp(120f, num1, (float)num3);
-                if (num3 >= 1.0)
+                double slowDownProgress = ((double)GlobalState.time - (double)this.boostSlowStartTime) / (double)this.boostSlowDuration;
+                this.playerSpeed = MathS.Lerp(120f, targetSpeed, (float)slowDownProgress);
+                if (slowDownProgress >= 1.0)
                     this.SetBoostAmount(false, 0.0f);
                 else
-                    this.SetBoostAmount(true, (float)(1.0 - num3));
+                    this.SetBoostAmount(true, (float)(1.0 - slowDownProgress));
                 if (this.syncAnimationToPlayerSpeed)
                     this.SyncAnim();
                 return;
@@ -288,63 +288,63 @@ public partial class playerScript : MonoBehaviour
         if (this.syncAnimationToPlayerSpeed)
         {
             this.SyncAnim();
-            num2 = this.startOfGameAccel * 2f;
+            acceleration = this.startOfGameAccel * 2f;
         }
         else if (this.playerSpeed < 28f)
         {
-            num2 = this.startOfGameAccel;
-            if (num1 > 50f)
-                num2 = this.startOfGameAccel * 3f;
-            else if (num1 > 45f)
-                num2 = this.startOfGameAccel * 2.5f;
-            else if (num1 > 40f)
-                num2 = this.startOfGameAccel * 2f;
-            else if (num1 > 35f)
-                num2 = this.startOfGameAccel * 1.5f;
+            acceleration = this.startOfGameAccel;
+            if (targetSpeed > 50f)
+                acceleration = this.startOfGameAccel * 3f;
+            else if (targetSpeed > 45f)
+                acceleration = this.startOfGameAccel * 2.5f;
+            else if (targetSpeed > 40f)
+                acceleration = this.startOfGameAccel * 2f;
+            else if (targetSpeed > 35f)
+                acceleration = this.startOfGameAccel * 1.5f;
         }
         if (this.isFlying)
         {
-            num2 = 40f;
+            acceleration = 40f;
         }
         else
         {
             if (this.boostState == BoostState.Boosting)
             {
-                num2 = 40f;
+                acceleration = 40f;
             }
             else if (this.inJump)
             {
-                num2 = 0.0f;
+                acceleration = 0.0f;
             }
             else if (this.wheelie)
             {
-                if (this.wheelieSpeed > num1)
+                if (this.wheelieSpeed > targetSpeed)
                 {
-                    num1 = this.wheelieSpeed;
-                    num2 = !this.usesBurst ? this.wheelieAccel : (this.wheelieSpeed - this.speed) / this.burstDuration;
+                    targetSpeed = this.wheelieSpeed;
+                    acceleration = !this.usesBurst ? this.wheelieAccel : (this.wheelieSpeed - this.speed) / this.burstDuration;
                 }
-                else if (this.hasBrakes && this.wheelieSpeed < num1)
+                else if (this.hasBrakes && this.wheelieSpeed < targetSpeed)
                 {
-                    float num3 = this.playerSpeed * 0.75f;
-                    num1 = num3 > 26f ? num3 : 26f;
-                    num2 = this.wheelieAccel;
+                    float brakingSpeed = this.playerSpeed * 0.75f;
+                    targetSpeed = brakingSpeed > 26f ? brakingSpeed : 26f;
+                    acceleration = this.wheelieAccel;
                 }
             }
-            else if (this.playerSpeed > num1)
-                num2 = this.usesBurst && GlobalState.time < this.nextWheelieTime ? (this.wheelieSpeed - num1) / this.wheelieCooldownDuration : this.decel;
+            else if (this.playerSpeed > targetSpeed)
+                acceleration = this.usesBurst && GlobalState.time < this.nextWheelieTime ? (this.wheelieSpeed - targetSpeed) / this.wheelieCooldownDuration : this.decel;
         }
-        if (this.playerSpeed < num1)
-            this.playerSpeed = MathS.Min(this.playerSpeed + num2 * GlobalState.deltaTime, num1);
-        else if (this.playerSpeed > num1)
-            this.playerSpeed = MathS.Max(this.playerSpeed - num2 * GlobalState.deltaTime, num1);
-        if (this.useWheelieSpeedGage && (this.wheelie || this.playerSpeed > num1))
+        if (this.playerSpeed < targetSpeed)
+            this.playerSpeed = MathS.Min(this.playerSpeed + acceleration * GlobalState.deltaTime, targetSpeed);
+        else if (this.playerSpeed > targetSpeed)
+            this.playerSpeed = MathS.Max(this.playerSpeed - acceleration * GlobalState.deltaTime, targetSpeed);
+        if (this.useWheelieSpeedGage && (this.wheelie || this.playerSpeed > targetSpeed))
             this.gage.SetPercent((this.playerSpeed - 28f) / (this.wheelieSpeed - 28f), false);
         if (busted) return;
-        if (this.playerSpeed != num1 && !this.wheelie && !this.finishingWheelie)
+        if (this.playerSpeed != targetSpeed && !this.wheelie && !this.finishingWheelie)
             this.setTimeStamp = false;
         else
         {
-            if (this.playerSpeed != num1) return;
+            if (this.playerSpeed != targetSpeed) return;
             if (this.finishingWheelie)
                 this.finishingWheelie = false;
             if (this.setTimeStamp) return;
@@ -385,14 +385,14 @@ public partial class playerScript : MonoBehaviour
         this.iscore = UnityBuiltins.parseInt(this.score);
         if (this.curGameMode == 1)
         {
-            int @int = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", this.curGameLevel), this.bikeSettingsName), 0);
-            if ((double)this.score > (double)@int)
+            int storedHighScore = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", this.curGameLevel), this.bikeSettingsName), 0);
+            if ((double)this.score > (double)storedHighScore)
             {
                 this.storyHighScore = (int)this.score;
                 PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", this.curGameLevel), this.bikeSettingsName), (int)this.score);
             }
             else
-                this.storyHighScore = @int;
+                this.storyHighScore = storedHighScore;
         }
         else
         {
@@ -552,10 +552,10 @@ public partial class playerScript : MonoBehaviour
         }
         else
         {
-            float num1 = Mathf.SmoothStep(0.0f, 1f, alpha);
-            this.boostShieldFx.SetState(this.boostState, num1);
-            float num2 = num1 * 0.1f;
-            this.SetConstantShake(new Vector3(num2, num2, num2), Vector3.zero);
+            float boostAlpha = Mathf.SmoothStep(0.0f, 1f, alpha);
+            this.boostShieldFx.SetState(this.boostState, boostAlpha);
+            float shakeRange = boostAlpha * 0.1f;
+            this.SetConstantShake(new Vector3(shakeRange, shakeRange, shakeRange), Vector3.zero);
         }
     }
 
@@ -629,36 +629,36 @@ public partial class playerScript : MonoBehaviour
 
     public virtual void CommitLocalScore(int score)
     {
-        LocalScore[] localScoreArray1 = new LocalScore[10];
-        LocalScore[] localScoreArray2 = new LocalScore[10];
-        int index1 = 0;
-        int index2 = 0;
-        for (index1 = 0; index1 < 10; ++index1)
+        LocalScore[] storedScores = new LocalScore[10];
+        LocalScore[] newScores = new LocalScore[10];
+        int i = 0;
+        int j = 0;
+        for (i = 0; i < 10; ++i)
         {
-            string key1 = RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(index1 + 1));
-            string key2 = RuntimeServices.op_Addition("Score", UnityBuiltins.parseInt(index1 + 1));
-            localScoreArray1[index1] = new LocalScore();
-            localScoreArray1[index1].playerName = PlayerPrefs.GetString(key1, NameField.GetDefaultNameChange());
-            localScoreArray1[index1].score = PlayerPrefs.GetInt(key2, -1);
-            localScoreArray2[index1] = new LocalScore();
+            string nameKey = RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(i + 1));
+            string scoreKey = RuntimeServices.op_Addition("Score", UnityBuiltins.parseInt(i + 1));
+            storedScores[i] = new LocalScore();
+            storedScores[i].playerName = PlayerPrefs.GetString(nameKey, NameField.GetDefaultNameChange());
+            storedScores[i].score = PlayerPrefs.GetInt(scoreKey, -1);
+            newScores[i] = new LocalScore();
         }
-        for (index1 = 0; index1 < 10; ++index1)
+        for (i = 0; i < 10; ++i)
         {
-            if (score > localScoreArray1[index1].score)
+            if (score > storedScores[i].score)
             {
-                localScoreArray2[index1].score = score;
-                localScoreArray2[index1].playerName = PlayerPrefs.GetString("Player Name", NameField.GetDefaultNameChange());
-                this.lastLocalIndex = index1;
+                newScores[i].score = score;
+                newScores[i].playerName = PlayerPrefs.GetString("Player Name", NameField.GetDefaultNameChange());
+                this.lastLocalIndex = i;
                 break;
             }
-            localScoreArray2[index1] = localScoreArray1[index1];
+            newScores[i] = storedScores[i];
         }
-        for (index2 = index1 + 1; index2 < 10; ++index2)
-            localScoreArray2[index2] = localScoreArray1[index2 - 1];
-        for (index1 = 0; index1 < 10; ++index1)
+        for (j = i + 1; j < 10; ++j)
+            newScores[j] = storedScores[j - 1];
+        for (i = 0; i < 10; ++i)
         {
-            PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(index1 + 1)), localScoreArray2[index1].playerName);
-            PlayerPrefs.SetInt(RuntimeServices.op_Addition("Score", UnityBuiltins.parseInt(index1 + 1)), localScoreArray2[index1].score);
+            PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(i + 1)), newScores[i].playerName);
+            PlayerPrefs.SetInt(RuntimeServices.op_Addition("Score", UnityBuiltins.parseInt(i + 1)), newScores[i].score);
         }
     }
 
