@@ -1035,9 +1035,9 @@
                     //Steering updates positions
                     float newX = _transform.position.x - iphoneAccel.x * weightedSensitivity * dt;
                     // Positive input moves the bike toward negative x.
-                    Vector3 m = _transform.position;
-                    m.x = newX;
-                    _transform.position = m;
+                    Vector3 pos = _transform.position;
+                    pos.x = newX;
+                    _transform.position = pos;
                     //Sidewall collisions
                     if (inJump || boostState != BoostState.None) {
                         // During jumps and boosts the bike is kept 0.5 inside the sidewall x

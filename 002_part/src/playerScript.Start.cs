@@ -13,13 +13,13 @@ public partial class playerScript : MonoBehaviour
 		BikeSettings bikeSettings = BikeSettings.GetBikeSettings();
 		if (bikeSettings.playerHelmet != null)
 		{
-			GameObject gameObject = Loader.Instantiate(bikeSettings.playerHelmet, new Vector3(0f, 0f, 0f), Quaternion.Euler(0f, 0f, 0f)) as GameObject;
-			helmet = gameObject.GetComponent<Helmet>();
+			GameObject helmetObject = Loader.Instantiate(bikeSettings.playerHelmet, new Vector3(0f, 0f, 0f), Quaternion.Euler(0f, 0f, 0f)) as GameObject;
+			helmet = helmetObject.GetComponent<Helmet>();
 			helmetTransform = helmet.transform;
 			Camera camera = guiCamera.camera;
-			Vector3 position = camera.WorldToScreenPoint(itemButtons[0].transform.position);
-			Vector3 position2 = mainCamera.ScreenToWorldPoint(position);
-			helmetTransform.position = position2;
+			Vector3 screenPosition = camera.WorldToScreenPoint(itemButtons[0].transform.position);
+			Vector3 worldPosition = mainCamera.ScreenToWorldPoint(screenPosition);
+			helmetTransform.position = worldPosition;
 			helmetTransform.localEulerAngles = new Vector3(0f, 0f, 0f);
 			helmetTransform.parent = mainCamera.transform;
 			helmet.helmetRenderer.enabled = false;
@@ -272,8 +272,8 @@ public partial class playerScript : MonoBehaviour
 		pullOver = false;
 		busted = false;
 		continuing = false;
-		GameObject gameObject = new GameObject("Score Handler");
-		globalScoreHandler = (GlobalScoreHandler)gameObject.AddComponent(typeof(GlobalScoreHandler));
+		GameObject scoreHandlerObject = new GameObject("Score Handler");
+		globalScoreHandler = (GlobalScoreHandler)scoreHandlerObject.AddComponent(typeof(GlobalScoreHandler));
 		gameStartTime = (int)GlobalState.time;
 		longestWheelie = PlayerPrefs.GetFloat("LongestWheelie");
 		bestJump = PlayerPrefs.GetInt("BestJump");

@@ -719,7 +719,7 @@ public partial class playerScript : MonoBehaviour
 			return;
 		}
 
-		var heroJump = default(GameObject);
+		var landEffect = default(GameObject);
 
 		if (_transform.position.y < 6.0f && !cycleBack && !jumpSlam)
 		{
@@ -787,7 +787,7 @@ public partial class playerScript : MonoBehaviour
 					if(jumpSlam){
 						holdJumpEffect = true;
 						jumpEffectTime = GlobalState.time + 0.5f;
-						heroJump = Instantiate(kryptonLandEffect, new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90, 0, 0)) as GameObject;
+						landEffect = Instantiate(kryptonLandEffect, new Vector3(transform.position.x, 0.1f, transform.position.z), Quaternion.Euler(90, 0, 0)) as GameObject;
 						audioSource.PlayOneShot(kryptonLandSound);
 						jumpSlam = false;
 						CameraShake(new Vector3(0.1f, 0.1f, 0.1f), Vector3.zero, 1);
