@@ -119,9 +119,8 @@
                 {
                     // Each frame moves a fraction of the remaining gap toward 3.5, and adjustment
                     // stops past 3.4, so the rise slows near the top instead of snapping.
-                    float yPos = Mathf.Lerp(_transform.position.y, 3.5f, GlobalState.deltaTime * 4);
                     Vector3 pos = _transform.position;
-                    pos.y = yPos;
+                    pos.y = Mathf.Lerp(_transform.position.y, 3.5f, GlobalState.deltaTime * 4);
                     _transform.position = pos;
                 }
                 // Hover power falls as the overheat meter fills: an overheatPercent of 0.25 gives
@@ -139,9 +138,8 @@
                 if (_transform.position.y > initialPos.y)
                 {
                     //Deccelerate
-                    float yPos = _transform.position.y - jumpFactor * GlobalState.deltaTime;
                     Vector3 pos = _transform.position;
-                    pos.y = yPos;
+                    pos.y -= jumpFactor * GlobalState.deltaTime;
                     _transform.position = pos;
                     if (jumpFactor < 15)
                         jumpFactor += 30 * GlobalState.deltaTime;
@@ -152,9 +150,8 @@
                     // landing and clears the jump, combo and cycleBack flags so a new hover can
                     // start; the bike and rider models return to their initial local position.
                     bikeState.OnLand();
-                    float yPos = initialPos.y;
                     Vector3 pos = _transform.position;
-                    pos.y = yPos;
+                    pos.y = initialPos.y;
                     _transform.position = pos;
                     jumpUpdate = false;
                     cycleBack = false;
@@ -216,8 +213,7 @@
             // Up starts a jump only when not already jumping, not boosting and past
             // nextKryptonJumpTime, and it ends any wheelie. Down turns an airborne jump into a
             // slam.
-            SlamDirection direction = dir;
-            if (direction == SlamDirection.Up) {
+            if (dir == SlamDirection.Up) {
                 if (inJump || boostState != BoostState.None || GlobalState.time < nextKryptonJumpTime) return;
                 riderAnimations.CrossFade("Jumping", 0);
                 jumpStartDistance = distanceTraveled;
@@ -227,7 +223,7 @@
                 jumpFactor = 0;
                 jumpSlam = false;
             }
-            else if (direction == SlamDirection.Down) {
+            else if (dir == SlamDirection.Down) {
                 //Slam the bike.
                 if (!inJump || _transform.position.y < 2) return;
                 // A slam needs the bike to be in a jump and at a height of 2 or more;
@@ -252,28 +248,25 @@
             kryptonSlide = true;
             slamEffect.gameObject.SetActive(true);
             GarletecUtils.PlayRandomSound(staticAudioSource, slamSounds, true);
-            SlamDirection direction = dir;
             // Each side enables its own lean component and disables the other. The slam effect is
             // moved 0.7 in local x from wherever it currently sits: positive for Left, negative
             // for Right.
-            if (direction == SlamDirection.Left) {
+            if (dir == SlamDirection.Left) {
                 curKryptonLeanState = SlamDirection.Left;
                 kryptonLeanLeft.enabled = true;
                 kryptonLeanRight.enabled = false;
                 weightPercent = velocity / 50; // 50 is the max slam velocity
-                float x = slamEffect.transform.localPosition.x + 0.7f;
                 Vector3 pos = slamEffect.transform.localPosition;
-                pos.x = x;
+                pos.x += 0.7f;
                 slamEffect.transform.localPosition = pos;
             }
-            else if (direction == SlamDirection.Right) {
+            else if (dir == SlamDirection.Right) {
                 curKryptonLeanState = SlamDirection.Right;
                 kryptonLeanRight.enabled = true;
                 kryptonLeanLeft.enabled = false;
                 weightPercent = velocity / 50; // 50 is the max slam velocity
-                float x = slamEffect.transform.localPosition.x - 0.7f;
                 Vector3 pos = slamEffect.transform.localPosition;
-                pos.x = x;
+                pos.x -= 0.7f;
                 slamEffect.transform.localPosition = pos;
             }
         }
@@ -913,9 +906,8 @@
                 // Pull-over eases x from pullOverStartPos to -4.35 over two seconds; once there,
                 // the busted animation starts a single time because pullOver is cleared.
                 float amt = (GlobalState.time - pullOverStartTime);
-                float curPos = MathS.SmoothStep(pullOverStartPos, -4.35f, amt / 2);
                 Vector3 pos = _transform.position;
-                pos.x = curPos;
+                pos.x = MathS.SmoothStep(pullOverStartPos, -4.35f, amt / 2);
                 _transform.position = pos;
 
                 if (_transform.position.x <= -4.35f) {
@@ -928,9 +920,8 @@
                     // Pull-out eases back to x 0 over two seconds using the same start fields; the
                     // steering below still runs during it.
                     float amt = (GlobalState.time - pullOverStartTime) / 2;
-                    float curPos = MathS.SmoothStep(pullOverStartPos, 0, amt);
                     Vector3 pos = _transform.position;
-                    pos.x = curPos;
+                    pos.x = MathS.SmoothStep(pullOverStartPos, 0, amt);
                     _transform.position = pos;
                     if (amt >= 1)
                         pullOut = false;
@@ -1033,28 +1024,25 @@
                             weightedSensitivity *= 0.5f;
                     }
                     //Steering updates positions
-                    float newX = _transform.position.x - iphoneAccel.x * weightedSensitivity * dt;
                     // Positive input moves the bike toward negative x.
                     Vector3 pos = _transform.position;
-                    pos.x = newX;
+                    pos.x = _transform.position.x - iphoneAccel.x * weightedSensitivity * dt;
                     _transform.position = pos;
                     //Sidewall collisions
                     if (inJump || boostState != BoostState.None) {
                         // During jumps and boosts the bike is kept 0.5 inside the sidewall x
                         // values, and its sideways speed is zeroed on contact.
                         if (_transform.position.x > sidewallCollisionLeftX - 0.5f) {
-                            float newPosition = sidewallCollisionLeftX - 0.5f;
                             Vector3 position = _transform.position;
-                            position.x = newPosition;
+                            position.x = sidewallCollisionLeftX - 0.5f;
                             _transform.position = position;
 
                             iphoneAccel.x = 0;
                             hitSpeedCap = true;
                         }
                         else if (_transform.position.x < sidewallCollisionRightX + 0.5f) {
-                            float newPosition = sidewallCollisionRightX + 0.5f;
                             Vector3 position = _transform.position;
-                            position.x = newPosition;
+                            position.x = sidewallCollisionRightX + 0.5f;
                             _transform.position = position;
 
                             iphoneAccel.x = 0;

@@ -12,18 +12,15 @@ public partial class playerScript : MonoBehaviour
         if (!giveBonuses) return;
         int points = 0;
         FloatingText3D floatingText3D = this.GetFloatingText(pos + new Vector3(0, -1, 0));
-        Transform transform1 = floatingText3D._transform;
         FloatingText3D floatingText = this.GetFloatingText(pos);
-        Transform transform2 = floatingText._transform;
-        transform1.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
-        transform2.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
-        BonusType bonusType = curBonusType;
-        if (bonusType == BonusType.Bonus)
+        floatingText3D._transform.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
+        floatingText._transform.localEulerAngles = new Vector3(0.0f, 0.0f, 0.0f);
+        if (curBonusType == BonusType.Bonus)
         {
             this.IncrementScoreVar(baseScore);
             this.scoreAddText.StartBonus(string.Format("+{0}", baseScore * this.curBonusMult), null, false, 0.0f);
         }
-        else if (bonusType == BonusType.Wheelie)
+        else if (curBonusType == BonusType.Wheelie)
         {
             if (this.wheelie && this.giveWheelieBonus)
             {
@@ -38,7 +35,7 @@ public partial class playerScript : MonoBehaviour
                 floatingText.SetText(string.Format("{0}", baseScore * this.curBonusMult), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
             }
         }
-        else if (bonusType == BonusType.Jump)
+        else if (curBonusType == BonusType.Jump)
         {
             ++this.curJumpCombo;
             if (this.jumpingCharacterType == JumpingCharacterType.DrMocha)
@@ -51,9 +48,8 @@ public partial class playerScript : MonoBehaviour
                 points = this.curJumpCombo * baseScore;
             this.curJumpScore += points;
             this.IncrementScoreVar(points);
-            float z = floatingText3D._transform.localPosition.z - (float)((double)(this.curJumpCombo - 1) * 0.25);
             Vector3 localPosition = floatingText3D._transform.localPosition;
-            localPosition.z = z;
+            localPosition.z = floatingText3D._transform.localPosition.z - (float)((double)(this.curJumpCombo - 1) * 0.25);
             floatingText3D._transform.localPosition = localPosition;
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curJumpCombo, 10) - 1.0) * 0.0500000007450581);
             floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
@@ -65,27 +61,26 @@ public partial class playerScript : MonoBehaviour
                     this.achievementUI.ShowAchievement("MeganJump100");
             }
         }
-        else if (bonusType == BonusType.JumpTrick)
+        else if (curBonusType == BonusType.JumpTrick)
         {
             ++this.curJumpCombo;
             int trickPoints = this.curJumpCombo * baseScore;
             this.curJumpScore += trickPoints;
             this.IncrementScoreVar(trickPoints);
-            float z = floatingText3D._transform.localPosition.z - (float)((this.curJumpCombo - 1) * 0.25);
             Vector3 localPosition = floatingText3D._transform.localPosition;
-            localPosition.z = z;
+            localPosition.z = floatingText3D._transform.localPosition.z - (float)((this.curJumpCombo - 1) * 0.25);
             floatingText3D._transform.localPosition = localPosition;
             this.pitch = (float)(1.0 + ((double)MathS.Min(this.curJumpCombo, 10) - 1.0) * 0.0500000007450581);
             floatingText3D.SetText(string.Format("{0}+{1}", bonusText, trickPoints * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
             this.scoreAddText.StartBonus(string.Format("+{0}", trickPoints * this.curBonusMult), null, false, 0.0f);
         }
-        else if (bonusType == BonusType.LandedJump)
+        else if (curBonusType == BonusType.LandedJump)
         {
             this.IncrementScoreVar(baseScore);
             floatingText3D.SetText(string.Format("{0}+{1}", bonusText, baseScore * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, null, 1f, 0.1f);
             this.scoreAddText.StartBonus(string.Format("+{0}", baseScore * this.curBonusMult), null, false, 0.0f);
         }
-        else if (bonusType == BonusType.EnemyMotoNeutralized)
+        else if (curBonusType == BonusType.EnemyMotoNeutralized)
         {
             points = baseScore;
             this.IncrementScoreVar(points);
@@ -103,17 +98,16 @@ public partial class playerScript : MonoBehaviour
                 this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Nice Job!\n+", coinBonus), " coins"), this.megaCoinPickupSound, false, 0.0f);
             }
         }
-        else if (bonusType == BonusType.RocketPickup)
+        else if (curBonusType == BonusType.RocketPickup)
         {
             this.IncrementScoreVar(baseScore);
-            float y = floatingText3D._transform.localPosition.y + 0.5f;
             Vector3 localPosition = floatingText3D._transform.localPosition;
-            localPosition.y = y;
+            localPosition.y += 0.5f;
             floatingText3D._transform.localPosition = localPosition;
             floatingText3D.SetText(string.Format("{0}", bonusText), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(1f, 0.5f, 0.1f), true, 0.2f, null, 1f, 0.1f);
             this.scoreAddText.StartBonus(string.Format("+{0}", baseScore * this.curBonusMult), null, false, 0.0f);
         }
-        else if (bonusType == BonusType.Slalom)
+        else if (curBonusType == BonusType.Slalom)
         {
             ++this.curSlalomCombo;
             points = !this.wheelie || (double)GlobalState.time - (double)this.wheelieStartTime <= 1.0 ? this.curSlalomCombo * baseScore : this.curSlalomCombo * (baseScore * 2);
@@ -122,7 +116,7 @@ public partial class playerScript : MonoBehaviour
             floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
             this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
         }
-        else if (bonusType == BonusType.BonusCone)
+        else if (curBonusType == BonusType.BonusCone)
         {
             ++this.curConeCombo;
             points = MathS.Min(this.curConeCombo, 10) * baseScore;
@@ -131,18 +125,18 @@ public partial class playerScript : MonoBehaviour
             floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
             this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
         }
-        else if (bonusType == BonusType.HazardCone)
+        else if (curBonusType == BonusType.HazardCone)
         {
             this.IncrementScoreVar(baseScore);
             floatingText3D.SetText(baseScore.ToString(), new Vector3(0.0f, 1.2f, 0.0f), 0.5f, Color.white, true, 0.2f, this.hazardConeSound, 1f, 0.1f);
         }
-        else if (bonusType == BonusType.Car)
+        else if (curBonusType == BonusType.Car)
         {
             baseScore *= this.carPassMultiplier;
             this.IncrementScoreVar(baseScore);
             floatingText.SetText(string.Format("{0}", baseScore * this.curBonusMult), new Vector3(0.0f, 2f, 0.0f), 1f, Color.white, true, 0.3f, this.smallPointSound, 1f, 0.0f);
         }
-        else if (bonusType == BonusType.Gift)
+        else if (curBonusType == BonusType.Gift)
         {
             ++this.curGiftCombo;
             if (this.curGiftCombo == 8)
@@ -155,14 +149,13 @@ public partial class playerScript : MonoBehaviour
             this.StartCoroutine_Auto(this.bikeState.PlayVoiceDialog(VocalSampleType.GiftPickup));
             ++this.totalGiftsThisCycle;
         }
-        else if (bonusType == BonusType.Coin)
+        else if (curBonusType == BonusType.Coin)
         {
             if (GlobalState.time >= this.coinSoundSupressionStamp || baseScore > this.lastCoinValue)
             {
-                int num2 = baseScore;
-                if (num2 == 1)
+                if (baseScore == 1)
                     this.audioSource.PlayOneShot(this.coinPickupSmallSound);
-                else if (num2 == 2)
+                else if (baseScore == 2)
                     this.audioSource.PlayOneShot(this.coinPickupMediumSound);
                 else
                     this.audioSource.PlayOneShot(this.coinPickupLargeSound);
@@ -173,18 +166,18 @@ public partial class playerScript : MonoBehaviour
             if (this.scoreForCoinAmount > 0)
                 this.IncrementScoreVar(baseScore * this.scoreForCoinAmount);
         }
-        else if (bonusType == BonusType.MegaCoin)
+        else if (curBonusType == BonusType.MegaCoin)
         {
             this.coinTotal += baseScore;
             this.audioSource.PlayOneShot(this.megaCoinPickupSound);
         }
-        else if (bonusType == BonusType.DailyBonusCoin)
+        else if (curBonusType == BonusType.DailyBonusCoin)
         {
             this.coinTotal += baseScore;
             this.audioSource.PlayOneShot(this.megaCoinPickupSound);
             this.bonusText.StartBonus(string.Format("Daily Bonus!\n+{0} coins", baseScore), this.lanesplitSound, false, 0.0f);
         }
-        else if (bonusType == BonusType.DailyBonusFirstAid)
+        else if (curBonusType == BonusType.DailyBonusFirstAid)
         {
             AppStore.StoreLocalItem("FirstAid01", baseScore);
             this.audioSource.PlayOneShot(this.megaCoinPickupSound);
@@ -425,8 +418,7 @@ public partial class playerScript : MonoBehaviour
         this.setSpeed = false;
         if (this.curGameLevel + 1 != this.curMaxLevel || this.curGameLevel + 1 >= this.storyModeSettings.storyLevelSettings.Length)
             return;
-        int num = this.curMaxLevel + 1;
-        this.curMaxLevel = num;
+        ++this.curMaxLevel;
         this.bonusText.StartBonus("New Level Unlocked!", this.levelUnlockedSound, true, 5.2f);
         PlayerPrefs.SetInt(RuntimeServices.op_Addition("CurrentMaxLevel", this.bikeSettingsName), this.curMaxLevel);
     }

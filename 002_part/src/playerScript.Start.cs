@@ -33,39 +33,37 @@ public partial class playerScript : MonoBehaviour
 	public virtual void InitOwnedUpgrades()
 	{
 		int upgradeLevel = AppStore.GetUpgradeLevel("UpMult", 5);
-		int num = upgradeLevel;
-		if (num == 0 || num == 1)
+		if (upgradeLevel == 0 || upgradeLevel == 1)
 		{
 			bonusScoreMultiple = 2f;
 			bonusScoreMultiplierDuration = 10f;
 		}
-		else if (num == 2)
+		else if (upgradeLevel == 2)
 		{
 			bonusScoreMultiple = 2f;
 			bonusScoreMultiplierDuration = 20f;
 		}
-		else if (num == 3)
+		else if (upgradeLevel == 3)
 		{
 			bonusScoreMultiple = 3f;
 			bonusScoreMultiplierDuration = 20f;
 		}
-		else if (num == 4)
+		else if (upgradeLevel == 4)
 		{
 			bonusScoreMultiple = 3f;
 			bonusScoreMultiplierDuration = 30f;
 		}
-		else if (num == 5)
+		else if (upgradeLevel == 5)
 		{
 			bonusScoreMultiple = 4f;
 			bonusScoreMultiplierDuration = 30f;
 		}
 		int upgradeLevel2 = AppStore.GetUpgradeLevel("UpNewMag", 5);
-		int num2 = upgradeLevel2;
-		if (num2 == 4)
+		if (upgradeLevel2 == 4)
 		{
 			magnetMultiplier = 2f;
 		}
-		else if (num2 == 5)
+		else if (upgradeLevel2 == 5)
 		{
 			magnetMultiplier = 3f;
 		}
@@ -74,59 +72,57 @@ public partial class playerScript : MonoBehaviour
 			magnetMultiplier = 1f;
 		}
 		int upgradeLevel3 = AppStore.GetUpgradeLevel("UpHelm", 5);
-		int num3 = upgradeLevel3;
-		if (num3 == 0)
+		if (upgradeLevel3 == 0)
 		{
 			survivalChance = 0;
 		}
-		else if (num3 == 1)
+		else if (upgradeLevel3 == 1)
 		{
 			survivalChance = 8;
 		}
-		else if (num3 == 2)
+		else if (upgradeLevel3 == 2)
 		{
 			survivalChance = 15;
 		}
-		else if (num3 == 3)
+		else if (upgradeLevel3 == 3)
 		{
 			survivalChance = 22;
 		}
-		else if (num3 == 4)
+		else if (upgradeLevel3 == 4)
 		{
 			survivalChance = 33;
 		}
-		else if (num3 == 5)
+		else if (upgradeLevel3 == 5)
 		{
 			survivalChance = 50;
 		}
 		int upgradeLevel4 = AppStore.GetUpgradeLevel("UpPoint", 5);
-		int num4 = upgradeLevel4;
-		if (num4 == 0)
+		if (upgradeLevel4 == 0)
 		{
 			carPassMultiplier = 1;
 			scoreForCoinAmount = 0;
 		}
-		else if (num4 == 1)
+		else if (upgradeLevel4 == 1)
 		{
 			carPassMultiplier = 1;
 			scoreForCoinAmount = 1;
 		}
-		else if (num4 == 2)
+		else if (upgradeLevel4 == 2)
 		{
 			carPassMultiplier = 1;
 			scoreForCoinAmount = 2;
 		}
-		else if (num4 == 3)
+		else if (upgradeLevel4 == 3)
 		{
 			carPassMultiplier = 1;
 			scoreForCoinAmount = 5;
 		}
-		else if (num4 == 4)
+		else if (upgradeLevel4 == 4)
 		{
 			carPassMultiplier = 1;
 			scoreForCoinAmount = 10;
 		}
-		else if (num4 == 5)
+		else if (upgradeLevel4 == 5)
 		{
 			carPassMultiplier = 1;
 			scoreForCoinAmount = 20;

@@ -470,21 +470,17 @@ public partial class playerScript : MonoBehaviour
 		curFrequency = freq * (1.0f - ((GlobalState.time - impactTime) / impactWobbleTime));
 		curAmplitude = amplitude * (1.0f - ((GlobalState.time - impactTime) / impactWobbleTime));
 		curRotation = Mathf.Sin(wobbleStartDir + ((GlobalState.time - impactTime) * (Mathf.PI * curFrequency))) * curAmplitude;
-		var changeAngle = 180 + curRotation;
 		var angles = highResBikeTransform.eulerAngles;
-		angles.y = changeAngle;
+		angles.y = 180 + curRotation;
 		highResBikeTransform.eulerAngles = angles;
-		var cAngle = (curRotation * 1.3f);
 		var cAngles = highResBikeTransform.eulerAngles;
-		cAngles.z = cAngle;
+		cAngles.z = curRotation * 1.3f;
 		highResBikeTransform.eulerAngles = cAngles;
-		changeAngle = 180 + curRotation;
 		angles = animatedRiderTransform.eulerAngles;
-		angles.y = changeAngle;
+		angles.y = 180 + curRotation;
 		animatedRiderTransform.eulerAngles = angles;
-		cAngle = (curRotation * 1.3f);
 		cAngles = animatedRiderTransform.eulerAngles;
-		cAngles.z = cAngle;
+		cAngles.z = curRotation * 1.3f;
 		animatedRiderTransform.eulerAngles = cAngles;
 	}
 
@@ -817,8 +813,7 @@ public partial class playerScript : MonoBehaviour
 			progress = Mathf.Clamp01((slamTime - GlobalState.time) / 0.3f);
 		}
 
-		var switchOnVar = curKryptonLeanState;
-		if (switchOnVar == SlamDirection.Left)
+		if (curKryptonLeanState == SlamDirection.Left)
 		{
 			kryptonLeanLeft.weight = progress;
 			if (!cycleBack)
@@ -835,7 +830,7 @@ public partial class playerScript : MonoBehaviour
 		}
 		else
 		{
-			if (switchOnVar == SlamDirection.Right)
+			if (curKryptonLeanState == SlamDirection.Right)
 			{
 				kryptonLeanRight.weight = progress;
 				if (!cycleBack)
