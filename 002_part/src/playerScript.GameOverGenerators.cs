@@ -660,7 +660,7 @@ public partial class playerScript : MonoBehaviour
                     if (!(this.player.longestWheelieDur <= this.player.longestWheelie))
                         this.player.longestWheelie = this.player.longestWheelieDur;
 
-                    if (this.player.curGameMode == 1 && this.player.endingLevel)
+                    if (this.player.curGameMode == (int)GameMode.Story && this.player.endingLevel)
                     {
                         this.player.audioSource.clip = this.player.levelPassedSound;
                         this.player.audioSource.loop = true;

@@ -376,7 +376,7 @@ public partial class playerScript : MonoBehaviour
     public virtual void SubmitScoreAndAchievements()
     {
         this.iscore = UnityBuiltins.parseInt(this.score);
-        if (this.curGameMode == 1)
+        if (this.curGameMode == (int)GameMode.Story)
         {
             int storedHighScore = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", this.curGameLevel), this.bikeSettingsName), 0);
             if ((double)this.score > (double)storedHighScore)

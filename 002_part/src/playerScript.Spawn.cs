@@ -50,9 +50,9 @@ public partial class playerScript : MonoBehaviour
             bikeSettingsName = bikeSettings.name;
             storyModeSettings = bikeSettings.storyModeSettings;
 
-            // Game mode 1 reads a per-bike level stored under "CurrentMaxLevel" plus the bike
+            // Story mode reads a per-bike level stored under "CurrentMaxLevel" plus the bike
             // settings' name, defaulting to 1 when nothing is stored; every other mode uses 0.
-            if (curGameMode == 1)
+            if (curGameMode == (int)GameMode.Story)
             {
                 curMaxLevel = PlayerPrefs.GetInt("CurrentMaxLevel" + bikeSettingsName, 1);
             }

@@ -148,7 +148,7 @@ public partial class playerScript : MonoBehaviour
 		{
 			StartCoroutine(DelayedDestroyGlobalScoreHandler());
 		}
-		if (curGameMode == 1)
+		if (curGameMode == (int)GameMode.Story)
 		{
 			passedFinishline = false;
 			curGameLevel = PlayerPrefs.GetInt("CurrentLevel");
@@ -409,7 +409,7 @@ public partial class playerScript : MonoBehaviour
 			floatingText3D.transform.parent = cameraTransform;
 		}
 		curGameMode = PlayerPrefs.GetInt("GameMode", 0);
-		if (curGameMode == 0)
+		if (curGameMode == (int)GameMode.Survival)
 		{
 			distanceBasedScore = true;
 		}
@@ -425,7 +425,7 @@ public partial class playerScript : MonoBehaviour
 		kryptonStatus = KryptonStatus.Krypton;
 		SpawnPlayer();
 		Restart();
-		if (curGameMode == 0)
+		if (curGameMode == (int)GameMode.Survival)
 		{
 			countDownObject.StartCountdown(false);
 		}

@@ -237,7 +237,7 @@ public partial class playerScript : MonoBehaviour
 				scenarioDistanceTraveled += playerSpeed * GlobalState.deltaTime;
 			}
 
-			if (curGameMode == 0)
+			if (curGameMode == (int)GameMode.Survival)
 			{
 				if ((playerSpeed <= 0) || (GlobalState.time - gameEndTime > 10.0f))
 				{
