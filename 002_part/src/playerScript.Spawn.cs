@@ -237,8 +237,8 @@ public partial class playerScript : MonoBehaviour
         Transform headlightTransform = highResBike.transform.Find("HeadLight");
         bikeHeadlight = headlightTransform ? headlightTransform.gameObject : null;
 
-        // These values are taken after parenting at 192, so they record the pose relative to the
-        // player transform.
+        // These values are taken after the bike is parented to the player above, so they record
+        // the pose relative to the player transform.
         initialHighResBikePosition = highResBikeTransform.localPosition;
         initialHighResBikeAngles = highResBikeTransform.localEulerAngles;
 
