@@ -108,7 +108,7 @@ public class BikeState : MonoBehaviour {
 
     public void Start()
     {
-        curGameMode = PlayerPrefs.GetInt("GameMode", 0);
+        curGameMode = PlayerPrefs.GetInt("GameMode", (int)GameMode.Survival);
         ResetBonus();
         totalPoseTime = 0;
     }

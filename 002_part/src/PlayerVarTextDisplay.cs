@@ -249,7 +249,7 @@ public class PlayerVarTextDisplay : MonoBehaviour
 		playerObject = GlobalState.GetInstance().playerObject;
 		bikeState = GlobalState.GetInstance().playerObject.bikeState;
 		
-		if(PlayerPrefs.GetInt("GameMode", 0) == 1)
+		if(PlayerPrefs.GetInt("GameMode", (int)GameMode.Survival) == (int)GameMode.Story)
 		{
 			if(playerVariable == PlayerVariable.HighScore)
 				playerVariable = PlayerVariable.StoryHighScore;

@@ -288,7 +288,7 @@ public class RoadStripGenerator : MonoBehaviour
 	
 	public virtual void  NextInSequence(int sequenceIndex)
 	{
-		if ((curGameMode == 1))
+		if ((curGameMode == (int)GameMode.Story))
 		{
 			setNextRoadstripEntry = true;
 		}
@@ -427,7 +427,7 @@ public class RoadStripGenerator : MonoBehaviour
 	{
 		BikeSettings bSettings;
 		int curLevel;
-		if ((curGameMode == 1))
+		if ((curGameMode == (int)GameMode.Story))
 		{
 			bSettings = BikeSettings.GetBikeSettings();
 			curLevel = PlayerPrefs.GetInt("CurrentLevel", 0);
@@ -469,7 +469,7 @@ public class RoadStripGenerator : MonoBehaviour
 			}
 		}
 		RoadSequence firstSequence = null;
-		if ((curGameMode == 0))
+		if ((curGameMode == (int)GameMode.Survival))
 		{
 			firstSequence = sequences[globalState.diffProg.FirstRoadstripSequence()];
 			HashSet<GameObject> prefabLookup = new HashSet<GameObject>();
@@ -590,7 +590,7 @@ public class RoadStripGenerator : MonoBehaviour
 	
 	public virtual void  Start()
 	{
-		curGameMode = PlayerPrefs.GetInt("GameMode", 0);
+		curGameMode = PlayerPrefs.GetInt("GameMode", (int)GameMode.Survival);
 		Restart();
 	}
 }

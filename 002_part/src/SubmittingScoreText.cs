@@ -15,7 +15,7 @@ public class SubmittingScoreText : MonoBehaviour
 	{
 		textMesh = (TextMesh)GetComponent(typeof(TextMesh));
 		scrolling = (UIScrollingElement)GetComponent(typeof(UIScrollingElement));
-		curGameMode = PlayerPrefs.GetInt("GameMode", 0);
+		curGameMode = PlayerPrefs.GetInt("GameMode", (int)GameMode.Survival);
 	}
 	
 	public void OnEnable()
@@ -27,7 +27,7 @@ public class SubmittingScoreText : MonoBehaviour
 	
 	public void Update()
 	{
-		if(!autoSubmit || curGameMode == 1)
+		if(!autoSubmit || curGameMode == (int)GameMode.Story)
 		{
 			gameObject.SetActive(false);
 		}

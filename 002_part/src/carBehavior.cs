@@ -612,7 +612,7 @@ public class carBehavior : MonoBehaviour
 			}
 			if (playerObject._transform.position.x > _transform.position.x)
 			{
-				if (gameMode == 1 && slalomActive)
+				if (gameMode == (int)GameMode.Story && slalomActive)
 				{
 					playerObject.CheckSlalomObject(CarPassSide.Left, _renderer.bounds.center - new Vector3(0f, 0f, _renderer.bounds.extents.z), slalomValue);
 				}
@@ -630,7 +630,7 @@ public class carBehavior : MonoBehaviour
 			}
 			else
 			{
-				if (gameMode == 1 && slalomActive)
+				if (gameMode == (int)GameMode.Story && slalomActive)
 				{
 					playerObject.CheckSlalomObject(CarPassSide.Right, _renderer.bounds.center - new Vector3(0f, 0f, _renderer.bounds.extents.z), slalomValue);
 				}

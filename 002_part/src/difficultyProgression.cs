@@ -136,7 +136,7 @@ public class difficultyProgression : MonoBehaviour
         this.difficultyLevel = level;
 		var diff = difficultyLevels[level];
 		td.SetRandomCars(diff.noRandomCars);
-		if(!force && curGameMode == 0)
+		if(!force && curGameMode == (int)GameMode.Survival)
 			globalState.roadDir.NextInSequence(diff.roadstripSequence);
 
 		if(receivesWindowGifts)
@@ -147,7 +147,7 @@ public class difficultyProgression : MonoBehaviour
 			if(diff.stageName == "Top Speed!")
 	    		globalState.achievementUI.ShowAchievement("TopSpeed"); // Achievement
 
-		    if(level == 3 && !plyr.brokeSlalom && plyr.carsPassed > 1 && curGameMode == 0)
+		    if(level == 3 && !plyr.brokeSlalom && plyr.carsPassed > 1 && curGameMode == (int)GameMode.Survival)
 	    		globalState.achievementUI.ShowAchievement("Slalom"); // Achievement
 	    }
 			
@@ -250,7 +250,7 @@ public class difficultyProgression : MonoBehaviour
 	{
 		bikeSettings = BikeSettings.GetBikeSettings();
 		curLevel = PlayerPrefs.GetInt("CurrentLevel", 0);
-    	if(curGameMode == 1 && curStoryLevel != null)
+    	if(curGameMode == (int)GameMode.Story && curStoryLevel != null)
     	{
     		difficultyLevels = curStoryLevel.difficultyLevels;
     		loopbackLevel = curStoryLevel.loopbackLevel;
@@ -328,7 +328,7 @@ public class difficultyProgression : MonoBehaviour
 	
 	public virtual void Start()
 	{
-		curGameMode = PlayerPrefs.GetInt("GameMode", 0);
+		curGameMode = PlayerPrefs.GetInt("GameMode", (int)GameMode.Survival);
 		Restart();
 	}
 	
@@ -343,7 +343,7 @@ public class difficultyProgression : MonoBehaviour
 		gotLoopbackDistance = false;
 		loopbackDistance = 0;
 		
-		if(curGameMode == 0)
+		if(curGameMode == (int)GameMode.Survival)
     		SetSurvivalModeLevels();
     	else
     	{
@@ -403,14 +403,14 @@ public class difficultyProgression : MonoBehaviour
 		difficultyLevel = -1;
 		var difficultyToUse = startingDifficulty;
 		
-		var levelSettings = curGameMode == 0 ? bikeSettings.survivalModeSettings : curStoryLevel;
+		var levelSettings = curGameMode == (int)GameMode.Survival ? bikeSettings.survivalModeSettings : curStoryLevel;
 		if(levelSettings.overrideStartingDifficulty)
 			difficultyToUse = (int)levelSettings.startingDifficulty;
 
 		SetDifficultyLevel( difficultyToUse, true);
 		musicPitch = 1;
 		
-		if(curGameMode == 0)
+		if(curGameMode == (int)GameMode.Survival)
 			bikeState.SetStartingSpeed(difficultyLevels[difficultyToUse].playerSpeed);
 		else
 			bikeState.SetStartingSpeed(GetSlowestSpeed());
@@ -418,7 +418,7 @@ public class difficultyProgression : MonoBehaviour
 		plyr.SetSpeed(difficultyLevels[difficultyToUse].playerSpeed);
 		achv_firstTunnel = false;
 		
-		if(curGameMode != 0)
+		if(curGameMode != (int)GameMode.Survival)
 			bikeState.UpdatePitch();
 		
 		td.Restart();
@@ -444,7 +444,7 @@ public class difficultyProgression : MonoBehaviour
 		if(!globalState.playerObject.isAlive)
 			return;
 			
-		if(curGameMode == 0)
+		if(curGameMode == (int)GameMode.Survival)
 			NextLevel();
 		
 		int playerHasWheelied = globalState.playerObject.playerHasWheelied;

@@ -18,7 +18,7 @@ public class playTextMenu : MonoBehaviour
     public virtual IEnumerator OnRideButtonPressed()
     {
         // Stored before the level loads, so the game scene can read mode 0 from PlayerPrefs.
-        PlayerPrefs.SetInt("GameMode", 0);
+        PlayerPrefs.SetInt("GameMode", (int)GameMode.Survival);
 
         StartCoroutine(audFade.VolDown(0f));
         yield return new WaitForSeconds(0.5f);

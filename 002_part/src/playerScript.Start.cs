@@ -408,7 +408,7 @@ public partial class playerScript : MonoBehaviour
 			floatingTextPool[i] = floatingText3D;
 			floatingText3D.transform.parent = cameraTransform;
 		}
-		curGameMode = PlayerPrefs.GetInt("GameMode", 0);
+		curGameMode = PlayerPrefs.GetInt("GameMode", (int)GameMode.Survival);
 		if (curGameMode == (int)GameMode.Survival)
 		{
 			distanceBasedScore = true;
