@@ -160,27 +160,27 @@ public class BikeSettings : MonoBehaviour
 		}
 		else if (RuntimeServices.EqualityOperator(bikeSettings.storyModeSettings, null))
 		{
-			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings, setting all levels to default"));
+			Debug.LogError("Error loading story mode settings due to " + bikeSettings.bikeModel + " storyModeSettings, setting all levels to default");
 			referencesValid = false;
 		}
 		else if (RuntimeServices.op_Equality(bikeSettings.storyModeSettings.storyLevelSettings, null))
 		{
-			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings.storyLevelSettings, setting all levels to default"));
+			Debug.LogError("Error loading story mode settings due to " + bikeSettings.bikeModel + " storyModeSettings.storyLevelSettings, setting all levels to default");
 			referencesValid = false;
 		}
 		else if (bikeSettings.storyModeSettings.storyLevelSettings.Length <= 0)
 		{
-			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings.storyLevelSettings, setting all levels to default"));
+			Debug.LogError("Error loading story mode settings due to " + bikeSettings.bikeModel + " storyModeSettings.storyLevelSettings, setting all levels to default");
 			referencesValid = false;
 		}
 		else if (RuntimeServices.op_Equality(storyLevelSettings.difficultyLevels, null))
 		{
-			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings.storyLevelSettings.difficultyLevels, setting all levels to default"));
+			Debug.LogError("Error loading story mode settings due to " + bikeSettings.bikeModel + " storyModeSettings.storyLevelSettings.difficultyLevels, setting all levels to default");
 			referencesValid = false;
 		}
 		else if (storyLevelSettings.difficultyLevels.Length <= 0)
 		{
-			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Error loading story mode settings due to ", bikeSettings.bikeModel), " storyModeSettings.storyLevelSettings.difficultyLevels, setting all levels to default"));
+			Debug.LogError("Error loading story mode settings due to " + bikeSettings.bikeModel + " storyModeSettings.storyLevelSettings.difficultyLevels, setting all levels to default");
 			referencesValid = false;
 		}
 		else

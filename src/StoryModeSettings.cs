@@ -5,9 +5,7 @@
  * levels share one settings entry and lets the play order differ from the array order.
  */
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 
 [Serializable]
@@ -93,9 +91,9 @@ public class StoryModeSettings : System.Object
     /// </summary>
     public virtual StoryLevelSettings GetStoryLevel(int level)
     {
-        if (level >= Extensions.get_length(this.storyIndexes))
+        if (level >= this.storyIndexes.Length)
         {
-            Debug.LogWarning(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Attempting to access level ", level), " on storyIndexes but does not exist, check to see that levels are properly formatted"));
+            Debug.LogWarning("Attempting to access level " + level + " on storyIndexes but does not exist, check to see that levels are properly formatted");
             return null;
         }
         else

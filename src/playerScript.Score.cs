@@ -1,4 +1,3 @@
-using Boo.Lang.Runtime;
 using System;
 using System.Collections;
 using UnityEngine;
@@ -88,14 +87,14 @@ public partial class playerScript : MonoBehaviour
             floatingText3D.SetText(string.Format("{0}+{1}", bonusText, points * this.curBonusMult), new Vector3(0.0f, 1.2f, 0.0f), 1f, new Color(0.5f, 1f, 0.5f), true, 0.2f, this.bigPointSound, this.pitch, 0.1f);
             this.scoreAddText.StartBonus(string.Format("+{0}", points * this.curBonusMult), null, false, 0.0f);
             if (this.enemiesNeutralized <= 5)
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy ", this.enemiesNeutralized), " / 5\n + "), points * this.curBonusMult), this.lanesplitSound, false, 0.0f);
+                this.bonusText.StartBonus("Enemy " + this.enemiesNeutralized + " / 5\n + " + points * this.curBonusMult, this.lanesplitSound, false, 0.0f);
             else
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Enemy #", this.enemiesNeutralized), "\n + "), points * this.curBonusMult), this.lanesplitSound, false, 0.0f);
+                this.bonusText.StartBonus("Enemy #" + this.enemiesNeutralized + "\n + " + points * this.curBonusMult, this.lanesplitSound, false, 0.0f);
             if (this.enemiesNeutralized == 5)
             {
                 int coinBonus = 250;
                 this.coinTotal += coinBonus;
-                this.bonusText.StartBonus(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Nice Job!\n+", coinBonus), " coins"), this.megaCoinPickupSound, false, 0.0f);
+                this.bonusText.StartBonus("Nice Job!\n+" + coinBonus + " coins", this.megaCoinPickupSound, false, 0.0f);
             }
         }
         else if (curBonusType == BonusType.RocketPickup)
@@ -378,11 +377,11 @@ public partial class playerScript : MonoBehaviour
         this.iscore = UnityBuiltins.parseInt(this.score);
         if (this.curGameMode == (int)GameMode.Story)
         {
-            int storedHighScore = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", this.curGameLevel), this.bikeSettingsName), 0);
+            int storedHighScore = PlayerPrefs.GetInt("StoryHighScore" + this.curGameLevel + this.bikeSettingsName, 0);
             if ((double)this.score > (double)storedHighScore)
             {
                 this.storyHighScore = (int)this.score;
-                PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("StoryHighScore", this.curGameLevel), this.bikeSettingsName), (int)this.score);
+                PlayerPrefs.SetInt("StoryHighScore" + this.curGameLevel + this.bikeSettingsName, (int)this.score);
             }
             else
                 this.storyHighScore = storedHighScore;
@@ -420,33 +419,33 @@ public partial class playerScript : MonoBehaviour
             return;
         ++this.curMaxLevel;
         this.bonusText.StartBonus("New Level Unlocked!", this.levelUnlockedSound, true, 5.2f);
-        PlayerPrefs.SetInt(RuntimeServices.op_Addition("CurrentMaxLevel", this.bikeSettingsName), this.curMaxLevel);
+        PlayerPrefs.SetInt("CurrentMaxLevel" + this.bikeSettingsName, this.curMaxLevel);
     }
 
     public virtual void CalculateBonusAmount()
     {
         if (!this.calculateBonusAmount)
         {
-            Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Could not calculate bonus amount due to variable 'qualify amounts' on ", this.bikeSettingsName), " not properly set or formatted"));
+            Debug.LogError("Could not calculate bonus amount due to variable 'qualify amounts' on " + this.bikeSettingsName + " not properly set or formatted");
         }
         else
         {
             if (this.score >= this.curAwardQualifyAmount2)
             {
                 if (this.curAwardAmount < 3)
-                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", this.bikeSettingsName), this.curGameLevel), 3);
+                    PlayerPrefs.SetInt("AwardsEarned" + this.bikeSettingsName + this.curGameLevel, 3);
                 this.curAwardAmount = 3;
             }
             else if (this.score >= this.curAwardQualifyAmount1)
             {
                 if (this.curAwardAmount < 2)
-                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", this.bikeSettingsName), this.curGameLevel), 2);
+                    PlayerPrefs.SetInt("AwardsEarned" + this.bikeSettingsName + this.curGameLevel, 2);
                 this.curAwardAmount = 2;
             }
             else
             {
                 if (this.curAwardAmount < 1)
-                    PlayerPrefs.SetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", this.bikeSettingsName), this.curGameLevel), 1);
+                    PlayerPrefs.SetInt("AwardsEarned" + this.bikeSettingsName + this.curGameLevel, 1);
                 this.curAwardAmount = 1;
             }
             this.levelEndAward.SetCurrentAward(this.curAwardAmount);
@@ -627,8 +626,8 @@ public partial class playerScript : MonoBehaviour
         int j = 0;
         for (i = 0; i < 10; ++i)
         {
-            string nameKey = RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(i + 1));
-            string scoreKey = RuntimeServices.op_Addition("Score", UnityBuiltins.parseInt(i + 1));
+            string nameKey = "PlayerName" + UnityBuiltins.parseInt(i + 1);
+            string scoreKey = "Score" + UnityBuiltins.parseInt(i + 1);
             storedScores[i] = new LocalScore();
             storedScores[i].playerName = PlayerPrefs.GetString(nameKey, NameField.GetDefaultNameChange());
             storedScores[i].score = PlayerPrefs.GetInt(scoreKey, -1);
@@ -649,8 +648,8 @@ public partial class playerScript : MonoBehaviour
             newScores[j] = storedScores[j - 1];
         for (i = 0; i < 10; ++i)
         {
-            PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(i + 1)), newScores[i].playerName);
-            PlayerPrefs.SetInt(RuntimeServices.op_Addition("Score", UnityBuiltins.parseInt(i + 1)), newScores[i].score);
+            PlayerPrefs.SetString("PlayerName" + UnityBuiltins.parseInt(i + 1), newScores[i].playerName);
+            PlayerPrefs.SetInt("Score" + UnityBuiltins.parseInt(i + 1), newScores[i].score);
         }
     }
 
@@ -662,6 +661,6 @@ public partial class playerScript : MonoBehaviour
             this.StartCoroutine_Auto(this.globalScoreHandler.ResubmitScore());
         if (this.lastLocalIndex == -1 || !this.didUpdateStats)
             return;
-        PlayerPrefs.SetString(RuntimeServices.op_Addition("PlayerName", UnityBuiltins.parseInt(this.lastLocalIndex + 1)), PlayerPrefs.GetString("Player Name", NameField.GetDefaultNameChange()));
+        PlayerPrefs.SetString("PlayerName" + UnityBuiltins.parseInt(this.lastLocalIndex + 1), PlayerPrefs.GetString("Player Name", NameField.GetDefaultNameChange()));
     }
 }

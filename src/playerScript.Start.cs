@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Boo.Lang;
-using Boo.Lang.Runtime;
 using UnityEngine;
-using UnityScript.Lang;
 
 public partial class playerScript : MonoBehaviour
 {
@@ -26,7 +24,7 @@ public partial class playerScript : MonoBehaviour
 		}
 		else
 		{
-			Debug.LogError(RuntimeServices.op_Addition(RuntimeServices.op_Addition("Helmet Object has not been specified in bike settings for ", bikeSettingsName), ". All characters must have a helmet!"));
+			Debug.LogError("Helmet Object has not been specified in bike settings for " + bikeSettingsName + ". All characters must have a helmet!");
 		}
 	}
 
@@ -161,7 +159,7 @@ public partial class playerScript : MonoBehaviour
 			if (BikeSettings.CheckCurrentStoryModeReferences(curGameLevel))
 			{
 				curAwardAmount = 0;
-				curAwardAmount = PlayerPrefs.GetInt(RuntimeServices.op_Addition(RuntimeServices.op_Addition("AwardsEarned", bikeSettingsName), curGameLevel), curAwardAmount);
+				curAwardAmount = PlayerPrefs.GetInt("AwardsEarned" + bikeSettingsName + curGameLevel, curAwardAmount);
 				curAwardQualifyAmount1 = curStoryLevel.award1Value;
 				curAwardQualifyAmount2 = curStoryLevel.award2Value;
 				calculateBonusAmount = true;
@@ -204,7 +202,7 @@ public partial class playerScript : MonoBehaviour
 			}
 		}
 		SpawnHelmet();
-		charHighScore = PlayerPrefs.GetInt(RuntimeServices.op_Addition("CharHighScore_", bikeSettingsName), 0);
+		charHighScore = PlayerPrefs.GetInt("CharHighScore_" + bikeSettingsName, 0);
 		if (!canJump)
 		{
 			meganJumpTotal = 0;
@@ -349,7 +347,7 @@ public partial class playerScript : MonoBehaviour
 		carsPassed = 0;
 		brokeSlalom = false;
 		kryptonSlide = false;
-		playerHasWheelied = PlayerPrefs.GetInt(RuntimeServices.op_Addition("PlayerHasWheelied_", bikeSettingsName), 0);
+		playerHasWheelied = PlayerPrefs.GetInt("PlayerHasWheelied_" + bikeSettingsName, 0);
 		StartCoroutine(DoTutorial());
 		InitCamera();
 		endGameUI.SetActive(false);
