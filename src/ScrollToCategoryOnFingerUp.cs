@@ -1,5 +1,4 @@
 using System;
-using Boo.Lang.Runtime;
 using UnityEngine;
 using Object = UnityEngine.Object;
 [Serializable]
@@ -13,7 +12,7 @@ public class ScrollToCategoryOnFingerUp : MonoBehaviour
 	
 	public virtual void  OnFingerUp()
 	{
-		if ((!RuntimeServices.EqualityOperator(categoryNameAndroid, string.Empty)))
+		if (categoryNameAndroid != string.Empty)
 		{
 			categoryName = categoryNameAndroid;
 		}
