@@ -16,7 +16,7 @@ public partial class playerScript : MonoBehaviour
             internal int soundIndex;
             internal playerScript player;
 
-            public GotBustedEnumerator(playerScript self_) => this.player = self_;
+            public GotBustedEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -110,11 +110,11 @@ public partial class playerScript : MonoBehaviour
         internal bool bustedDeath;
         internal playerScript player;
 
-        public PlayerDeathGenerator(GameObject other, bool bustedDeath, playerScript self_)
+        public PlayerDeathGenerator(GameObject other, bool bustedDeath, playerScript player)
         {
             this.other = other;
             this.bustedDeath = bustedDeath;
-            this.player = self_;
+            this.player = player;
         }
 
         public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.PlayerDeathGenerator.PlayerDeathEnumerator(other, bustedDeath, player);
@@ -142,11 +142,11 @@ public partial class playerScript : MonoBehaviour
             internal bool bustedDeath;
             internal playerScript player;
 
-            public PlayerDeathEnumerator(GameObject other, bool bustedDeath, playerScript self_)
+            public PlayerDeathEnumerator(GameObject other, bool bustedDeath, playerScript player)
             {
                 this.other = other;
                 this.bustedDeath = bustedDeath;
-                this.player = self_;
+                this.player = player;
             }
 
             public override bool MoveNext()
@@ -403,7 +403,7 @@ public partial class playerScript : MonoBehaviour
     internal sealed class FirstAidGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal playerScript player;
-        public FirstAidGenerator(playerScript self_) => this.player = self_;
+        public FirstAidGenerator(playerScript player) => this.player = player;
 
         public override System.Collections.Generic.IEnumerator<object>  GetEnumerator() => new playerScript.FirstAidGenerator.FirstAidEnumerator(player);
 
@@ -413,7 +413,7 @@ public partial class playerScript : MonoBehaviour
             internal bool consumed;
             internal playerScript player;
 
-            public FirstAidEnumerator(playerScript self_) => this.player = self_;
+            public FirstAidEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -485,7 +485,7 @@ public partial class playerScript : MonoBehaviour
     internal sealed class RestartGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal playerScript player;
-        public RestartGenerator(playerScript self_) => this.player = self_;
+        public RestartGenerator(playerScript player) => this.player = player;
 
         public override System.Collections.Generic.IEnumerator<object>  GetEnumerator() => new playerScript.RestartGenerator.RestartEnumerator(player);
 
@@ -495,7 +495,7 @@ public partial class playerScript : MonoBehaviour
             internal BikeSettings bikeSettings;
             internal playerScript player;
 
-            public RestartEnumerator(playerScript self_) => this.player = self_;
+            public RestartEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -555,11 +555,11 @@ public partial class playerScript : MonoBehaviour
         internal bool wasFirstAid;
         internal playerScript player;
 
-        public ContinueGameGenerator(bool helmetWasEquipped, bool wasFirstAid, playerScript self_)
+        public ContinueGameGenerator(bool helmetWasEquipped, bool wasFirstAid, playerScript player)
         {
             this.helmetWasEquipped = helmetWasEquipped;
             this.wasFirstAid = wasFirstAid;
-            this.player = self_;
+            this.player = player;
         }
 
         public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds>  GetEnumerator()  => new playerScript.ContinueGameGenerator.ContinueGameEnumerator(helmetWasEquipped, wasFirstAid, player);
@@ -570,11 +570,11 @@ public partial class playerScript : MonoBehaviour
             internal bool wasFirstAid;
             internal playerScript player;
 
-            public ContinueGameEnumerator(bool helmetWasEquipped, bool wasFirstAid, playerScript self_)
+            public ContinueGameEnumerator(bool helmetWasEquipped, bool wasFirstAid, playerScript player)
             {
                 this.helmetWasEquipped = helmetWasEquipped;
                 this.wasFirstAid = wasFirstAid;
-                this.player = self_;
+                this.player = player;
             }
 
             public override bool MoveNext()
@@ -637,7 +637,7 @@ public partial class playerScript : MonoBehaviour
     internal sealed class FinalizeGameGenerator : Boo.Lang.GenericGenerator<UnityEngine.WaitForSeconds>
     {
         internal playerScript player;
-        public FinalizeGameGenerator(playerScript self_) => this.player = self_;
+        public FinalizeGameGenerator(playerScript player) => this.player = player;
 
         public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.FinalizeGameGenerator.FinalizeGameEnumerator(player);
         [Serializable]
@@ -645,7 +645,7 @@ public partial class playerScript : MonoBehaviour
         {
             internal bool newHighScore;
             internal playerScript player;
-            public FinalizeGameEnumerator(playerScript self_) => this.player = self_;
+            public FinalizeGameEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -744,7 +744,7 @@ public partial class playerScript : MonoBehaviour
     internal sealed class StorePopupGenerator : Boo.Lang.GenericGenerator<object>
     {
         internal playerScript player;
-        public StorePopupGenerator(playerScript self_) => this.player = self_;
+        public StorePopupGenerator(playerScript player) => this.player = player;
 
         public override System.Collections.Generic.IEnumerator<object>  GetEnumerator() => new playerScript.StorePopupGenerator.StorePopupEnumerator(player);
         [Serializable]
@@ -754,7 +754,7 @@ public partial class playerScript : MonoBehaviour
             internal string advertisementText;
             internal playerScript player;
 
-            public StorePopupEnumerator(playerScript self_) => this.player = self_;
+            public StorePopupEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -805,10 +805,10 @@ public partial class playerScript : MonoBehaviour
     {
         internal KryptonStatus curState;
         internal playerScript player;
-        public TransformKryptonGenerator(KryptonStatus curState, playerScript self_)
+        public TransformKryptonGenerator(KryptonStatus curState, playerScript player)
         {
             this.curState = curState;
-            this.player = self_;
+            this.player = player;
         }
 
         public override System.Collections.Generic.IEnumerator<UnityEngine.WaitForSeconds> GetEnumerator() => new playerScript.TransformKryptonGenerator.TransformKryptonEnumerator(curState, player);
@@ -820,10 +820,10 @@ public partial class playerScript : MonoBehaviour
             internal KryptonStatus curState;
             internal playerScript player;
 
-            public TransformKryptonEnumerator(KryptonStatus curState, playerScript self_)
+            public TransformKryptonEnumerator(KryptonStatus curState, playerScript player)
             {
                 this.curState = curState;
-                this.player = self_;
+                this.player = player;
             }
         }
     }

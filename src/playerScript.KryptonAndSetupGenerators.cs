@@ -128,16 +128,16 @@ public partial class playerScript : MonoBehaviour
     [Serializable]
     internal sealed class KryptonLaughGenerator : GenericGenerator<WaitForSeconds>
     {
-        internal playerScript self;
-        public KryptonLaughGenerator(playerScript self_) => self = self_;
+        internal playerScript player;
+        public KryptonLaughGenerator(playerScript player) => this.player = player;
 
-        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new KryptonLaughEnumerator(self);
+        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new KryptonLaughEnumerator(player);
 
         [Serializable]
         internal sealed class KryptonLaughEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
-            internal playerScript self;
-            public KryptonLaughEnumerator(playerScript self_) => self = self_;
+            internal playerScript player;
+            public KryptonLaughEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -146,10 +146,10 @@ public partial class playerScript : MonoBehaviour
                     case 1:
                         return false;
                     case 2:
-                        GarletecUtils.PlayRandomSound(self.audioSource, self.evilSmash, true);
-                        self.muhahaEffect.transform.position = GarletecUtils.WorldToGUIWorld(self.mainCamera, self.guiCamera.camera, self.speechBubblePos.position, 8f);
-                        self.muhahaEffect.gameObject.SetActive(true);
-                        self.muhahaEffect.TransitionIn();
+                        GarletecUtils.PlayRandomSound(player.audioSource, player.evilSmash, true);
+                        player.muhahaEffect.transform.position = GarletecUtils.WorldToGUIWorld(player.mainCamera, player.guiCamera.camera, player.speechBubblePos.position, 8f);
+                        player.muhahaEffect.gameObject.SetActive(true);
+                        player.muhahaEffect.TransitionIn();
                         YieldDefault(1);
                         return false;
                     default:
@@ -162,19 +162,19 @@ public partial class playerScript : MonoBehaviour
     [Serializable]
     internal sealed class CalibrationCountdownGenerator : GenericGenerator<object>
     {
-        internal playerScript self;
-        public CalibrationCountdownGenerator(playerScript self_) => self = self_;
+        internal playerScript player;
+        public CalibrationCountdownGenerator(playerScript player) => this.player = player;
 
-        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new CalibrationCountdownEnumerator(self);
+        public override System.Collections.Generic.IEnumerator<object> GetEnumerator() => new CalibrationCountdownEnumerator(player);
 
         [Serializable]
         internal sealed class CalibrationCountdownEnumerator : GenericGeneratorEnumerator<object>, IEnumerator
         {
             internal float waitUntil;
             internal int countdown;
-            internal playerScript self;
+            internal playerScript player;
 
-            public CalibrationCountdownEnumerator(playerScript self_) => self = self_;
+            public CalibrationCountdownEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -186,8 +186,8 @@ public partial class playerScript : MonoBehaviour
 
                 if (resumeAt != 2 && resumeAt != 3)
                 {
-                    self.performingCalibration = true;
-                    self.pauseButton.SetActive(false);
+                    player.performingCalibration = true;
+                    player.pauseButton.SetActive(false);
                     waitUntil = Time.realtimeSinceStartup + 1f;
                 }
 
@@ -195,11 +195,11 @@ public partial class playerScript : MonoBehaviour
                 {
                     if (Time.realtimeSinceStartup < waitUntil)
                     {
-                        self.SetCalibration();
+                        player.SetCalibration();
                         return YieldDefault(2);
                     }
 
-                    self.calibrationText.gameObject.SetActive(true);
+                    player.calibrationText.gameObject.SetActive(true);
                     countdown = 3;
                 }
 
@@ -208,24 +208,24 @@ public partial class playerScript : MonoBehaviour
                 {
                     if (!waiting)
                     {
-                        self.calibrationText.text = $"Resetting Tilt In {countdown}...";
+                        player.calibrationText.text = $"Resetting Tilt In {countdown}...";
                         waitUntil = Time.realtimeSinceStartup + 1f;
                     }
 
                     waiting = false;
                     if (Time.realtimeSinceStartup < waitUntil)
                     {
-                        self.SetCalibration();
+                        player.SetCalibration();
                         return YieldDefault(3);
                     }
 
                     countdown--;
                 }
 
-                self.doCalibration = false;
-                self.calibrationText.gameObject.SetActive(false);
-                self.pauseButton.SetActive(true);
-                self.performingCalibration = false;
+                player.doCalibration = false;
+                player.calibrationText.gameObject.SetActive(false);
+                player.pauseButton.SetActive(true);
+                player.performingCalibration = false;
                 YieldDefault(1);
                 return false;
             }
@@ -235,10 +235,10 @@ public partial class playerScript : MonoBehaviour
     [Serializable]
     internal sealed class TouchFloatingTextPoolGenerator : GenericGenerator<WaitForSeconds>
     {
-        internal playerScript self;
-        public TouchFloatingTextPoolGenerator(playerScript self_) => self = self_;
+        internal playerScript player;
+        public TouchFloatingTextPoolGenerator(playerScript player) => this.player = player;
 
-        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new TouchFloatingTextPoolEnumerator(self);
+        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new TouchFloatingTextPoolEnumerator(player);
 
         [Serializable]
         internal sealed class TouchFloatingTextPoolEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
@@ -247,9 +247,9 @@ public partial class playerScript : MonoBehaviour
             internal int index;
             internal FloatingText3D[] pool;
             internal int count;
-            internal playerScript self;
+            internal playerScript player;
 
-            public TouchFloatingTextPoolEnumerator(playerScript self_) => self = self_;
+            public TouchFloatingTextPoolEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -262,7 +262,7 @@ public partial class playerScript : MonoBehaviour
                         break;
                     default:
                         index = 0;
-                        pool = self.floatingTextPool;
+                        pool = player.floatingTextPool;
                         count = pool.Length;
                         break;
                 }
@@ -283,16 +283,16 @@ public partial class playerScript : MonoBehaviour
     [Serializable]
     internal sealed class TutorialGenerator : GenericGenerator<WaitForSeconds>
     {
-        internal playerScript self;
-        public TutorialGenerator(playerScript self_) => self = self_;
-        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new TutorialEnumerator(self);
+        internal playerScript player;
+        public TutorialGenerator(playerScript player) => this.player = player;
+        public override System.Collections.Generic.IEnumerator<WaitForSeconds> GetEnumerator() => new TutorialEnumerator(player);
 
         [Serializable]
         internal sealed class TutorialEnumerator : GenericGeneratorEnumerator<WaitForSeconds>, IEnumerator
         {
             internal int tutorialIndex;
-            internal playerScript self;
-            public TutorialEnumerator(playerScript self_) => self = self_;
+            internal playerScript player;
+            public TutorialEnumerator(playerScript player) => this.player = player;
 
             public override bool MoveNext()
             {
@@ -302,7 +302,7 @@ public partial class playerScript : MonoBehaviour
                         return false;
                     case 2:
                     case 3:
-                        if (self.playerHasWheelied != 0 || !self.isAlive || self.tutorialNum != tutorialIndex || self.witchIsActive)
+                        if (player.playerHasWheelied != 0 || !player.isAlive || player.tutorialNum != tutorialIndex || player.witchIsActive)
                         {
                             YieldDefault(1);
                             return false;
@@ -312,9 +312,9 @@ public partial class playerScript : MonoBehaviour
                     case 4:
                         break;
                     default:
-                        self.tutorialNum++;
-                        tutorialIndex = self.tutorialNum;
-                        if (self.numPlays < 5)
+                        player.tutorialNum++;
+                        tutorialIndex = player.tutorialNum;
+                        if (player.numPlays < 5)
                         {
                             return Yield(2, new WaitForSeconds(36f));
                         }
@@ -322,12 +322,12 @@ public partial class playerScript : MonoBehaviour
                         return Yield(3, new WaitForSeconds(8f));
                 }
 
-                if (self.boostState == BoostState.Boosting)
+                if (player.boostState == BoostState.Boosting)
                 {
                     return YieldDefault(4);
                 }
 
-                self.Kudos(0f, self.tutorialText);
+                player.Kudos(0f, player.tutorialText);
                 YieldDefault(1);
                 return false;
             }

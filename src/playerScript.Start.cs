@@ -462,12 +462,12 @@ public partial class playerScript : MonoBehaviour
 
 		internal playerScript player;
 
-		public DelayedKudosGenerator(float delay, string text, float scale, playerScript self_)
+		public DelayedKudosGenerator(float delay, string text, float scale, playerScript player)
 		{
 			this.delay = delay;
 			this.text = text;
 			this.scale = scale;
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
@@ -486,12 +486,12 @@ public partial class playerScript : MonoBehaviour
 
 			internal playerScript player;
 
-			public DelayedKudosEnumerator(float delay, string text, float scale, playerScript self_)
+			public DelayedKudosEnumerator(float delay, string text, float scale, playerScript player)
 			{
 				this.delay = delay;
 				this.text = text;
 				this.scale = scale;
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -520,9 +520,9 @@ public partial class playerScript : MonoBehaviour
 	{
 		internal playerScript player;
 
-		public EquipHelmetGenerator(playerScript self_)
+		public EquipHelmetGenerator(playerScript player)
 		{
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<object> GetEnumerator()
@@ -539,9 +539,9 @@ public partial class playerScript : MonoBehaviour
 
 			internal playerScript player;
 
-			public EquipHelmetEnumerator(playerScript self_)
+			public EquipHelmetEnumerator(playerScript player)
 			{
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -592,10 +592,10 @@ public partial class playerScript : MonoBehaviour
 
 		internal playerScript player;
 
-		public RocketPartPickupGenerator(Vector3 pickupPos, playerScript self_)
+		public RocketPartPickupGenerator(Vector3 pickupPos, playerScript player)
 		{
 			this.pickupPos = pickupPos;
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
@@ -612,10 +612,10 @@ public partial class playerScript : MonoBehaviour
 
 			internal playerScript player;
 
-			public RocketPartPickupEnumerator(Vector3 pickupPos, playerScript self_)
+			public RocketPartPickupEnumerator(Vector3 pickupPos, playerScript player)
 			{
 				this.pickupPos = pickupPos;
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -658,9 +658,9 @@ public partial class playerScript : MonoBehaviour
 	{
 		internal playerScript player;
 
-		public NailDeathGenerator(playerScript self_)
+		public NailDeathGenerator(playerScript player)
 		{
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
@@ -673,9 +673,9 @@ public partial class playerScript : MonoBehaviour
 		{
 			internal playerScript player;
 
-			public NailDeathEnumerator(playerScript self_)
+			public NailDeathEnumerator(playerScript player)
 			{
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -710,9 +710,9 @@ public partial class playerScript : MonoBehaviour
 	{
 		internal playerScript player;
 
-		public BustedGenerator(playerScript self_)
+		public BustedGenerator(playerScript player)
 		{
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
@@ -735,9 +735,9 @@ public partial class playerScript : MonoBehaviour
 
 			internal playerScript player;
 
-			public BustedEnumerator(playerScript self_)
+			public BustedEnumerator(playerScript player)
 			{
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -809,11 +809,11 @@ public partial class playerScript : MonoBehaviour
 
 		internal playerScript player;
 
-		public BounceZoomGenerator(float val, float duration, playerScript self_)
+		public BounceZoomGenerator(float val, float duration, playerScript player)
 		{
 			this.val = val;
 			this.duration = duration;
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
@@ -832,11 +832,11 @@ public partial class playerScript : MonoBehaviour
 
 			internal playerScript player;
 
-			public BounceZoomEnumerator(float val, float duration, playerScript self_)
+			public BounceZoomEnumerator(float val, float duration, playerScript player)
 			{
 				this.val = val;
 				this.duration = duration;
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -873,12 +873,12 @@ public partial class playerScript : MonoBehaviour
 
 		internal playerScript player;
 
-		public ZoomSequenceGenerator(float val, float val2, float duration, playerScript self_)
+		public ZoomSequenceGenerator(float val, float val2, float duration, playerScript player)
 		{
 			this.val = val;
 			this.val2 = val2;
 			this.duration = duration;
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
@@ -897,12 +897,12 @@ public partial class playerScript : MonoBehaviour
 
 			internal playerScript player;
 
-			public ZoomSequenceEnumerator(float val, float val2, float duration, playerScript self_)
+			public ZoomSequenceEnumerator(float val, float val2, float duration, playerScript player)
 			{
 				this.val = val;
 				this.val2 = val2;
 				this.duration = duration;
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -928,9 +928,9 @@ public partial class playerScript : MonoBehaviour
 	{
 		internal playerScript player;
 
-		public StartWitchGenerator(playerScript self_)
+		public StartWitchGenerator(playerScript player)
 		{
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
@@ -945,9 +945,9 @@ public partial class playerScript : MonoBehaviour
 
 			internal playerScript player;
 
-			public StartWitchEnumerator(playerScript self_)
+			public StartWitchEnumerator(playerScript player)
 			{
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -993,9 +993,9 @@ public partial class playerScript : MonoBehaviour
 	{
 		internal playerScript player;
 
-		public EndWitchGenerator(playerScript self_)
+		public EndWitchGenerator(playerScript player)
 		{
-			player = self_;
+			this.player = player;
 		}
 
 		public override IEnumerator<WaitForSeconds> GetEnumerator()
@@ -1010,9 +1010,9 @@ public partial class playerScript : MonoBehaviour
 
 			internal playerScript player;
 
-			public EndWitchEnumerator(playerScript self_)
+			public EndWitchEnumerator(playerScript player)
 			{
-				player = self_;
+				this.player = player;
 			}
 
 			public override bool MoveNext()
@@ -1048,9 +1048,9 @@ public partial class playerScript : MonoBehaviour
 	{
 		internal playerScript player;
 
-		public GotBustedGenerator(playerScript self_)
+		public GotBustedGenerator(playerScript player)
 		{
-			player = self_;
+			this.player = player;
 		}
 	}
 }
