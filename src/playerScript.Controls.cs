@@ -57,18 +57,18 @@
         /// </summary>
         public virtual void SetBikeFX(BikeFXState normalExhaustState, BikeFXState wheelieExhaustState, BikeFXState overheatEffectState)
         {
-            if (normalExhaustState != BikeFXState.Ignore && (bool)normalExhaustEffect)
+            if (normalExhaustState != BikeFXState.Ignore && normalExhaustEffect)
             {
                 // When there is no separate wheelie exhaust, a request to turn the wheelie exhaust
                 // on keeps the normal exhaust emitting instead, so a wheelie still shows exhaust.
-                if (!(bool)wheelieExhaustEffect && wheelieExhaustState == BikeFXState.On)
+                if (!wheelieExhaustEffect && wheelieExhaustState == BikeFXState.On)
                     normalExhaustEffect.emit = true;
                 else
                     normalExhaustEffect.emit = normalExhaustState == BikeFXState.On;
             }
-            if (wheelieExhaustState != BikeFXState.Ignore && (bool)wheelieExhaustEffect)
+            if (wheelieExhaustState != BikeFXState.Ignore && wheelieExhaustEffect)
                 wheelieExhaustEffect.emit = wheelieExhaustState == BikeFXState.On;
-            if (overheatEffectState != BikeFXState.Ignore && (bool)overheatEffect)
+            if (overheatEffectState != BikeFXState.Ignore && overheatEffect)
                 overheatEffect.emit = overheatEffectState == BikeFXState.On;
         }
 

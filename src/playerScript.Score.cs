@@ -367,7 +367,7 @@ public partial class playerScript : MonoBehaviour
         int index = 0;
         for (int length = gameObjectArray.Length; index < length; ++index)
         {
-            if ((bool)gameObjectArray[index].collider)
+            if (gameObjectArray[index].collider)
                 gameObjectArray[index].collider.isTrigger = false;
         }
     }
@@ -586,7 +586,7 @@ public partial class playerScript : MonoBehaviour
         if (this.warningIcon != null)
             this.warningIcon.Restart();
         this.nailWarningLeft.fltTireAudio.Restart();
-        if ((bool)this.shockIcon && this.shockIcon.gameObject.activeInHierarchy)
+        if (this.shockIcon && this.shockIcon.gameObject.activeInHierarchy)
             this.shockIcon.Restart();
         System.GC.Collect();
         yield return null;
@@ -657,7 +657,7 @@ public partial class playerScript : MonoBehaviour
     {
         if (this.isAlive)
             return;
-        if ((bool)this.globalScoreHandler)
+        if (this.globalScoreHandler)
             this.StartCoroutine_Auto(this.globalScoreHandler.ResubmitScore());
         if (this.lastLocalIndex == -1 || !this.didUpdateStats)
             return;

@@ -142,7 +142,7 @@ public partial class playerScript : MonoBehaviour
 		firstAidKitsNeeded = 1;
 		EndBonusMultiplier(true);
 		InitOwnedUpgrades();
-		if ((bool)globalScoreHandler)
+		if (globalScoreHandler)
 		{
 			StartCoroutine(DelayedDestroyGlobalScoreHandler());
 		}
@@ -188,7 +188,7 @@ public partial class playerScript : MonoBehaviour
 		inFrenzy = false;
 		helicopterChase = false;
 		nailDeathCounter = 0;
-		if ((bool)helmet)
+		if (helmet)
 		{
 			UnityEngine.Object.Destroy(helmet.gameObject);
 		}
@@ -351,7 +351,7 @@ public partial class playerScript : MonoBehaviour
 		StartCoroutine(DoTutorial());
 		InitCamera();
 		endGameUI.SetActive(false);
-		if ((bool)levelPassedUI)
+		if (levelPassedUI)
 		{
 			levelPassedUI.SetActive(false);
 		}
